@@ -1,0 +1,67 @@
+using UnityEngine;
+
+public class GravityCollectible : HitObject
+{
+    public GameObject deathEffect;
+    private ObjectPool pool;
+	
+	public AudioSet collectionSFX;
+
+    private ObjectPool fxPool;
+    public ObjectPool FXPool
+    {
+        set { fxPool = value; }
+    }
+ 
+    private void PoolAllocate(ObjectPool parentPool)
+    {
+        pool = parentPool;
+    }
+ 
+    public void OnTriggerEnter(Collider hit)
+    {
+        // Only layers 10, 17 and 18 collect; other contacts are ignored.
+        if (hit.gameObject.layer == 10 || hit.gameObject.layer == 17 || hit.gameObject.layer == 18)
+        {
+            base.OnTriggerEnter(hit);
+			collectionSFX.Play();
+			
+            // No effect spawns unless both a prefab and an FX pool are set.
+            if (deathEffect != null && fxPool != null)
+            {
+                GameObject obj = fxPool.PoolInstantiate(deathEffect, transform.position, Quaternion.identity);
+
+            }
+
+            // Removes the attached Rigidbody's object, so a Rigidbody is required; without a pool
+            // the checkpoint registry removes it.
+            if (pool != null)
+                pool.PoolDestroy(collider.attachedRigidbody.gameObject);
+            else
+                CheckpointRegistry.Instance.DestroyObject(collider.attachedRigidbody.gameObject);
+        }
+
+    }
+	
+	public void OnCollisionEnter(Collision hit)
+    {
+        // Same handling as the trigger path, for solid collisions.
+        if (hit.gameObject.layer == 10 || hit.gameObject.layer == 17 || hit.gameObject.layer == 18)
+        {
+            base.OnCollisionEnter(hit);
+			collectionSFX.Play();
+			
+            if (deathEffect != null && fxPool != null)
+            {
+                GameObject obj = fxPool.PoolInstantiate(deathEffect, transform.position, Quaternion.identity);
+
+            }
+
+            if (pool != null)
+                pool.PoolDestroy(collider.attachedRigidbody.gameObject);
+            else
+                CheckpointRegistry.Instance.DestroyObject(collider.attachedRigidbody.gameObject);
+        }
+
+    }
+}

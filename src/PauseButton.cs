@@ -1,0 +1,12 @@
+public class PauseButton : UnityEngine.MonoBehaviour {
+	public PauseButton() {}
+	/// <summary>
+	/// Does nothing unless the click manager accepts the click for this collider.
+	/// </summary>
+	private void OnClick() {
+		if (!Singleton<ClickFocusManager>.Instance.ProposeClick(gameObject.collider)) {
+			return;
+		}
+		Singleton<GameFlowController>.Instance.Pause();
+	}
+}

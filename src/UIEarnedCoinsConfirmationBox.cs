@@ -1,0 +1,18 @@
+using UnityEngine;
+
+#region Using NGUI
+
+#endregion
+
+public class UIEarnedCoinsConfirmationBox : UIConfirmationBox 
+{
+	public UILabel amountLabel;
+
+	/// <summary>
+	/// The text is shown as given, without localization.
+	/// </summary>
+	public void SetAmountLabel(string amountText)
+	{
+		amountLabel.text = amountText;
+	}
+}

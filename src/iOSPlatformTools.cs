@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// iOS platform tools, using only the base PlatformTools behaviour.
+/// </summary>
+public class iOSPlatformTools : PlatformTools
+{
+}
