@@ -37,7 +37,7 @@ public class DummyKnightMotion : MonoBehaviour {
 			// time running out; no response required.
 			otherTookHit = true;
 		}
-		else if(hit.Type == HitRecord.HitType.Normal || hit.Type == HitRecord.HitType.ShieldBlockable || hit.Type == HitRecord.HitType.Enemy) {
+		else if(hit.Type == HitRecord.HitType.Default || hit.Type == HitRecord.HitType.ShieldBlockable || hit.Type == HitRecord.HitType.Enemy) {
 			// normal collision; time to defer to the inventory.
 			Vector3 toOther = transform.position - hit.Other.transform.position;
 			// Point one third of the way from the other object toward this one, e.g. other at x=0

@@ -22,7 +22,10 @@ public class InputManager : Singleton<InputManager>
 	public enum KeyType {
 		Button1, Button2, Left, Right, Up, Down, Pause, Back,
 		Menu1, Menu2, Menu3, Menu4, Menu5,
-		Link1, Link2, Link3, Link4, Link5
+		Link1, Link2, Link3, Link4, Link5,
+		// The actions' logical names share the slots that TouchController, ForceRoll and SwipeInput write.
+		LogicalJump = Button1, LogicalSword = Button2, LogicalShieldUp = Up, LogicalSlide = Down, LogicalMenuPause = Pause,
+		LogicalMenuLogin = Button1, LogicalMenuBack = Back, LogicalMenuLeftHorz = Left, LogicalMenuRightHorz = Right
 	}
 		
 	public static readonly int KeyTypeCount = Enum.GetValues(typeof(KeyType)).Length;

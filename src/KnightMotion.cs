@@ -316,7 +316,7 @@ public class KnightMotion : CheckpointBehavior {
 			if(respondedTo){
 				gameObject.SendMessage("ReceivedHit", hit.Type, SendMessageOptions.DontRequireReceiver);
 			}
-		}else if( hit.Type == HitRecord.HitType.Generic || 
+		}else if( hit.Type == HitRecord.HitType.Default || 
 					hit.Type == HitRecord.HitType.ShieldBlockable || 
 					hit.Type == HitRecord.HitType.ShieldBlockableFire ||
 					hit.Type == HitRecord.HitType.ShieldBlockableArrow ||

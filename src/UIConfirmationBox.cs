@@ -15,6 +15,9 @@ public class UIConfirmationBox : UIDialogBox
 	public GameObject title					= null;	
 	private System.Action<int> acceptDelegate;
 
+	// The value each button closes the box with: the first button gives YES.
+	public enum Result { YES, NO }
+
 	/// <summary>
 	/// A null or empty acceptText2 hides the second button. A null or empty titleText hides the
 	/// title.
