@@ -1,0 +1,91 @@
+using System;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+public class ConfigTests {
+	static ConfigManager StartConfig(string save, Action onChanged) {
+		Host.Boot(save);
+		ConfigManager config = Singleton<ConfigManager>.Instance;
+		config.ConfigChangedEvent += () => onChanged();
+		return config;
+	}
+
+	internal static TextAsset Text(string text) {
+		TextAsset asset = new TextAsset();
+		typeof(TextAsset).GetProperty("text").SetValue(asset, text);
+		return asset;
+	}
+
+	[Fact]
+	public void FirstRunLoadsTheBaseAsksTheServerAndCachesWhatItAnswers() {
+		string save = Host.NewSaveFolder();
+		int changes = 0;
+		ConfigManager config = StartConfig(save, () => changes++);
+		string cache = Path.Combine(save, "config.bin");
+		Assert.True(File.Exists(cache));
+		File.Delete(cache);
+		Assert.Equal(0, changes);
+
+		// The server answers within the first frame, after the startup config was told.
+		EngineHost.RunFrame();
+		Assert.Equal(1, changes);
+		Assert.True(File.Exists(cache));
+		Assert.Equal(1, config.GetValue("version", 0));
+		Assert.Equal(50, config.GetValue("progression.tournament.rewardTier1", 0));
+		Assert.Equal("HeadScratcher", config.GetValue("progression.lastFreeLevel", "none"));
+		Assert.Equal(7, config.GetValue("progression.noSuchKey", 7));
+		Assert.Equal(7, config.GetValue("noSuchBlock.tournament", 7));
+
+		EngineHost.RunFrames(2);
+		Assert.Equal(2, changes);
+
+		config.RegisterConfigOverride("{\"unlockGame\": {\"noteAward\": 250}, \"sale\": true, \"ratio\": 0.5}");
+		Assert.Equal(250, config.GetValue("unlockGame.noteAward", 0));
+		Assert.Equal(15, config.GetValue("unlockGame.tournamentAward", 0));
+		Assert.True(config.GetValue("sale", false));
+		Assert.Equal(0.5f, config.GetValue("ratio", 0f));
+		Assert.Equal(2, changes);
+		EngineHost.RunFrame();
+		Assert.Equal(3, changes);
+		EngineHost.RunFrame();
+		Assert.Equal(3, changes);
+		Assert.Empty(EngineHost.Errors);
+	}
+
+	[Fact]
+	public void TheNextLaunchStartsFromTheCachedConfigUntilTheServerAnswers() {
+		string save = Host.NewSaveFolder();
+		StartConfig(save, () => { }).SaveConfig("{\"version\": 9, \"tournament\": {\"maxDailyReward\": 3}}");
+
+		ConfigManager config = StartConfig(save, () => { });
+		Assert.Equal(9, config.GetValue("version", 0));
+		Assert.Equal(3, config.GetValue("tournament.maxDailyReward", 0));
+		Assert.False(config.HasValue("unlockGame.noteAward"));
+		EngineHost.RunFrames(2);
+		Assert.Equal(1, config.GetValue("version", 0));
+		Assert.True(config.HasValue("unlockGame.noteAward"));
+
+		// A damaged cache reads as none: the base config is used.
+		File.WriteAllBytes(Path.Combine(save, "config.bin"), new byte[] { 1, 2, 3, 4, 5, 6, 7, 8, 9 });
+		config = StartConfig(save, () => { });
+		Assert.Equal(1, config.GetValue("version", 0));
+	}
+
+	[Fact]
+	public void EarlierOverridesWinAndStoredValuesAreParsedByTheAskedType() {
+		ConfigManager config = StartConfig(Host.NewSaveFolder(), () => { });
+		config.RegisterConfigOverride("{\"version\": 4, \"tournament\": {\"maxDailyReward\": \"many\"}}");
+		config.RegisterConfigOverride("{\"version\": 5, \"unlockGame\": {\"noteAward\": 2}}");
+		Assert.Equal(4, config.GetValue("version", 0));
+		Assert.Equal(2, config.GetValue("unlockGame.noteAward", 0));
+		Assert.Equal("many", config.GetValue("tournament.maxDailyReward", "few"));
+		Assert.Throws<FormatException>(() => config.GetValue("tournament.maxDailyReward", 10));
+		Assert.Throws<FormatException>(() => config.GetValue("version", false));
+		// A dotted key through a plain value finds nothing.
+		Assert.Equal(-1, config.GetValue("version.major", -1));
+		// A key naming a block gives the block's type name, not a value.
+		Assert.StartsWith("System.Collections.Generic.Dictionary", config.GetValue("unlockGame", ""));
+	}
+}
