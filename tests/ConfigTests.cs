@@ -88,4 +88,44 @@ public class ConfigTests {
 		// A key naming a block gives the block's type name, not a value.
 		Assert.StartsWith("System.Collections.Generic.Dictionary", config.GetValue("unlockGame", ""));
 	}
+
+	static VersionManager StartVersion(string code) {
+		Host.Boot();
+		GameObject go = new GameObject("Version");
+		go.SetActive(false);
+		VersionManager version = go.AddComponent<VersionManager>();
+		version.versionCodeFile = Text(code);
+		version.versionStringFile = Text("1.0." + code);
+		go.SetActive(true);
+		return version;
+	}
+
+	[Fact]
+	public void AnOlderBuildLearnsOfTheNewVersionFromTheConfig() {
+		VersionManager version = StartVersion("0");
+		Assert.Equal(0, version.Version);
+		Assert.Equal("1.0.0", version.VersionString);
+		Assert.True(version.NewVersionAvailable);
+		EngineHost.RunFrames(3);
+		Assert.True(version.NewVersionAvailable);
+		Assert.Empty(EngineHost.Errors);
+	}
+
+	[Fact]
+	public void OnlyAHigherConfigVersionCountsAsNew() {
+		VersionManager version = StartVersion("1");
+		Assert.False(version.NewVersionAvailable);
+		Singleton<ConfigManager>.Instance.RegisterConfigOverride("{\"version\": 2}");
+		Assert.False(version.NewVersionAvailable);
+		EngineHost.RunFrame();
+		Assert.True(version.NewVersionAvailable);
+
+		// A config without a version never says out of date.
+		version = StartVersion("0");
+		EngineHost.RunFrame();
+		Assert.True(version.NewVersionAvailable);
+		Singleton<ConfigManager>.Instance.SaveConfig("{\"tournament\": {}}");
+		EngineHost.RunFrame();
+		Assert.False(version.NewVersionAvailable);
+	}
 }
