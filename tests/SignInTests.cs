@@ -80,7 +80,7 @@ public class SignInTests {
 		Assert.False(ShownDialogButton("Accept2").activeSelf);
 		Click(accept);
 		Assert.True(PlatformSignIn.SignedIn);
-		Assert.False(Object.FindObjectOfType<UIConfirmationBox>() != null);
+		Assert.Null(Object.FindObjectOfType<UIConfirmationBox>());
 
 		EngineHost.RunSeconds(1.1f);
 		Assert.False(button.gameObject.activeSelf);
