@@ -11,12 +11,6 @@ public class ConfigTests {
 		return config;
 	}
 
-	internal static TextAsset Text(string text) {
-		TextAsset asset = new TextAsset();
-		typeof(TextAsset).GetProperty("text").SetValue(asset, text);
-		return asset;
-	}
-
 	[Fact]
 	public void FirstRunLoadsTheBaseAsksTheServerAndCachesWhatItAnswers() {
 		string save = Host.NewSaveFolder();
@@ -93,8 +87,8 @@ public class ConfigTests {
 		GameObject go = new GameObject("Version");
 		go.SetActive(false);
 		VersionManager version = go.AddComponent<VersionManager>();
-		version.versionCodeFile = Text(code);
-		version.versionStringFile = Text("1.0." + code);
+		version.versionCodeFile = new TextAsset(code);
+		version.versionStringFile = new TextAsset("1.0." + code);
 		go.SetActive(true);
 		return version;
 	}

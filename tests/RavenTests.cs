@@ -9,7 +9,7 @@ public class RavenTests : System.IDisposable {
 
 	public void Dispose() {
 		CultureInfo.CurrentUICulture = culture;
-		Localization.Load(ConfigTests.Text(""));
+		Localization.Load(new TextAsset(""));
 	}
 
 	static readonly Texture2D kingAvatar = new Texture2D(64, 64);
@@ -38,7 +38,7 @@ public class RavenTests : System.IDisposable {
 
 	[Fact]
 	public void ARavenShowsItsLocalizedSenderColouredTagsAndAvatar() {
-		Localization.Load(ConfigTests.Text("RavenNameKing = King Bob\nRavenAddressKing = @kingbob\nRavenNamePrincess = Princess Pea\nRavenTimeStamp = {0}m"));
+		Localization.Load(new TextAsset("RavenNameKing = King Bob\nRavenAddressKing = @kingbob\nRavenNamePrincess = Princess Pea\nRavenTimeStamp = {0}m"));
 		RavenDatabase ravens = StartDatabase("en-US");
 		GameObject go = new GameObject("Raven");
 		go.SetActive(false);
