@@ -21,6 +21,14 @@ public class AndroidPlatformTools : PlatformTools {
 		}
 	}
 
+	public override string GetLocale() {
+		return PlatformDevice.Locale;
+	}
+
+	public override bool IsTV() {
+		return PlatformDevice.IsTV;
+	}
+
 	public override void SignOut() {
 		PlatformSignIn.SignOut();
 	}

@@ -1,0 +1,194 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Pause, settings, language, controller set-up and sound.</summary>
+public class PauseSettingsTests {
+	const string Level = "Get Yourself Learned Part 1";
+
+	class Hud {
+		public GameObject pauseButton, restartButton;
+	}
+
+	/// <summary>
+	/// The game started, then the first level loaded and tapped into play; the level scene holds the
+	/// camera and the HUD with its pause button, restart button and pause screen prefab.
+	/// </summary>
+	static Hud PlayLevel(string save = null) {
+		Assert.True(Host.StartGame(save ?? Host.NewSaveFolder()));
+		UIScene.SetUp();
+		MusicController music = Singleton<MusicController>.Instance;
+		music.menuMusic = new AudioClip { name = "menu" };
+		music.world1Music = new AudioClip { name = "world1" };
+		Hud hud = new Hud();
+		EngineHost.RegisterScene(Level, () => {
+			GameObject camera = new GameObject("Main Camera");
+			camera.tag = "MainCamera";
+			camera.AddComponent<Camera>();
+			camera.AddComponent<AudioListener>();
+			new GameObject("Game Flow Controller").AddComponent<GameFlowController>();
+			new GameObject("Checkpoints").AddComponent<CheckpointRegistry>();
+			HUDManager manager = new GameObject("HUD").AddComponent<HUDManager>();
+			manager.pauseParams = manager.gameObject.AddComponent<PauseParams>();
+			hud.pauseButton = manager.pauseParams.pauseButton = UIScene.Child(manager.gameObject, "Pause");
+			hud.pauseButton.AddComponent<BoxCollider>();
+			hud.pauseButton.AddComponent<PauseButton>();
+			hud.restartButton = manager.pauseParams.restartButton = UIScene.Child(manager.gameObject, "Restart");
+			hud.restartButton.AddComponent<BoxCollider>();
+			hud.restartButton.AddComponent<RestartPauseButton>();
+			PauseScreen screen = UIScene.Dialog<PauseScreen>("PauseScreen");
+			screen.titleLabel = UIScene.Add<UILabel>(screen.gameObject, "Title");
+			screen.objectiveLabel = UIScene.Add<UILabel>(screen.gameObject, "Objective");
+			screen.objectiveIcon = UIScene.Add<UISprite>(screen.gameObject, "Icon");
+			UIScene.Button(screen.gameObject, "Resume", screen, 0);
+			screen.restartButton = UIScene.Button(screen.gameObject, "Restart", screen, 1);
+			UIScene.Button(screen.gameObject, "Quit", screen, 2);
+			manager.pauseScreenPrefab = screen.gameObject;
+		});
+		EngineHost.RunUntil(() => !Singleton<GameProgression>.Instance.LoadInProgress(), 300);
+		Singleton<GameProgression>.Instance.GoToLevel(Level);
+		Assert.True(EngineHost.RunUntil(() => Application.loadedLevelName == Level, 300));
+		EngineHost.RunSeconds(1f);
+		UIScene.Press("mouse 0");
+		EngineHost.RunSeconds(1f);
+		Assert.True(Singleton<GameProgression>.Instance.IsGameRunning());
+		return hud;
+	}
+
+	static GameObject ScreenButton(string name) {
+		return UIScene.Top().transform.Find(name).gameObject;
+	}
+
+	[Fact]
+	public void PauseStopsTimeAndMusicAndThePauseScreenResumesRestartsOrQuits() {
+		Hud hud = PlayLevel();
+		GameFlowController flow = Singleton<GameFlowController>.Instance;
+		Assert.True(UIScene.Playing("world1"));
+
+		Assert.True(UIScene.Click(hud.pauseButton));
+		Assert.True(flow.Paused);
+		Assert.Equal(0f, Time.timeScale);
+		Assert.False(UIScene.Playing("world1"));
+		Assert.False(hud.pauseButton.activeSelf);
+		PauseScreen screen = Assert.IsType<PauseScreen>(UIScene.Top());
+		Assert.Equal("Get Yourself Learned, Part 1", screen.titleLabel.text);
+		Assert.True(screen.restartButton.activeSelf);
+
+		Assert.True(UIScene.Click(ScreenButton("Resume")));
+		Assert.False(flow.Paused);
+		Assert.Equal(1f, Time.timeScale);
+		Assert.True(UIScene.Playing("world1"));
+		Assert.True(hud.pauseButton.activeSelf);
+		Assert.False(screen.gameObject.activeSelf);
+
+		// Restart with checkpoints on asks chapter or checkpoint; the checkpoint goes back in place.
+		UIScene.Click(hud.pauseButton);
+		Assert.True(UIScene.Click(ScreenButton("Restart")));
+		UIConfirmationBox ask = Assert.IsType<UIConfirmationBox>(UIScene.Top());
+		Assert.Equal("Restart from the start of the chapter or from the last checkpoint?", ask.descriptionLabel.text);
+		Assert.True(ask.acceptButton1.GetComponent<Collider>().enabled);
+		Assert.False(screen.transform.Find("Resume").GetComponent<Collider>().enabled);
+		Assert.True(UIScene.Click(ask.acceptButton2));
+		Assert.True(Singleton<GameProgression>.Instance.LoadInProgress());
+		Assert.True(EngineHost.RunUntil(() => !Singleton<GameProgression>.Instance.LoadInProgress(), 300));
+		Assert.False(flow.Paused);
+		Assert.Equal(1f, Time.timeScale);
+		Assert.False(Singleton<WindowManager>.Instance.AnyDialogShowing());
+
+		// The HUD's restart button restarts at once; quit goes to level select.
+		Assert.True(UIScene.Click(hud.restartButton));
+		Assert.True(Singleton<GameProgression>.Instance.LoadInProgress());
+		EngineHost.RunUntil(() => !Singleton<GameProgression>.Instance.LoadInProgress(), 300);
+		UIScene.Click(hud.pauseButton);
+		Assert.True(UIScene.Click(ScreenButton("Quit")));
+		Assert.True(EngineHost.RunUntil(() => Application.loadedLevelName == "LevelSelect", 300));
+		Assert.Empty(EngineHost.Errors);
+	}
+
+	[Fact]
+	public void WithoutCheckpointsRestartReloadsTheLevelAndTournamentsHideRestart() {
+		Hud hud = PlayLevel();
+		Singleton<InventoryManager>.Instance.SetCheckpointsOn(false);
+		UIScene.Click(hud.pauseButton);
+		UIScene.Click(ScreenButton("Restart"));
+		// No question: the level loads again from the start.
+		Assert.IsNotType<UIConfirmationBox>(UIScene.Top());
+		Assert.True(Singleton<GameProgression>.Instance.LoadInProgress());
+		EngineHost.RunSeconds(2f);
+		UIScene.Press("mouse 0");
+		Assert.True(EngineHost.RunUntil(() => Application.loadedLevelName == Level && !Singleton<GameProgression>.Instance.LoadInProgress(), 300));
+
+		PauseScreen screen = UIScene.Dialog<PauseScreen>("Pause");
+		screen.titleLabel = UIScene.Add<UILabel>(screen.gameObject, "Title");
+		screen.objectiveLabel = UIScene.Add<UILabel>(screen.gameObject, "Objective");
+		screen.objectiveIcon = UIScene.Add<UISprite>(screen.gameObject, "Icon");
+		screen.restartButton = UIScene.Child(screen.gameObject, "Restart");
+		screen.Setup(ObjectivesManager.ObjectiveType.Coins, Level, true, false);
+		Assert.False(screen.restartButton.activeSelf);
+		Assert.Equal("Collect all the coins", screen.objectiveLabel.text);
+	}
+
+	static ToggleButton Toggle<T>(GameObject parent) where T : ToggleButton {
+		GameObject go = UIScene.Child(parent, typeof(T).Name);
+		go.AddComponent<BoxCollider>();
+		UILabel label = UIScene.Add<UILabel>(go, "Label");
+		UISprite sprite = UIScene.Add<UISprite>(go, "Sprite");
+		T toggle = go.AddComponent<T>();
+		toggle.label = label;
+		toggle.sprite = sprite;
+		toggle.spriteOnName = "checkOn";
+		toggle.spriteOffName = "checkOff";
+		return toggle;
+	}
+
+	[Fact]
+	public void SettingsTogglesChangeShowAndKeepTheSettingAcrossRuns() {
+		string save = Host.NewSaveFolder();
+		PlayLevel(save);
+		GameObject settings = UIScene.Prefab("Settings");
+		ToggleButton music = Toggle<ToggleMusicButton>(settings);
+		ToggleButton sfx = Toggle<ToggleSFXButton>(settings);
+		ToggleButton hardcore = Toggle<ToggleHardcoreModeButton>(settings);
+		settings.SetActive(true);
+		EngineHost.RunFrame();
+		Assert.Equal("On", music.label.text);
+		Assert.Equal("checkOn", music.sprite.spriteName);
+
+		UIScene.Click(music.gameObject);
+		Assert.Equal("Off", music.label.text);
+		Assert.Equal("checkOff", music.sprite.spriteName);
+		EngineHost.RunSeconds(3f);
+		Assert.False(UIScene.Playing("world1"));
+		UIScene.Click(sfx.gameObject);
+		Singleton<UISoundPlayer>.Instance.PlayConfirm();
+		Assert.False(UIScene.Playing("confirm"));
+		UIScene.Click(hardcore.gameObject);
+		Assert.False(Singleton<InventoryManager>.Instance.GetCheckpointsOn());
+		EngineHost.Quit();
+
+		Assert.True(Host.StartGame(save));
+		UIScene.SetUp();
+		Singleton<MusicController>.Instance.menuMusic = new AudioClip { name = "menu" };
+		EngineHost.RunUntil(() => !Singleton<GameProgression>.Instance.LoadInProgress(), 300);
+		Assert.False(UIScene.Playing("menu"));
+		Assert.False(Singleton<InventoryManager>.Instance.GetMusicOn());
+		Assert.False(Singleton<InventoryManager>.Instance.GetSoundOn());
+		settings = UIScene.Prefab("Settings");
+		music = Toggle<ToggleMusicButton>(settings);
+		sfx = Toggle<ToggleSFXButton>(settings);
+		settings.SetActive(true);
+		Assert.Equal("Off", music.label.text);
+		Assert.Equal("Off", sfx.label.text);
+		Singleton<UISoundPlayer>.Instance.PlayPayout();
+		Assert.False(UIScene.Playing("payout"));
+
+		// Back on: music starts again and the sounds play.
+		UIScene.Click(music.gameObject);
+		Assert.True(UIScene.Playing("menu"));
+		UIScene.Click(sfx.gameObject);
+		Singleton<UISoundPlayer>.Instance.PlayConfirm();
+		Assert.True(UIScene.Playing("confirm"));
+		Assert.Empty(EngineHost.Errors);
+	}
+}
