@@ -191,4 +191,203 @@ public class PauseSettingsTests {
 		Assert.True(UIScene.Playing("confirm"));
 		Assert.Empty(EngineHost.Errors);
 	}
+
+	[Fact]
+	public void TheDeviceLanguagePicksTheTextAndFonts() {
+		Host.Boot();
+		UIFont font = new GameObject("Font").AddComponent<UIFont>();
+		UIFont jpFont = new GameObject("FontJP").AddComponent<UIFont>();
+		var swap = new LanguageSelector.FontReplacement { enFont = font, jpReplacement = jpFont };
+		try {
+			PlatformDevice.Locale = "ja";
+			UIScene.Language(swap);
+			Assert.Same(jpFont, font.replacement);
+			Assert.Equal(4f, NGUIText.globalLineHeightOffset);
+			UIScene.SetUp();
+			GameObject button = new GameObject("Help");
+			button.AddComponent<BoxCollider>();
+			ShowDialogBoxButton show = button.AddComponent<ShowDialogBoxButton>();
+			show.standardDialogText = "RateUs";
+			show.acceptButtonText = "AcceptButton";
+			show.titleText = "TournamentRules";
+			UIScene.Click(button);
+			UIConfirmationBox box = Assert.IsType<UIConfirmationBox>(UIScene.Top());
+			Assert.Equal("ゲームを評価してください！", box.descriptionLabel.text);
+			Assert.Equal("トーナメントのルール", box.titleLabel.text);
+			Assert.False(box.acceptButton2.activeSelf);
+
+			PlatformDevice.Locale = "en";
+			UIScene.Language(swap);
+			Assert.Null(font.replacement);
+			Assert.Equal("Press a button...", Localization.Localize("WaitingForKey"));
+			Assert.Equal("The full game is unlocked!\nEquip your new gear now?", Localization.Localize("UnlockedGameMessage"));
+			// A key with no text shows as itself.
+			Assert.Equal("NoSuchKey", Localization.Localize("NoSuchKey"));
+		} finally {
+			PlatformDevice.Locale = "en";
+			NGUIText.globalLineHeightOffset = 0f;
+		}
+	}
+
+	const ColorSwatch.ColorName Listening = ColorSwatch.ColorName.DialogSelectedButtonBackground;
+	const ColorSwatch.ColorName Conflict = ColorSwatch.ColorName.LevelSelectTitle;
+
+	/// <summary>The controller set-up dialog with a button for every action, shown.</summary>
+	static UIControllerSetupDialog ControllerSetup(out ControllerKeySetupButton[] buttons) {
+		GameObject colours = UIScene.Prefab("Colours");
+		colours.AddComponent<ColorSwatch>().standardColors = new[] { ColorSwatch.ColorName.ObjectiveStarCompleted, Listening, Conflict }
+			.Select(name => new ColorSwatch.ColorMap { colorName = name, color = Color.white }).ToArray();
+		colours.SetActive(true);
+		UIControllerSetupDialog dialog = UIScene.Dialog<UIControllerSetupDialog>("ControllerSetup");
+		dialog.confirmSFX = UIScene.Sound("keySet");
+		dialog.conflictSFX = UIScene.Sound("keyConflict");
+		buttons = ((InventoryManager.ConfigurableKey[])Enum.GetValues(typeof(InventoryManager.ConfigurableKey))).Select(key => {
+			GameObject go = UIScene.Child(dialog.gameObject, "Key" + key);
+			go.AddComponent<BoxCollider>();
+			ControllerKeySetupButton button = go.AddComponent<ControllerKeySetupButton>();
+			button.dialog = dialog;
+			button.targetKey = key;
+			button.listeningColor = Listening;
+			button.conflictColor = Conflict;
+			button.buttonColor = UIScene.Add<UISprite>(go, "Back").gameObject.AddComponent<ColorSelector>();
+			button.buttonName = UIScene.Add<UILabel>(go, "Label");
+			return button;
+		}).ToArray();
+		UIScene.Button(dialog.gameObject, "Reset", dialog, 0);
+		Singleton<WindowManager>.Instance.ShowDialog(dialog);
+		EngineHost.RunSeconds(0.5f);
+		return dialog;
+	}
+
+	[Fact]
+	public void ControllerSetupCapturesAPadButtonRefusesOneInUseAndTheGameUsesIt() {
+		string save = Host.NewSaveFolder();
+		Assert.True(Host.StartGame(save));
+		UIScene.SetUp();
+		EngineHost.RunUntil(() => !Singleton<GameProgression>.Instance.LoadInProgress(), 300);
+		ControllerKeySetupButton[] buttons;
+		UIControllerSetupDialog dialog = ControllerSetup(out buttons);
+		ControllerKeySetupButton jump = buttons[(int)InventoryManager.ConfigurableKey.Jump];
+		ControllerKeySetupButton attack = buttons[(int)InventoryManager.ConfigurableKey.Attack];
+		Assert.Equal("Jump", jump.buttonName.text);
+
+		Assert.True(UIScene.Click(jump.gameObject));
+		Assert.Equal("Press a button...", jump.buttonName.text);
+		Assert.Equal(Listening, jump.buttonColor.SelectedColor);
+		// A key that is no pad button or arrow is not taken; listening goes on.
+		UIScene.Press("a");
+		Assert.Null(Singleton<InventoryManager>.Instance.GetControllerMapping(InventoryManager.ConfigurableKey.Jump));
+		Input.Set("joystick button 3", true);
+		EngineHost.RunFrame();
+		Assert.Equal("joystick button 3", Singleton<InventoryManager>.Instance.GetControllerMapping(InventoryManager.ConfigurableKey.Jump));
+		Assert.Equal("Jump", jump.buttonName.text);
+		Assert.True(UIScene.Playing("keySet"));
+		Input.Set("joystick button 3", false);
+		EngineHost.RunSeconds(1.5f);
+
+		UIScene.Click(attack.gameObject);
+		UIScene.Press("joystick button 3");
+		Assert.Null(Singleton<InventoryManager>.Instance.GetControllerMapping(InventoryManager.ConfigurableKey.Attack));
+		Assert.Equal(Conflict, attack.buttonColor.SelectedColor);
+		Assert.Equal(Conflict, jump.buttonColor.SelectedColor);
+		Assert.True(UIScene.Playing("keyConflict"));
+		EngineHost.Quit();
+
+		// The next run's touch controller turns the mapped pad button into a jump.
+		Assert.True(Host.StartGame(save));
+		new GameObject("Input").AddComponent<TouchController>();
+		EngineHost.RunFrame();
+		Input.Set("joystick button 3", true);
+		EngineHost.RunFrame();
+		Assert.True(Singleton<InputManager>.Instance.GetTriggered(InputManager.KeyType.Button1));
+		Input.Set("joystick button 3", false);
+		Input.joystickNames = new[] { "Pad" };
+		EngineHost.RunFrame();
+		Assert.True(Singleton<UIManager>.Instance.ControllerMode);
+
+		// Reset clears every mapping.
+		UIScene.SetUp();
+		dialog = ControllerSetup(out buttons);
+		UIScene.Click(dialog.transform.Find("Reset").gameObject);
+		Assert.Null(Singleton<InventoryManager>.Instance.GetControllerMapping(InventoryManager.ConfigurableKey.Jump));
+		Assert.Empty(EngineHost.Errors);
+	}
+
+	[Fact]
+	public void UISoundsPlayOnlyWithSoundOnAndEachSceneHasItsMusic() {
+		Hud hud = PlayLevel();
+		Assert.True(UIScene.Playing("world1"));
+		Assert.False(UIScene.Playing("menu"));
+		UISoundPlayer sounds = Singleton<UISoundPlayer>.Instance;
+		sounds.PlayConfirm();
+		sounds.PlayPayout();
+		Assert.True(UIScene.Playing("confirm"));
+		Assert.True(UIScene.Playing("payout"));
+		GameObject sound = UIScene.Prefab("Sound");
+		sound.AddComponent<PlaySound>().clipSet = UIScene.Sound("whoosh");
+		sound.SetActive(true);
+		EngineHost.RunFrame();
+		Assert.True(UIScene.Playing("whoosh"));
+		GameObject button = new GameObject("Back");
+		button.AddComponent<BoxCollider>();
+		button.AddComponent<PlayUISFX>().type = PlayUISFX.SFXType.cancel;
+		UIScene.Click(button);
+		Assert.True(UIScene.Playing("cancel"));
+
+		Singleton<InventoryManager>.Instance.SetSoundOn(false);
+		Singleton<AudioManager>.Instance.ToggleSound();
+		EngineHost.RunSeconds(2f);
+		sounds.PlayConfirm();
+		sounds.PlayPayout();
+		Assert.False(UIScene.Playing("confirm"));
+		Assert.False(UIScene.Playing("payout"));
+
+		// Leaving the level fades its music out; level select plays the menu music.
+		UIScene.Click(hud.pauseButton);
+		UIScene.Click(ScreenButton("Quit"));
+		Assert.True(EngineHost.RunUntil(() => Application.loadedLevelName == "LevelSelect" && !Singleton<GameProgression>.Instance.LoadInProgress(), 300));
+		Assert.False(UIScene.Playing("world1"));
+		Assert.True(UIScene.Playing("menu"));
+	}
+
+	[Fact]
+	public void OnlyTheClosestLoopingSoundOfAClipPlays() {
+		Host.Boot();
+		GameObject listener = new GameObject("Listener");
+		listener.AddComponent<AudioListener>();
+		Singleton<AudioManager>.Instance.FindNewListener();
+		AudioClip river = new AudioClip { name = "river" };
+		AudioController near = Looping("Near", river, new Vector3(5, 0, 0));
+		AudioController far = Looping("Far", river, new Vector3(-10, 0, 0));
+		AudioController outOfRange = Looping("Waterfall", new AudioClip { name = "waterfall" }, new Vector3(100, 0, 0));
+		EngineHost.RunFrames(3);
+		Assert.True(Source(near).isPlaying);
+		Assert.False(Source(far).isPlaying);
+		Assert.False(Source(outOfRange).isPlaying);
+
+		listener.transform.position = new Vector3(-9, 0, 0);
+		EngineHost.RunFrames(3);
+		Assert.False(Source(near).isPlaying);
+		Assert.True(Source(far).isPlaying);
+
+		// A faded-out controller stops; the other one takes the clip over.
+		far.FadeOut();
+		EngineHost.RunSeconds(1f);
+		Assert.False(Source(far).isPlaying);
+		far.gameObject.SetActive(false);
+		EngineHost.RunFrames(3);
+		Assert.True(Source(near).isPlaying);
+		Assert.Empty(EngineHost.Errors);
+	}
+
+	static AudioController Looping(string name, AudioClip clip, Vector3 position) {
+		GameObject go = new GameObject(name);
+		go.transform.position = position;
+		go.AddComponent<AudioSource>().clip = clip;
+		return go.AddComponent<AudioController>();
+	}
+
+	static AudioSource Source(AudioController controller) {
+		return controller.GetComponent<AudioSource>();
+	}
 }

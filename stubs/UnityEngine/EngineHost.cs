@@ -87,6 +87,8 @@ namespace UnityEngine {
 			}
 			RunStarts();
 			Each("Update");
+			// Sound sources are plain Behaviours: their clock runs here.
+			foreach (AudioSource s in Object.FindObjectsOfType<AudioSource>()) if (s.enabled) Call(s, "Update", null);
 			RunInvokes();
 			ResumeCoroutines(c => !(c.wait is WaitForEndOfFrame || c.wait is WaitForFixedUpdate) && Ready(c));
 			RunStarts();
