@@ -1,0 +1,320 @@
+using System.Linq;
+using UnityEngine;
+using Unibill.Impl;
+using Xunit;
+
+/// <summary>Dialogs, links, menu navigation by pad and the screen helpers.</summary>
+public class MenuTests {
+	static void Menu() {
+		Host.Boot();
+		UIScene.SetUp();
+	}
+
+	static T Spawn<T>(T prefab) where T : Component {
+		return Singleton<UIManager>.Instance.SpawnPrefab(prefab.gameObject).GetComponent<T>();
+	}
+
+	static int Mask() {
+		return GameObject.Find("Mask").GetComponentsInChildren<UIPanel>(true)[0].depth;
+	}
+
+	[Fact]
+	public void DialogsStackWithTheMaskBetweenAndOnlyTheTopTakesClicks() {
+		Menu();
+		WindowManager windows = Singleton<WindowManager>.Instance;
+		UIDialogBox first = Spawn(UIScene.Dialog<UIDialogBox>("First"));
+		GameObject firstClose = UIScene.Button(first.gameObject, "Close", first, 0, UIDialogBoxButton.Action.Cancel);
+		windows.ShowDialog(first);
+		EngineHost.RunSeconds(0.5f);
+		Assert.Equal(112, first.MaxPanelDepth);
+		Assert.Equal(101, Mask());
+		Assert.Equal(Vector3.one, first.transform.localScale);
+
+		int answer = -1;
+		Singleton<UIManager>.Instance.ShowDialog("RateUs", "AcceptButton", "MaybeLater", null, value => answer = value);
+		UIConfirmationBox box = Assert.IsType<UIConfirmationBox>(UIScene.Top());
+		Assert.Equal(122, box.MaxPanelDepth);
+		Assert.Equal(113, Mask());
+		Assert.False(box.title.activeSelf);
+		Assert.False(UIScene.Click(firstClose));
+		Assert.True(UIScene.Click(box.acceptButton2));
+		Assert.Equal(1, answer);
+		Assert.False(box.gameObject.activeSelf);
+		Assert.Equal(0, box.GetComponent<UIPanel>().depth);
+		Assert.True(windows.IsDialogTop(first));
+		Assert.Equal(100, Mask());
+
+		// Cancel closes with its tween and answers nothing; the mask goes with the last dialog.
+		Assert.True(UIScene.Click(firstClose));
+		Assert.Equal(Vector3.zero, first.transform.localScale);
+		Assert.False(first.gameObject.activeSelf);
+		Assert.False(windows.AnyDialogShowing());
+		Assert.False(GameObject.Find("Mask").GetComponentsInChildren<UIPanel>(true)[0].gameObject.activeSelf);
+
+		// A dialog button spawns its dialog once and shows it again on later clicks.
+		GameObject help = new GameObject("Help");
+		help.AddComponent<BoxCollider>();
+		help.AddComponent<ShowDialogBoxButton>().dialogBoxPrefab = UIScene.Dialog<UIDialogBox>("Help").gameObject;
+		UIScene.Click(help);
+		UIDialogBox shown = UIScene.Top();
+		shown.Cancel();
+		EngineHost.RunSeconds(0.5f);
+		UIScene.Click(help);
+		Assert.Same(shown, UIScene.Top());
+		Assert.Single(Object.FindObjectsOfType<UIDialogBox>());
+		Assert.Empty(EngineHost.Errors);
+	}
+
+	[Fact]
+	public void CreditsAndWebLinksOpenTheirPagesForTheStoreAndDevice() {
+		Menu();
+		UICreditsDialog credits = UIScene.Dialog<UICreditsDialog>("Credits");
+		credits.androidMoreGamesString = "https://play.example.com/more";
+		credits.amazonMoreGamesString = "https://amazon.example.com/more";
+		credits.japaneseLocLink = "https://loc.example.jp";
+		GameObject more = UIScene.Button(credits.gameObject, "More", credits, 1);
+		GameObject loc = UIScene.Button(credits.gameObject, "Loc", credits, 2);
+		GameObject site = UIScene.Child(credits.gameObject, "Site");
+		site.AddComponent<BoxCollider>();
+		site.AddComponent<GoToWebLink>().url = "https://www.example.com";
+		credits = Spawn(credits);
+		Singleton<WindowManager>.Instance.ShowDialog(credits);
+		try {
+			UIScene.Click(credits.transform.Find("More").gameObject);
+			UIScene.Click(credits.transform.Find("Loc").gameObject);
+			UIScene.Click(credits.transform.Find("Site").gameObject);
+			Unibiller.BillingPlatform = BillingPlatform.AmazonAppstore;
+			PlatformDevice.IsTV = true;
+			UIScene.Click(credits.transform.Find("More").gameObject);
+			UIScene.Click(credits.transform.Find("Loc").gameObject);
+			Unibiller.BillingPlatform = BillingPlatform.Amazon;
+			UIScene.Click(credits.transform.Find("More").gameObject);
+		} finally {
+			Unibiller.BillingPlatform = BillingPlatform.GooglePlay;
+			PlatformDevice.IsTV = false;
+		}
+		Assert.Equal(new[] { "https://play.example.com/more", "https://loc.example.jp", "https://www.example.com", "https://amazon.example.com/more" }, Application.OpenedURLs);
+		// The links leave the dialog open.
+		Assert.True(Singleton<WindowManager>.Instance.IsDialogTop(credits));
+	}
+
+	static FocusableSprite Focus(string name, UIDialogBox dialog = null) {
+		GameObject go = new GameObject(name);
+		go.AddComponent<BoxCollider>();
+		FocusableSprite focus = go.AddComponent<FocusableSprite>();
+		focus.focusSprite = go.AddComponent<UISprite>();
+		focus.parentDialog = dialog;
+		return focus;
+	}
+
+	[Fact]
+	public void ThePadMovesFocusClicksTheFocusedButtonAndBackAnswersTheTopDialog() {
+		Menu();
+		new GameObject("Input").AddComponent<TouchController>();
+		FocusableSprite play = Focus("Play");
+		FocusableSprite store = Focus("Store");
+		play.focusedByDefault = true;
+		play.focusRight = store;
+		store.focusLeft = play;
+		store.gameObject.AddComponent<GoToWebLink>().url = "https://store.example.com";
+		EngineHost.RunFrame();
+		Assert.True(play.Focused);
+		Assert.Equal("buttonGreen", play.focusSprite.spriteName);
+
+		Input.SetAxis("Horizontal", 1f);
+		EngineHost.RunFrames(2);
+		Input.SetAxis("Horizontal", 0f);
+		EngineHost.RunFrames(2);
+		Assert.False(play.Focused);
+		Assert.True(store.Focused);
+		Assert.Equal("buttonBrown", play.focusSprite.spriteName);
+		UIScene.Press("Jump");
+		Assert.Equal(new[] { "https://store.example.com" }, Application.OpenedURLs);
+
+		// With a dialog up, only its own controls move and the back key answers it alone.
+		UIDialogBox dialog = Spawn(UIScene.Dialog<UIDialogBox>("Quit"));
+		GameObject no = UIScene.Button(dialog.gameObject, "No", dialog, 0, UIDialogBoxButton.Action.Cancel);
+		no.AddComponent<RespondToBackKey>().parentDialog = dialog;
+		GameObject menuBack = new GameObject("MenuBack");
+		menuBack.AddComponent<BoxCollider>();
+		menuBack.AddComponent<RespondToBackKey>();
+		menuBack.AddComponent<GoToWebLink>().url = "https://back.example.com";
+		Singleton<WindowManager>.Instance.ShowDialog(dialog);
+		EngineHost.RunSeconds(0.5f);
+		Input.SetAxis("Horizontal", -1f);
+		EngineHost.RunFrames(2);
+		Input.SetAxis("Horizontal", 0f);
+		Assert.True(store.Focused);
+		UIScene.Press("Back");
+		EngineHost.RunSeconds(0.5f);
+		Assert.False(Singleton<WindowManager>.Instance.AnyDialogShowing());
+		Assert.Single(Application.OpenedURLs);
+		EngineHost.RunSeconds(0.5f);
+		UIScene.Press("Back");
+		Assert.Equal("https://back.example.com", Application.OpenedURLs.Last());
+		Assert.Empty(EngineHost.Errors);
+	}
+
+	[Fact]
+	public void OneClickGetsThroughPerIntervalAndNoneDuringAScreenFade() {
+		Menu();
+		ClickFocusManager clicks = Singleton<ClickFocusManager>.Instance;
+		CameraTransitionController fade = Singleton<CameraTransitionController>.Instance;
+		fade.SnapFromBlack();
+		EngineHost.RunFrame();
+		Collider a = new GameObject("A").AddComponent<BoxCollider>();
+		Collider b = new GameObject("B").AddComponent<BoxCollider>();
+		Assert.True(clicks.ProposeClick(a));
+		Assert.False(clicks.ProposeClick(b));
+		Assert.True(clicks.ProposeClick(a));
+		EngineHost.RunSeconds(0.25f);
+		Assert.True(clicks.ProposeClick(b));
+		clicks.ClearClickFocus();
+		Assert.True(clicks.ProposeClick(a));
+		EngineHost.RunSeconds(0.25f);
+		fade.ToBlack();
+		Assert.False(clicks.ProposeClick(b));
+		EngineHost.RunSeconds(1f);
+		Assert.False(clicks.ProposeClick(b));
+		fade.SnapFromBlack();
+		Assert.True(clicks.ProposeClick(b));
+	}
+
+	static GameObject[] Items(ScrollingPanel panel, int count, float spacing) {
+		return Enumerable.Range(0, count).Select(i => {
+			GameObject item = UIScene.Child(panel.gameObject, "Item" + i);
+			item.transform.localPosition = new Vector3(i * spacing, 0, 0);
+			item.AddComponent<UISprite>();
+			item.AddComponent<ScrollingPanelContents>().includeAsSelectableChild = true;
+			return item;
+		}).ToArray();
+	}
+
+	static T Panel<T>(string name) where T : ScrollingPanel {
+		GameObject clip = UIScene.Prefab(name);
+		UIPanel panel = clip.AddComponent<UIPanel>();
+		panel.baseClipRegion = new Vector4(0, 0, 300, 100);
+		T scroller = UIScene.Add<T>(clip, "Contents");
+		scroller.scrollHorizontal = true;
+		scroller.applyConstraint = ScrollingPanel.ConstraintType.SnapToChildren;
+		scroller.informChildrenOfSelection = true;
+		scroller.useSpring = true;
+		scroller.springAmount = 8f;
+		return scroller;
+	}
+
+	[Fact]
+	public void ScrollingPanelsSnapToTheChildTheArrowOrFocusPicks() {
+		Menu();
+		ScrollingPanel panel = Panel<ScrollingPanel>("Achievements");
+		GameObject[] items = Items(panel, 3, 100f);
+		GameObject arrowObject = UIScene.Child(panel.transform.parent.gameObject, "Right");
+		ScrollingPanelArrow arrow = arrowObject.AddComponent<ScrollingPanelArrow>();
+		arrow.scrollingPanel = panel;
+		arrow.initialRepeatDelay = 0.5f;
+		arrow.repeatDelay = 0.2f;
+		panel.transform.parent.gameObject.SetActive(true);
+		EngineHost.RunFrames(2);
+		Assert.Same(items[0], panel.SelectedChild);
+
+		arrow.OnPress(true);
+		arrow.OnPress(false);
+		EngineHost.RunSeconds(3f);
+		Assert.Same(items[1], panel.SelectedChild);
+		Assert.Equal(-100f, panel.ScrollOffset.x, 2);
+		Assert.Equal(100f, panel.GetComponentInParent<UIPanel>().clipOffset.x, 2);
+
+		// Held down, the arrow steps on after its delay and stops at the last child.
+		arrow.OnPress(true);
+		EngineHost.RunSeconds(1f);
+		arrow.OnPress(false);
+		EngineHost.RunSeconds(3f);
+		Assert.Same(items[2], panel.SelectedChild);
+		Assert.Equal(-200f, panel.ScrollOffset.x, 2);
+
+		// A drag that stops between children snaps back to the nearest.
+		panel.Scroll(70f, 0f);
+		panel.SnapToBounds(true);
+		Assert.Same(items[1], panel.SelectedChild);
+		Assert.Equal(-100f, panel.ScrollOffset.x, 2);
+	}
+
+	[Fact]
+	public void CoverFlowShrinksAndDarkensChildrenAwayFromTheCentre() {
+		Menu();
+		CoverFlowPanel flow = Panel<CoverFlowPanel>("Flow");
+		flow.amount = 400f;
+		flow.minimumScaleAmount = 0.5f;
+		flow.tintAtDarkest = Color.black;
+		GameObject[] items = Items(flow, 3, 100f);
+		flow.transform.parent.gameObject.SetActive(true);
+		EngineHost.RunFrames(2);
+		Assert.Same(items[0], flow.SelectedChild);
+		Assert.Equal(1f, items[0].transform.localScale.x, 3);
+		Assert.True(items[1].transform.localScale.x < 1f);
+		Assert.True(items[2].transform.localScale.x < items[1].transform.localScale.x);
+		Assert.True(items[2].GetComponent<UISprite>().color.r < 1f);
+		Assert.True(items[0].GetComponent<UISprite>().depth > items[2].GetComponent<UISprite>().depth);
+
+		flow.SelectChild(items[2], true);
+		EngineHost.RunFrame();
+		Assert.Equal(1f, items[2].transform.localScale.x, 3);
+		Assert.Equal(200f, items[2].transform.localPosition.x, 2);
+		Assert.Equal(Color.white, items[2].GetComponent<UISprite>().color);
+	}
+
+	[Fact]
+	public void ScreenHelpersPlaceStretchAndShowByStoreTvAndQuality() {
+		Menu();
+		GameObject root = UIScene.Prefab("Hud");
+		GameObject corner = UIScene.Child(root, "Corner");
+		corner.tag = "GUIRelativePosition";
+		corner.transform.localPosition = new Vector3(0.5f, 0.25f, 3f);
+		root.AddComponent<GUIRelativePositioner>();
+		UISprite fill = UIScene.Add<UISprite>(root, "Back");
+		StretchToFit stretch = fill.gameObject.AddComponent<StretchToFit>();
+		stretch.stretchHorizontal = true;
+		GameObject amazonOnly = UIScene.Child(root, "AmazonOnly");
+		amazonOnly.AddComponent<ShowOnPlatform>().amazon = true;
+		GameObject everywhere = UIScene.Child(root, "Everywhere");
+		ShowOnPlatform show = everywhere.AddComponent<ShowOnPlatform>();
+		show.android = show.amazon = true;
+		GameObject fancy = UIScene.Child(root, "Fancy");
+		fancy.AddComponent<RemoveOnQuality>().qualityToRemoveFrom = QualityControlManager.DeviceQuality.Medium;
+		UILabel fps = UIScene.Add<UILabel>(root, "FPS");
+		fps.gameObject.AddComponent<FPSCounter>().label = fps;
+		root.SetActive(true);
+		EngineHost.RunSeconds(1.2f);
+		Assert.Equal(new Vector3(640f, 180f, 3f), corner.transform.localPosition);
+		Assert.Equal(1281, fill.width);
+		Assert.False(amazonOnly.activeSelf);
+		Assert.True(everywhere.activeSelf);
+		Assert.True(fancy.activeSelf);
+		Assert.Equal("30.00", fps.text);
+
+		PlatformDevice.IsTV = true;
+		try {
+			GameObject tv = UIScene.Prefab("TV");
+			GameObject phoneOnly = UIScene.Child(tv, "PhoneOnly");
+			phoneOnly.AddComponent<ShowOnPlatform>().android = true;
+			tv.SetActive(true);
+			EngineHost.RunFrame();
+			Assert.False(phoneOnly.activeSelf);
+		} finally {
+			PlatformDevice.IsTV = false;
+		}
+
+		Screen.width = 1024;
+		Screen.height = 768;
+		try {
+			GameObject cameraObject = UIScene.Prefab("Camera");
+			cameraObject.AddComponent<Camera>();
+			cameraObject.AddComponent<FOVAspect>().iPadFieldOfView = 45f;
+			cameraObject.SetActive(true);
+			Assert.Equal(45f, cameraObject.GetComponent<Camera>().fieldOfView);
+		} finally {
+			Screen.width = 1280;
+			Screen.height = 720;
+		}
+	}
+}
