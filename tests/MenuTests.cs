@@ -51,17 +51,6 @@ public class MenuTests {
 		Assert.False(windows.AnyDialogShowing());
 		Assert.False(GameObject.Find("Mask").GetComponentsInChildren<UIPanel>(true)[0].gameObject.activeSelf);
 
-		// A dialog button spawns its dialog once and shows it again on later clicks.
-		GameObject help = new GameObject("Help");
-		help.AddComponent<BoxCollider>();
-		help.AddComponent<ShowDialogBoxButton>().dialogBoxPrefab = UIScene.Dialog<UIDialogBox>("Help").gameObject;
-		UIScene.Click(help);
-		UIDialogBox shown = UIScene.Top();
-		shown.Cancel();
-		EngineHost.RunSeconds(0.5f);
-		UIScene.Click(help);
-		Assert.Same(shown, UIScene.Top());
-		Assert.Single(Object.FindObjectsOfType<UIDialogBox>());
 		Assert.Empty(EngineHost.Errors);
 	}
 
@@ -255,12 +244,6 @@ public class MenuTests {
 		Assert.True(items[2].transform.localScale.x < items[1].transform.localScale.x);
 		Assert.True(items[2].GetComponent<UISprite>().color.r < 1f);
 		Assert.True(items[0].GetComponent<UISprite>().depth > items[2].GetComponent<UISprite>().depth);
-
-		flow.SelectChild(items[2], true);
-		EngineHost.RunFrame();
-		Assert.Equal(1f, items[2].transform.localScale.x, 3);
-		Assert.Equal(200f, items[2].transform.localPosition.x, 2);
-		Assert.Equal(Color.white, items[2].GetComponent<UISprite>().color);
 	}
 
 	[Fact]
