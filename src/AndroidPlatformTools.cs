@@ -10,13 +10,6 @@ public class AndroidPlatformTools : PlatformTools {
 	}
 
 	/// <summary>
-	/// The device's language as a two-letter code ("en", "ja").
-	/// </summary>
-	public override string GetLocale() {
-		return System.Globalization.CultureInfo.CurrentUICulture.TwoLetterISOLanguageName;
-	}
-
-	/// <summary>
 	/// On success every SignInManager in the scene gets "SignInComplete".
 	/// </summary>
 	public override void SignIn(bool forceUI) {

@@ -1,14 +1,11 @@
 using System.Collections.Generic;
-using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 
 public class RavenTests : System.IDisposable {
-	readonly CultureInfo culture = CultureInfo.CurrentUICulture;
-
 	public void Dispose() {
-		CultureInfo.CurrentUICulture = culture;
+		PlatformDevice.Locale = "en";
 		Localization.Load(new TextAsset(""));
 	}
 
@@ -17,7 +14,7 @@ public class RavenTests : System.IDisposable {
 
 	// The raven database as the scene holds it, with its avatars set in the inspector.
 	static RavenDatabase StartDatabase(string language) {
-		CultureInfo.CurrentUICulture = new CultureInfo(language);
+		PlatformDevice.Locale = language;
 		Host.Boot();
 		GameObject go = new GameObject("Ravens");
 		go.SetActive(false);
@@ -39,7 +36,7 @@ public class RavenTests : System.IDisposable {
 	[Fact]
 	public void ARavenShowsItsLocalizedSenderColouredTagsAndAvatar() {
 		Localization.Load(new TextAsset("RavenNameKing = King Bob\nRavenAddressKing = @kingbob\nRavenNamePrincess = Princess Pea\nRavenTimeStamp = {0}m"));
-		RavenDatabase ravens = StartDatabase("en-US");
+		RavenDatabase ravens = StartDatabase("en");
 		GameObject go = new GameObject("Raven");
 		go.SetActive(false);
 		RavenEntry entry = go.AddComponent<RavenEntry>();
@@ -81,7 +78,7 @@ public class RavenTests : System.IDisposable {
 
 	[Fact]
 	public void RandomRavensComeFromTheLevelsBookWithoutRepeatsUntilItIsUsedUp() {
-		RavenDatabase ravens = StartDatabase("en-US");
+		RavenDatabase ravens = StartDatabase("en");
 		string[] draws = Enumerable.Range(0, 4).Select(i => ravens.GetRandom(i).message).ToArray();
 		string[] book1 = { "Jump twice, swing once. #Training", "Shields up for the spikes!" };
 		Assert.Equal(book1, draws.Take(2).OrderBy(m => m));
@@ -97,7 +94,7 @@ public class RavenTests : System.IDisposable {
 
 	[Fact]
 	public void AJapaneseDeviceReadsTheJapaneseRavensAndAvatars() {
-		RavenDatabase ravens = StartDatabase("ja-JP");
+		RavenDatabase ravens = StartDatabase("ja");
 		Assert.StartsWith("訓練場", ravens.GetSequence(0)[0].message);
 		Assert.Same(kingAvatarJa, ravens.GetAvatarTexture("King"));
 	}

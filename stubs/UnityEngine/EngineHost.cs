@@ -87,8 +87,8 @@ namespace UnityEngine {
 			}
 			RunStarts();
 			Each("Update");
-			// Sound sources are plain Behaviours: their clock runs here.
-			foreach (AudioSource s in Object.FindObjectsOfType<AudioSource>()) if (s.enabled) Call(s, "Update", null);
+			// The engine's own parts with a clock (animations, sound sources).
+			foreach (Behaviour b in Object.FindObjectsOfType<Behaviour>()) if (b.enabledValue && !(b is MonoBehaviour)) b.EngineUpdate();
 			RunInvokes();
 			ResumeCoroutines(c => !(c.wait is WaitForEndOfFrame || c.wait is WaitForFixedUpdate) && Ready(c));
 			RunStarts();
@@ -166,7 +166,10 @@ namespace UnityEngine {
 		// ---- life cycle ----
 		internal static void Created(Component c) {
 			MonoBehaviour b = c as MonoBehaviour;
-			if (b == null) return;
+			if (b == null) {
+				if (c is Behaviour && c.gameObject.activeInHierarchy) ((Behaviour)c).EngineAwake();
+				return;
+			}
 			FillSerialized(b, 0);
 			behaviours.Add(b);
 			if (b.gameObject.activeInHierarchy) Wake(b);
@@ -198,6 +201,7 @@ namespace UnityEngine {
 			if (b.enabledValue && Object.Alive(b)) Call(b, "OnEnable", null);
 		}
 		internal static void ActiveChanged(GameObject root, bool nowActive) {
+			if (nowActive) foreach (Behaviour b in root.GetComponentsInChildren<Behaviour>()) if (!(b is MonoBehaviour)) b.EngineAwake();
 			foreach (MonoBehaviour b in root.GetComponentsInChildren<MonoBehaviour>(true)) {
 				if (b.gameObject.activeInHierarchy != nowActive) continue;
 				if (nowActive) Wake(b);

@@ -228,7 +228,11 @@ namespace UnityEngine {
 	}
 
 	public class Behaviour : Component {
-		internal bool enabledValue = true;
+		internal bool enabledValue = true, engineAwoken;
+		// The engine's own parts (not scripts) wake once when active, and tick once a frame.
+		internal void EngineAwake() { if (!engineAwoken) { engineAwoken = true; OnEngineAwake(); } }
+		internal virtual void OnEngineAwake() { }
+		internal virtual void EngineUpdate() { }
 		public bool enabled {
 			get { return enabledValue; }
 			set {
