@@ -82,7 +82,7 @@ public class TournamentManager : Singleton<TournamentManager>
     public void PlayerDied()
     {
         // The cost rises before the dialog reads it, so the first death costs 1 life, the second 2
-        // and the third 3, until EndTournament resets it to 0.
+        // and the third 3, until EndTournament or QuitTournament resets it to 0.
         costToContinue++;
         GameObject continueGo = Singleton<UIManager>.Instance.SpawnPrefab(continueDialogPrefab);
         Singleton<WindowManager>.Instance.ShowDialog(continueGo.GetComponent<UIDialogBox>());
@@ -199,6 +199,7 @@ public class TournamentManager : Singleton<TournamentManager>
     public void QuitTournament()
     {
         numberContinues = 0;
+        costToContinue = 0;
         Time.timeScale = 1;
         tournamentOn = false;
         hasScore = false;

@@ -1,0 +1,166 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class TournamentTests {
+	static readonly string[] TournamentLevels = { "CloudHopper", "EasySpeed", "HeadScratcher", "KnightmareTraining", "SkyHigh" };
+
+	static TournamentManager Tournament { get { return Singleton<TournamentManager>.Instance; } }
+	static InventoryManager Inventory { get { return Singleton<InventoryManager>.Instance; } }
+
+	static TournamentStartDialog StartDialog() {
+		return Object.FindObjectOfType(typeof(TournamentStartDialog)) as TournamentStartDialog;
+	}
+
+	static void StartRun() {
+		StartDialog().Accept(0);
+		TournamentScene.WaitForLoad(Singleton<GameProgression>.Instance.GetCurrentLevel());
+	}
+
+	// Plays the run to its end as each level's LevelEnd does, recording the levels in the order played.
+	static List<string> PlayThrough(int coinsInLastLevel) {
+		List<string> order = new List<string>();
+		order.Add(Application.loadedLevelName);
+		while (Tournament.TournamentActive) {
+			if (order.Count == TournamentLevels.Length) {
+				TournamentScene.CollectCoins(coinsInLastLevel);
+			}
+			Tournament.PlayNextLevel();
+			if (Tournament.TournamentActive) {
+				TournamentScene.WaitForLoad(Singleton<GameProgression>.Instance.GetCurrentLevel());
+				order.Add(Application.loadedLevelName);
+			}
+		}
+		EngineHost.RunFrames(2);
+		return order;
+	}
+
+	[Fact]
+	public void StartShowsRulesOnceSpendsALifeAndPlaysTheDaysOrder() {
+		TournamentScene.StartGame();
+		PlatformSignIn.SignOut();
+		TournamentScene.ClickTournamentButton();
+		EngineHost.RunFrames(3);
+
+		Assert.Equal("TournamentDescription", TournamentScene.Top<UIConfirmationBox>().descriptionLabel.text);
+		TournamentStartDialog start = StartDialog();
+		Assert.Equal("TournamentSignInWarningGooglePlus", start.warningLabel.text);
+		Assert.False(start.leaderboardObject.activeSelf);
+		Assert.Equal("1,000", start.nextRewardCost.text);
+		Assert.Equal("12", GameObject.Find("Lives").GetComponent<UILabel>().text);
+
+		StartRun();
+		Assert.True(Tournament.TournamentActive);
+		Assert.Equal(11, Inventory.GetTournamentLives());
+		List<string> order = PlayThrough(0);
+		Assert.Equal(TournamentLevels, order.OrderBy(level => level, System.StringComparer.Ordinal).ToArray());
+
+		// Back on the tournament screen: no rules again, and the same order for the day.
+		TournamentScene.ClickTournamentButton();
+		EngineHost.RunFrames(3);
+		Assert.Null(TournamentScene.Top<UIConfirmationBox>());
+		StartRun();
+		Assert.Equal(order, PlayThrough(0));
+		Assert.Empty(EngineHost.Errors);
+	}
+
+	[Fact]
+	public void EachDeathOffersAContinueCostingMoreAndLivesCanBeBought() {
+		TournamentScene.StartGame();
+		TournamentScene.ClickTournamentButton();
+		StartRun();
+		string level = Application.loadedLevelName;
+
+		TournamentScene.Die();
+		TournamentContinueDialog offer = TournamentScene.Top<TournamentContinueDialog>();
+		Assert.Equal("1", offer.cost.text);
+		Assert.Equal(0f, Time.timeScale);
+		offer.Accept(0);
+		TournamentScene.WaitForLoad(level);
+		Assert.Equal(10, Inventory.GetTournamentLives());
+		Assert.True(Tournament.TournamentActive);
+
+		// Second death: 2 lives, but only 1 left; the lives shop opens and buying continues the run.
+		Inventory.SpendTournamentLives(9);
+		Inventory.AddNotes(200);
+		TournamentScene.Die();
+		offer = TournamentScene.Top<TournamentContinueDialog>();
+		Assert.Equal("2", offer.cost.text);
+		offer.Accept(0);
+		EngineHost.RunFrames(2);
+		TournamentLivesDialog shop = TournamentScene.Top<TournamentLivesDialog>();
+		Assert.Equal("+3", shop.GetComponentInChildren<TournamentLivesButton>().amountLabel.text);
+		Assert.Equal("200", shop.GetComponentInChildren<TournamentLivesButton>().priceLabel.text);
+		shop.Accept(0);
+		Assert.Equal(4, Inventory.GetTournamentLives());
+		Assert.Equal(0, Inventory.GetWallet());
+		shop.Cancel();
+		TournamentScene.WaitForLoad(level);
+		Assert.Equal(2, Inventory.GetTournamentLives());
+
+		// Third death: refusing ends the tournament.
+		TournamentScene.Die();
+		offer = TournamentScene.Top<TournamentContinueDialog>();
+		Assert.Equal("3", offer.cost.text);
+		offer.Accept(2);
+		EngineHost.RunFrames(2);
+		Assert.False(Tournament.TournamentActive);
+		Assert.NotNull(TournamentScene.Top<TournamentCompleteDialog>());
+		Assert.Equal(2, Inventory.GetTournamentLives());
+		Assert.Empty(EngineHost.Errors);
+	}
+
+	[Fact]
+	public void EndSubmitsTheScoreSavesTheHighScoreAndAwardsTheItem() {
+		TournamentScene.StartGame();
+		TournamentScene.ClickTournamentButton();
+		StartRun();
+		PlayThrough(1200);
+
+		Assert.Equal(new List<int> { 1200 }, PlatformLeaderboard.GetScores(TournamentManager.GetLeaderboardID()));
+		Assert.Equal(1200, Inventory.GetTournamentHighScore());
+		TournamentCompleteDialog complete = Object.FindObjectOfType(typeof(TournamentCompleteDialog)) as TournamentCompleteDialog;
+		ShowTournamentScore score = complete.GetComponentInChildren<ShowTournamentScore>();
+		Assert.Equal("1,200", score.tournamentScoreLabel.text);
+		Assert.True(score.newRecord.activeSelf);
+
+		// The reward dialog is on top: helm_champion (1000) is won, trail_champion (2500) is next.
+		Assert.True(Inventory.GetOwned("helm_champion"));
+		Assert.False(Inventory.GetOwned("trail_champion"));
+		UIConfirmationBoxWithSprite reward = TournamentScene.Top<UIConfirmationBoxWithSprite>();
+		Assert.Equal("armory_helm_champion", reward.armorySprite.spriteName);
+		reward.Accept(1);
+		EngineHost.RunFrames(2);
+		Assert.True(Inventory.GetEquipped("helm_champion"));
+		Assert.Equal("2,500", complete.nextRewardCost.text);
+		Assert.Empty(EngineHost.Errors);
+	}
+
+	[Fact]
+	public void QuittingFromPauseEndsTheRunAndTheNextStartsFresh() {
+		TournamentScene.StartGame();
+		TournamentScene.ClickTournamentButton();
+		StartRun();
+		string first = Application.loadedLevelName;
+		TournamentScene.Die();
+		TournamentScene.Top<TournamentContinueDialog>().Accept(0);
+		TournamentScene.WaitForLoad(first);
+		Tournament.PlayNextLevel();
+		TournamentScene.WaitForLoad(Singleton<GameProgression>.Instance.GetCurrentLevel());
+
+		Singleton<GameFlowController>.Instance.Pause();
+		PauseScreen pause = TournamentScene.Top<PauseScreen>();
+		Assert.False(pause.restartButton.activeSelf);
+		pause.Accept(2);
+		TournamentScene.WaitForLoad("Tournament");
+		Assert.False(Tournament.TournamentActive);
+		Assert.Equal(1f, Time.timeScale);
+
+		StartRun();
+		Assert.Equal(first, Application.loadedLevelName);
+		TournamentScene.Die();
+		Assert.Equal("1", TournamentScene.Top<TournamentContinueDialog>().cost.text);
+		Assert.Empty(EngineHost.Errors);
+	}
+}
