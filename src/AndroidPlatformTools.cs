@@ -37,6 +37,10 @@ public class AndroidPlatformTools : PlatformTools {
 		// Scores only count for a signed-in player.
 		if (GetSignedIn()) {
 			PlatformLeaderboard.Submit(leaderboardID, score);
+			// The service answers with the player's new place on the tournament board.
+			if (leaderboardID == TournamentManager.GetLeaderboardID()) {
+				Singleton<TournamentManager>.Instance.SetTournamentRank(PlatformLeaderboard.GetRank(leaderboardID).ToString());
+			}
 		}
 	}
 

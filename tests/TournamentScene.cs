@@ -127,6 +127,7 @@ static class TournamentScene {
 	/// <summary>The Tournament scene: the start dialog with its panels.</summary>
 	static void BuildTournamentScene() {
 		GameObject root = new GameObject("TournamentStart");
+		root.SetActive(false);
 		root.AddComponent<UIPanel>();
 		TournamentStartDialog start = root.AddComponent<TournamentStartDialog>();
 		start.moreLivesDialogBox = livesDialogPrefab;
@@ -138,6 +139,14 @@ static class TournamentScene {
 		start.nextRewardCost = Child<UILabel>(start.nextRewardObject, "Cost");
 		ShowTournamentLives lives = Child<ShowTournamentLives>(root, "Lives");
 		lives.tournamentLivesLabel = lives.gameObject.AddComponent<UILabel>();
+		foreach (ShowTournamentScore.ScoreType type in new[] { ShowTournamentScore.ScoreType.LastScore, ShowTournamentScore.ScoreType.BestScore }) {
+			ShowTournamentScore score = Child<ShowTournamentScore>(root, type.ToString());
+			score.scoreType = type;
+			score.tournamentScoreLabel = score.gameObject.AddComponent<UILabel>();
+		}
+		ShowTournamentRank rank = Child<ShowTournamentRank>(root, "Rank");
+		rank.rankLabel = rank.gameObject.AddComponent<UILabel>();
+		root.SetActive(true);
 	}
 
 	/// <summary>Goes to a scene through the button the map and title hold, and waits for it.</summary>
@@ -160,6 +169,10 @@ static class TournamentScene {
 			Input.Set("mouse 0", false);
 		}
 		Assert(!Singleton<GameProgression>.Instance.LoadInProgress());
+	}
+
+	public static string Label(string name) {
+		return GameObject.Find(name).GetComponent<UILabel>().text;
 	}
 
 	public static T Top<T>() where T : UIDialogBox {

@@ -48,7 +48,6 @@ public class TournamentTests {
 		Assert.Equal("TournamentSignInWarningGooglePlus", start.warningLabel.text);
 		Assert.False(start.leaderboardObject.activeSelf);
 		Assert.Equal("1,000", start.nextRewardCost.text);
-		Assert.Equal("12", GameObject.Find("Lives").GetComponent<UILabel>().text);
 
 		StartRun();
 		Assert.True(Tournament.TournamentActive);
@@ -161,6 +160,38 @@ public class TournamentTests {
 		Assert.Equal(first, Application.loadedLevelName);
 		TournamentScene.Die();
 		Assert.Equal("1", TournamentScene.Top<TournamentContinueDialog>().cost.text);
+		Assert.Empty(EngineHost.Errors);
+	}
+
+	[Fact]
+	public void TheTournamentScreenShowsLivesScoresAndRank() {
+		TournamentScene.StartGame();
+		PlatformLeaderboard.AddOtherPlayer(TournamentManager.GetLeaderboardID(), 5000);
+		PlatformLeaderboard.AddOtherPlayer(TournamentManager.GetLeaderboardID(), 800);
+		TournamentScene.ClickTournamentButton();
+		Assert.Equal("12", TournamentScene.Label("Lives"));
+		Assert.Equal("--", TournamentScene.Label("LastScore"));
+		Assert.Equal("0", TournamentScene.Label("BestScore"));
+
+		StartRun();
+		PlayThrough(1000);
+		TournamentScene.Top<UIConfirmationBoxWithSprite>().Accept(0);
+		EngineHost.RunFrames(2);
+		TournamentScene.Top<TournamentCompleteDialog>().Accept(2);
+		TournamentScene.WaitForLoad("Tournament");
+		Assert.Equal("11", TournamentScene.Label("Lives"));
+		Assert.Equal("--", TournamentScene.Label("LastScore"));
+		Assert.Equal("1,000", TournamentScene.Label("BestScore"));
+		Assert.Equal("2", TournamentScene.Label("Rank"));
+
+		PlatformSignIn.SignOut();
+		Inventory.SpendTournamentLives(6);
+		EngineHost.RunFrame();
+		Assert.Equal("--", TournamentScene.Label("Rank"));
+		Assert.Equal("05", TournamentScene.Label("Lives"));
+		Inventory.SpendTournamentLives(5);
+		EngineHost.RunFrame();
+		Assert.Equal("00", TournamentScene.Label("Lives"));
 		Assert.Empty(EngineHost.Errors);
 	}
 }

@@ -91,6 +91,12 @@ namespace UnityEngine {
 			ResumeCoroutines(c => !(c.wait is WaitForEndOfFrame || c.wait is WaitForFixedUpdate) && Ready(c));
 			RunStarts();
 			Each("LateUpdate");
+			// Rendering: with a camera in the scene, scripts on visible renderers hear OnWillRenderObject.
+			if (Object.FindObjectOfType(typeof(Camera)) != null) {
+				foreach (MonoBehaviour b in behaviours.ToArray()) {
+					if (b.started && Runs(b) && b.GetComponent<Renderer>() != null && b.GetComponent<Renderer>().isVisible) Call(b, "OnWillRenderObject", null);
+				}
+			}
 			FlushDestroyed();
 			if (pendingScene != null) {
 				string scene = pendingScene; AsyncOperation op = pendingSceneOperation;
