@@ -194,4 +194,98 @@ public class TournamentTests {
 		Assert.Equal("00", TournamentScene.Label("Lives"));
 		Assert.Empty(EngineHost.Errors);
 	}
+
+	[Fact]
+	public void TheContinueTimerEndsTheRunButWaitsBehindTheShop() {
+		TournamentScene.StartGame();
+		TournamentScene.ClickTournamentButton();
+		StartRun();
+		Inventory.SpendTournamentLives(11);
+		TournamentScene.Die();
+		TournamentContinueDialog offer = TournamentScene.Top<TournamentContinueDialog>();
+		offer.Accept(0);
+		EngineHost.RunSeconds(12f);
+		Assert.True(Tournament.TournamentActive);
+		Assert.NotNull(TournamentScene.Top<TournamentLivesDialog>());
+
+		// Closed still short of lives: nothing is spent and the countdown resumes to its end.
+		TournamentScene.Top<TournamentLivesDialog>().Cancel();
+		EngineHost.RunSeconds(5f);
+		Assert.True(Tournament.TournamentActive);
+		Assert.True(offer.filledSprite.fillAmount < 0.6f);
+		EngineHost.RunSeconds(6f);
+		Assert.False(Tournament.TournamentActive);
+		Assert.NotNull(TournamentScene.Top<TournamentCompleteDialog>());
+		Assert.Empty(EngineHost.Errors);
+	}
+
+	[Fact]
+	public void TheLeaderboardNeedsSignInExceptOnAmazonAndStartingNeedsALife() {
+		TournamentScene.StartGame();
+		PlatformSignIn.SignOut();
+		TournamentScene.ClickTournamentButton();
+		EngineHost.RunFrames(3);
+		TournamentScene.Top<UIConfirmationBox>().Accept(0);
+		EngineHost.RunFrames(2);
+		TournamentStartDialog start = StartDialog();
+		start.Accept(1);
+		Assert.Equal("TournamentSignInWarningGooglePlus", TournamentScene.Top<UIConfirmationBox>().descriptionLabel.text);
+		Assert.Null(PlatformLeaderboard.LastShown);
+		TournamentScene.Top<UIConfirmationBox>().Accept(0);
+		EngineHost.RunFrames(2);
+		try {
+			Unibiller.BillingPlatform = Unibill.Impl.BillingPlatform.AmazonAppstore;
+			start.Accept(1);
+			Assert.Equal(TournamentManager.GetLeaderboardID(), PlatformLeaderboard.LastShown);
+		} finally {
+			Unibiller.BillingPlatform = Unibill.Impl.BillingPlatform.GooglePlay;
+		}
+
+		// Signing in from the dialog reveals the leaderboard within a second.
+		start.Accept(4);
+		EngineHost.RunSeconds(1.1f);
+		Assert.True(start.leaderboardObject.activeSelf);
+		Assert.False(start.warningParent.activeSelf);
+
+		Inventory.SpendTournamentLives(12);
+		start.Accept(0);
+		EngineHost.RunFrames(2);
+		Assert.NotNull(TournamentScene.Top<TournamentLivesDialog>());
+		Assert.False(Tournament.TournamentActive);
+		Assert.Equal("Tournament", Application.loadedLevelName);
+		Assert.Empty(EngineHost.Errors);
+	}
+
+	[Fact]
+	public void TheHighScoreKeepsTheBestAndEveryPriceReachedIsAwardedCheapestFirst() {
+		TournamentScene.StartGame();
+		TournamentScene.ClickTournamentButton();
+		StartRun();
+		PlayThrough(3000);
+		UIConfirmationBoxWithSprite reward = TournamentScene.Top<UIConfirmationBoxWithSprite>();
+		Assert.Equal("armory_helm_champion", reward.armorySprite.spriteName);
+		reward.Accept(0);
+		EngineHost.RunFrames(2);
+		reward = TournamentScene.Top<UIConfirmationBoxWithSprite>();
+		Assert.Equal("armory_trail_champion", reward.armorySprite.spriteName);
+		reward.Accept(0);
+		EngineHost.RunFrames(2);
+		TournamentCompleteDialog complete = TournamentScene.Top<TournamentCompleteDialog>();
+		Assert.False(complete.nextRewardObject.activeSelf);
+
+		// Retry from the complete screen: a lower score keeps the best and shows no record.
+		complete.Accept(0);
+		TournamentScene.WaitForLoad(Singleton<GameProgression>.Instance.GetCurrentLevel());
+		PlayThrough(100);
+		ShowTournamentScore score = TournamentScene.Top<TournamentCompleteDialog>().GetComponentInChildren<ShowTournamentScore>();
+		Assert.Equal("100", score.tournamentScoreLabel.text);
+		Assert.False(score.newRecord.activeSelf);
+		Assert.Equal(3000, Inventory.GetTournamentHighScore());
+		Assert.Equal(new List<int> { 3000, 100 }, PlatformLeaderboard.GetScores(TournamentManager.GetLeaderboardID()));
+		// Plays count once a day, finished runs every time.
+		Assert.Equal(1, Inventory.GetCount(InventoryManager.Count.TournamentPlays));
+		Assert.Equal(2, Inventory.GetCount(InventoryManager.Count.TournamentFinished));
+		Assert.Equal(10, Inventory.GetTournamentLives());
+		Assert.Empty(EngineHost.Errors);
+	}
 }
