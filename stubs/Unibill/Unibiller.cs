@@ -26,8 +26,11 @@ public static class Unibiller {
 	private static Dictionary<string, int> purchaseCounts = new Dictionary<string, int>();
 	private static Dictionary<string, int> unclaimedPayments = new Dictionary<string, int>();
 
+	private static bool storeReachable = true;
+
+	/// <summary>Starts billing; it stays uninitialised while the store can't be reached.</summary>
 	public static void Initialise() {
-		Initialised = true;
+		Initialised = storeReachable;
 	}
 
 	public static PurchasableItem[] AllPurchasableItems {
@@ -79,6 +82,18 @@ public static class Unibiller {
 		purchaseCounts[id] = count + 1;
 		unclaimedPayments.TryGetValue(id, out count);
 		unclaimedPayments[id] = count + 1;
+	}
+
+	/// <summary>
+	/// For tests only: the app before a new start: billing is not initialised and no earlier
+	/// listener hears the store; reachable says whether the next Initialise reaches the store.
+	/// </summary>
+	public static void RestartForTest(bool reachable) {
+		Initialised = false;
+		storeReachable = reachable;
+		onPurchaseComplete = null;
+		onPurchaseFailed = null;
+		onTransactionsRestored = null;
 	}
 
 	/// <summary>For tests only: forgets every payment.</summary>

@@ -1,0 +1,202 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// The store's scene and prefabs as the engine's scene files would hold them. Prefabs live under an
+/// inactive holder, so they never run but their copies are active.
+/// </summary>
+static class StoreScenes {
+	public static GameObject Prefabs;
+
+	public static GameObject Child(GameObject parent, string name) {
+		GameObject go = new GameObject(name);
+		if (parent != null) {
+			go.transform.parent = parent.transform;
+		}
+		return go;
+	}
+
+	public static GameObject Prefab(string name) {
+		if (Prefabs == null) {
+			Prefabs = new GameObject("Prefabs");
+			Prefabs.SetActive(false);
+			UnityEngine.Object.DontDestroyOnLoad(Prefabs);
+		}
+		return Child(Prefabs, name);
+	}
+
+	public static UILabel Label(GameObject parent, string name) {
+		return Child(parent, name).AddComponent<UILabel>();
+	}
+
+	public static GameObject Button(GameObject parent, string name) {
+		GameObject go = Child(parent, name);
+		go.AddComponent<BoxCollider>();
+		return go;
+	}
+
+	/// <summary>Boots a fresh game to the Title scene with billing forgetting every payment.</summary>
+	public static string StartGame(bool billingReachable = true) {
+		Prefabs = null;
+		Unibiller.ResetForTest();
+		Unibiller.RestartForTest(billingReachable);
+		string save = Host.NewSaveFolder();
+		if (!Host.StartGame(save)) {
+			throw new Exception("Title not reached");
+		}
+		EngineHost.RunUntil(() => !Singleton<GameProgression>.Instance.LoadInProgress(), 600);
+		Singleton<UIManager>.Instance.confirmBoxPrefab = ConfirmBoxPrefab();
+		GameObject mask = Prefab("Mask");
+		mask.AddComponent<UIPanel>();
+		Singleton<WindowManager>.Instance.uiMaskPrefab = mask;
+		return save;
+	}
+
+	/// <summary>A click as the UI camera sends it, after the click delay.</summary>
+	public static void Click(Component target) {
+		EngineHost.RunSeconds(0.25f);
+		target.gameObject.SendMessage("OnClick", SendMessageOptions.RequireReceiver);
+		EngineHost.RunFrame();
+	}
+
+	public static GameObject ConfirmBoxPrefab() {
+		GameObject box = Prefab("ConfirmBox");
+		box.AddComponent<UIPanel>();
+		UIConfirmationBox confirm = box.AddComponent<UIConfirmationBox>();
+		confirm.descriptionLabel = Label(box, "Description");
+		confirm.titleLabel = Label(box, "Title");
+		confirm.title = confirm.titleLabel.gameObject;
+		confirm.acceptButton1 = Button(box, "Accept");
+		confirm.acceptLabel = Label(confirm.acceptButton1, "Label");
+		confirm.acceptButton2 = Button(box, "Accept2");
+		confirm.accept2Label = Label(confirm.acceptButton2, "Label");
+		return box;
+	}
+
+	/// <summary>The top dialog, when it is a confirmation box.</summary>
+	public static UIConfirmationBox TopConfirmation() {
+		foreach (UIConfirmationBox box in UnityEngine.Object.FindObjectsOfType<UIConfirmationBox>()) {
+			if (Singleton<WindowManager>.Instance.IsDialogTop(box)) {
+				return box;
+			}
+		}
+		return null;
+	}
+
+	public class Armory {
+		public StoreManager store;
+		public ScrollingPanel list;
+		public Dictionary<ItemDatabase.AttachPoint, ArmoryFilterButton> tabs = new Dictionary<ItemDatabase.AttachPoint, ArmoryFilterButton>();
+		public ArmoryBuyButton buy;
+		public ArmoryEquipButton equip;
+		public KnightInventory knight;
+		public Animation knightAnimation;
+		public UILabel wallet;
+		public ShowNumberPurchaseableItems affordable;
+
+		public ArmoryObject Row(string item) {
+			foreach (ArmoryObject row in list.GetComponentsInChildren<ArmoryObject>(true)) {
+				if (row.Item.name == item) {
+					return row;
+				}
+			}
+			return null;
+		}
+
+		public List<string> VisibleRows() {
+			List<string> names = new List<string>();
+			foreach (ArmoryObject row in list.GetComponentsInChildren<ArmoryObject>(false)) {
+				names.Add(row.Item.name);
+			}
+			return names;
+		}
+
+		/// <summary>The list snapped to the row, as a drag ending on it does.</summary>
+		public void Select(string item) {
+			list.SelectChild(Row(item).gameObject, true);
+			EngineHost.RunFrame();
+		}
+	}
+
+	/// <summary>
+	/// Registers the Store scene: the preview knight, the item list with its tabs, the shared detail
+	/// widgets, the wallet and the StoreManager.
+	/// </summary>
+	public static Armory RegisterArmory() {
+		Armory a = new Armory();
+		GameObject row = Prefab("ArmoryItem");
+		row.AddComponent<BoxCollider>();
+		row.AddComponent<ScrollingPanelContents>().includeAsSelectableChild = true;
+		row.AddComponent<ArmoryFilter>();
+		row.AddComponent<ArmoryObject>().icon = row.AddComponent<UISprite>();
+		GameObject moreNotes = Prefab("GetMoreNotes");
+		moreNotes.AddComponent<UIPanel>();
+		moreNotes.AddComponent<UIDialogBox>();
+		GameObject confirm = ConfirmBoxPrefab();
+
+		EngineHost.RegisterScene("Store", () => {
+			GameObject knight = new GameObject("Knight");
+			a.knight = knight.AddComponent<KnightInventory>();
+			a.knightAnimation = Child(knight, "Model").AddComponent<Animation>();
+			knight.AddComponent<KnightAnimation>().idleAnimation = new AnimationClip { name = "idle" };
+
+			GameObject ui = new GameObject("UI Root");
+			ui.AddComponent<UIPanel>();
+			GameObject listObj = Child(ui, "List");
+			a.list = listObj.AddComponent<ScrollingPanel>();
+			a.list.scrollVertical = true;
+			a.list.applyConstraint = ScrollingPanel.ConstraintType.SnapToChildren;
+			a.list.informChildrenOfSelection = true;
+			a.list.autoArrangeDistanceBetweenChildren = -100f;
+			ArmorySelectionManager selection = listObj.AddComponent<ArmorySelectionManager>();
+			List<ArmoryFilterButton> tabs = new List<ArmoryFilterButton>();
+			foreach (ItemDatabase.AttachPoint point in new[] { ItemDatabase.AttachPoint.Head, ItemDatabase.AttachPoint.Body, ItemDatabase.AttachPoint.Weapon, ItemDatabase.AttachPoint.Shield, ItemDatabase.AttachPoint.Trail }) {
+				ArmoryFilterButton tab = Button(ui, "Tab" + point).AddComponent<ArmoryFilterButton>();
+				tab.attachPoint = point;
+				tab.selectionManager = selection;
+				tab.selectedIndicator = Child(tab.gameObject, "Selected");
+				tabs.Add(tab);
+				a.tabs[point] = tab;
+			}
+			selection.filterButtons = tabs.ToArray();
+
+			GameObject storeObj = new GameObject("Store");
+			a.store = storeObj.AddComponent<StoreManager>();
+			a.store.scrollingPanel = a.list;
+			a.store.armoryItem = row;
+			a.store.titleLabel = Label(ui, "Title");
+			a.store.descriptionLabel = Label(ui, "Description");
+			a.store.costLabel = Label(ui, "Cost");
+			a.buy = Button(ui, "Buy").AddComponent<ArmoryBuyButton>();
+			a.equip = Button(ui, "Equip").AddComponent<ArmoryEquipButton>();
+			a.store.buyButton = a.buy;
+			a.store.equipButton = a.equip;
+			a.store.equippedObj = Child(ui, "Equipped");
+			a.store.GetMoreNotesPrefab = moreNotes;
+			a.store.confirmationPrefab = confirm;
+			a.store.defaultHeadItem = "default_head";
+			a.store.defaultBodyItem = "default_body";
+			a.store.defaultSwordItem = "default_sword";
+			a.store.defaultShieldItem = "default_shield";
+			a.store.freeOffersManager = storeObj.AddComponent<FreeOffersManager>();
+
+			ShowMoneyAmount money = Child(ui, "Wallet").AddComponent<ShowMoneyAmount>();
+			money.label = a.wallet = Label(money.gameObject, "Amount");
+			GameObject badge = Child(ui, "Badge");
+			badge.SetActive(false);
+			a.affordable = badge.AddComponent<ShowNumberPurchaseableItems>();
+			a.affordable.amountLabel = Label(badge, "Count");
+			a.affordable.notificationIcon = Child(badge, "Icon");
+		});
+		return a;
+	}
+
+	public static Armory OpenArmory() {
+		Armory a = RegisterArmory();
+		Singleton<GameProgression>.Instance.GoToStore();
+		EngineHost.RunUntil(() => Application.loadedLevelName == "Store" && !Singleton<GameProgression>.Instance.LoadInProgress(), 600);
+		EngineHost.RunFrames(3);
+		return a;
+	}
+}
