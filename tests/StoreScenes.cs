@@ -84,6 +84,40 @@ static class StoreScenes {
 		return null;
 	}
 
+	public static UIDialogBoxButton DialogButton(UIDialogBox dialog, string name, int value) {
+		UIDialogBoxButton button = Button(dialog.gameObject, name).AddComponent<UIDialogBoxButton>();
+		button.dialogBox = dialog;
+		button.acceptValue = value;
+		return button;
+	}
+
+	/// <summary>The coin shop: the three note packs, each with its price, amount, sale mark and buy button.</summary>
+	public static GameObject CoinShopPrefab() {
+		GameObject shopObj = Prefab("CoinShop");
+		shopObj.AddComponent<UIPanel>();
+		UICoinShoppe shop = shopObj.AddComponent<UICoinShoppe>();
+		shop.skus = new[] { PurchaseManager.SKUType.NotesSmall, PurchaseManager.SKUType.NotesMedium, PurchaseManager.SKUType.NotesLarge };
+		int n = shop.skus.Length;
+		shop.skuLabels = new UILabel[n];
+		shop.amountLabels = new UILabel[n];
+		shop.skuUnavailableObjects = new GameObject[n];
+		shop.skuParentObjects = new GameObject[n];
+		shop.saleObjects = new GameObject[n];
+		shop.saleLabels = new UILabel[n];
+		for (int i = 0; i < n; i++) {
+			GameObject pack = Child(shopObj, "Pack" + i);
+			shop.skuParentObjects[i] = pack;
+			shop.skuLabels[i] = Label(pack, "Price");
+			shop.amountLabels[i] = Label(pack, "Amount");
+			shop.saleObjects[i] = Child(pack, "Sale");
+			shop.saleLabels[i] = Label(shop.saleObjects[i], "Percent");
+			shop.skuUnavailableObjects[i] = Child(shopObj, "Unavailable" + i);
+			DialogButton(shop, "Buy" + i, i).transform.parent = pack.transform;
+		}
+		DialogButton(shop, "Close", n);
+		return shopObj;
+	}
+
 	public class Armory {
 		public StoreManager store;
 		public ScrollingPanel list;
@@ -130,9 +164,7 @@ static class StoreScenes {
 		row.AddComponent<ScrollingPanelContents>().includeAsSelectableChild = true;
 		row.AddComponent<ArmoryFilter>();
 		row.AddComponent<ArmoryObject>().icon = row.AddComponent<UISprite>();
-		GameObject moreNotes = Prefab("GetMoreNotes");
-		moreNotes.AddComponent<UIPanel>();
-		moreNotes.AddComponent<UIDialogBox>();
+		GameObject moreNotes = CoinShopPrefab();
 		GameObject confirm = ConfirmBoxPrefab();
 
 		EngineHost.RegisterScene("Store", () => {

@@ -48,7 +48,46 @@ public class StoreTests {
 		a.Select("helm_horned");
 		StoreScenes.Click(a.buy);
 		Assert.False(inventory.GetOwned("helm_horned"));
-		Assert.True(Singleton<WindowManager>.Instance.AnyDialogShowing());
+		Assert.True(Singleton<WindowManager>.Instance.IsDialogTop(Object.FindObjectOfType<UICoinShoppe>()));
+		Assert.Empty(EngineHost.Errors);
+	}
+
+	static UICoinShoppe OpenCoinShop() {
+		StoreScenes.Armory a = StoreScenes.OpenArmory();
+		a.Select("helm_horned");
+		StoreScenes.Click(a.buy);
+		return Object.FindObjectOfType<UICoinShoppe>();
+	}
+
+	[Fact]
+	public void CoinShopListsThePacksAndAnUnpaidPurchaseAddsNoNotes() {
+		StoreScenes.StartGame();
+		var log = Host.CaptureLog();
+		UICoinShoppe shop = OpenCoinShop();
+		Assert.Equal(new[] { "$0.99", "$2.99", "$4.99" }, shop.skuLabels.Select(l => l.text));
+		Assert.Equal(new[] { "1,000", "3,500", "7,500" }, shop.amountLabels.Select(l => l.text));
+		Assert.All(shop.skuUnavailableObjects, o => Assert.False(o.activeSelf));
+		Assert.All(shop.saleObjects, o => Assert.False(o.activeSelf));
+
+		StoreScenes.Click(shop.skuParentObjects[1].GetComponentInChildren<UIDialogBoxButton>());
+		Assert.Equal(0, Singleton<InventoryManager>.Instance.GetWallet());
+		Assert.Contains("Purchase failed: notes_medium", log.ToString());
+		Assert.True(Singleton<WindowManager>.Instance.IsDialogTop(shop));
+
+		// Only a payment the test itself makes lets the pack through.
+		Unibiller.MarkPaidForTest("notes_medium");
+		StoreScenes.Click(shop.skuParentObjects[1].GetComponentInChildren<UIDialogBoxButton>());
+		Assert.Equal(3500, Singleton<InventoryManager>.Instance.GetWallet());
+		Assert.Equal("GotNotesFormat", StoreScenes.TopConfirmation().descriptionLabel.text);
+		Assert.Empty(EngineHost.Errors);
+	}
+
+	[Fact]
+	public void CoinShopSaysSoWhenBillingIsUnavailable() {
+		StoreScenes.StartGame(billingReachable: false);
+		UICoinShoppe shop = OpenCoinShop();
+		Assert.All(shop.skuParentObjects, o => Assert.False(o.activeSelf));
+		Assert.All(shop.skuUnavailableObjects, o => Assert.True(o.activeSelf));
 		Assert.Empty(EngineHost.Errors);
 	}
 }
