@@ -288,11 +288,10 @@ public class UIUnlockFullGameScreen : UIDialogBox
 				{
 					equipAwardItemSound.Play();
 					Singleton<GameUnlockManager>.Instance.EquipAwardedEquipment();
-					// completeCallback runs only when the player chooses to equip now.
-					if (completeCallback != null)
-					{
-						completeCallback();
-					}
+				}
+				if (completeCallback != null)
+				{
+					completeCallback();
 				}
 			});
 			Singleton<WindowManager>.Instance.HideDialog(this);

@@ -118,6 +118,57 @@ static class StoreScenes {
 		return shopObj;
 	}
 
+	/// <summary>The full-game unlock screen, with its accept (0) and cancel (1) buttons.</summary>
+	public static GameObject UnlockScreenPrefab() {
+		GameObject obj = Prefab("UnlockFullGame");
+		obj.AddComponent<UIPanel>();
+		UIUnlockFullGameScreen screen = obj.AddComponent<UIUnlockFullGameScreen>();
+		screen.countdownTimerLabel = Label(obj, "Countdown");
+		screen.saleOfferObjects = new[] { Child(obj, "Sale") };
+		screen.specialOfferObjects = new[] { Child(obj, "Special") };
+		screen.originalPriceObjects = new[] { Child(obj, "Original") };
+		screen.acceptButtonArt = Child(obj, "AcceptArt").AddComponent<UISprite>();
+		screen.currentPriceLabel = Label(obj, "Price");
+		screen.percentOffLabel = Label(obj, "PercentOff");
+		screen.fullPriceLabel = Label(obj, "FullPrice");
+		screen.awardDescriptionLabel = Label(obj, "Award");
+		screen.movieVersion = Child(obj, "Movie");
+		screen.slideshowVersion = Child(obj, "Slideshow");
+		screen.slideshowTexture = Child(screen.slideshowVersion, "Picture").AddComponent<UITexture>();
+		screen.slideshowTextures = new[] { new Texture2D(1, 1), new Texture2D(1, 1) };
+		screen.slideshowTimeBetweenPictures = 3f;
+		DialogButton(screen, "Accept", 0);
+		DialogButton(screen, "Cancel", 1);
+		return obj;
+	}
+
+	/// <summary>The last-chance offer, with its buy (0) and no-thanks (1) buttons.</summary>
+	public static GameObject LastChancePrefab() {
+		GameObject obj = Prefab("LastChance");
+		obj.AddComponent<UIPanel>();
+		UIUnlockLastChanceScreen screen = obj.AddComponent<UIUnlockLastChanceScreen>();
+		screen.acceptButtonArt = Child(obj, "AcceptArt").AddComponent<UISprite>();
+		screen.currentPriceLabel = Label(obj, "Price");
+		screen.percentOffLabel = Label(obj, "PercentOff");
+		screen.fullPriceLabel = Label(obj, "FullPrice");
+		screen.awardDescriptionLabel = Label(obj, "Award");
+		screen.slideshowTexture = Child(obj, "Picture").AddComponent<UITexture>();
+		screen.slideshowTextures = new[] { new Texture2D(1, 1) };
+		screen.slideshowTimeBetweenPictures = 3f;
+		DialogButton(screen, "Accept", 0);
+		DialogButton(screen, "NoThanks", 1);
+		return obj;
+	}
+
+	public static UIDialogBoxButton ButtonOf(UIDialogBox dialog, int value) {
+		foreach (UIDialogBoxButton button in dialog.GetComponentsInChildren<UIDialogBoxButton>(true)) {
+			if (button.acceptValue == value) {
+				return button;
+			}
+		}
+		return null;
+	}
+
 	public class Armory {
 		public StoreManager store;
 		public ScrollingPanel list;

@@ -1,0 +1,110 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+public class UnlockTests {
+	static void CompleteLastFreeLevel() {
+		Singleton<GameProgression>.Instance.CompleteLevel("HeadScratcher", new[] { ObjectivesManager.ObjectiveType.CompleteLevel });
+	}
+
+	static UIUnlockFullGameScreen ShowUnlockScreen(Action onComplete) {
+		Singleton<UIManager>.Instance.unlockFullGamePrefab = StoreScenes.UnlockScreenPrefab();
+		Singleton<UIManager>.Instance.ShowGameUnlockDialog(onComplete);
+		EngineHost.RunFrame();
+		return UnityEngine.Object.FindObjectOfType<UIUnlockFullGameScreen>();
+	}
+
+	static UIUnlockGameBox MenuBox() {
+		GameObject menu = new GameObject("UnlockBox");
+		menu.SetActive(false);
+		UIUnlockGameBox box = menu.AddComponent<UIUnlockGameBox>();
+		box.unlockFullGameObject = StoreScenes.Child(menu, "Offer");
+		box.countdownTimerLabel = StoreScenes.Label(box.unlockFullGameObject, "Countdown");
+		box.percentOffLabel = StoreScenes.Label(box.unlockFullGameObject, "PercentOff");
+		box.titleLabel = StoreScenes.Label(box.unlockFullGameObject, "Title");
+		box.specialOfferObjects = new[] { StoreScenes.Child(box.unlockFullGameObject, "Special") };
+		menu.SetActive(true);
+		return box;
+	}
+
+	[Fact]
+	public void OfferCountsDownExpiresAndAnUnpaidUnlockKeepsTheLevelsAfterTheLastFreeOneLocked() {
+		StoreScenes.StartGame();
+		var log = Host.CaptureLog();
+		InventoryManager inventory = Singleton<InventoryManager>.Instance;
+		CompleteLastFreeLevel();
+		Assert.Equal("HeadScratcher", Singleton<MasterOfUnlocking>.Instance.LastFreeLevel);
+		Assert.True(Singleton<MasterOfUnlocking>.Instance.GetLocked("CloudHopper"));
+
+		UIUnlockGameBox box = MenuBox();
+		EngineHost.RunSeconds(1.1f);
+		Assert.False(box.unlockFullGameObject.activeSelf);
+		Singleton<GameUnlockManager>.Instance.SetStartingOfferTime();
+		EngineHost.RunSeconds(1.1f);
+		Assert.True(box.unlockFullGameObject.activeSelf);
+		Assert.Matches("^0:(30:00|29:5[0-9])$", box.countdownTimerLabel.text);
+		Assert.Equal("UnlockBooksTitle", box.titleLabel.text);
+
+		UIUnlockFullGameScreen screen = ShowUnlockScreen(null);
+		Assert.Equal("$0.99", screen.currentPriceLabel.text);
+		Assert.Equal("67% OFF", screen.percentOffLabel.text);
+		Assert.Equal("$2.99", screen.fullPriceLabel.text);
+		Assert.True(screen.specialOfferObjects[0].activeSelf);
+		Assert.Matches("^0:(30:00|29:5[0-9])$", screen.countdownTimerLabel.text);
+		StoreScenes.Click(StoreScenes.ButtonOf(screen, 0));
+		Assert.Contains("Purchase failed: unlock_special_offer", log.ToString());
+
+		// Half an hour later the special offer has run out: the regular price is offered.
+		inventory.SetOfferTimeStart(Utils.TimeSinceEpoch() - 1801);
+		EngineHost.RunSeconds(1.1f);
+		Assert.True(inventory.GetEvent(InventoryManager.SpecialEvents.SPECIAL_OFFER_EXPIRED));
+		EngineHost.RunSeconds(1.1f);
+		Assert.Equal("UnlockBooksTitleAlt", box.titleLabel.text);
+		Assert.Equal("$2.99", screen.currentPriceLabel.text);
+		Assert.False(screen.specialOfferObjects[0].activeSelf);
+		StoreScenes.Click(StoreScenes.ButtonOf(screen, 0));
+		Assert.Contains("Purchase failed: unlock_book", log.ToString());
+
+		Assert.False(inventory.GetUnlockedFullGame());
+		Assert.True(Singleton<MasterOfUnlocking>.Instance.GetLocked("CloudHopper"));
+		Assert.False(inventory.GetOwned("body_goldblack"));
+		Assert.True(Singleton<WindowManager>.Instance.IsDialogTop(screen));
+		Assert.Empty(EngineHost.Errors);
+	}
+
+	[Fact]
+	public void AnUnlockTheTestPaidForGrantsTheRewardsOpensTheLevelsAndEitherAnswerLetsLevelSelectGoOn() {
+		StoreScenes.StartGame();
+		InventoryManager inventory = Singleton<InventoryManager>.Instance;
+		CompleteLastFreeLevel();
+		GameObject menuObj = new GameObject("MainMenu");
+		UIMainMenu menu = menuObj.AddComponent<UIMainMenu>();
+		menu.showWhenLocked = new[] { StoreScenes.Child(menuObj, "UnlockButton") };
+		EngineHost.RunFrame();
+		Assert.True(menu.showWhenLocked[0].activeSelf);
+		Singleton<GameUnlockManager>.Instance.SetStartingOfferTime();
+		int lives = inventory.GetTournamentLives();
+
+		Unibiller.MarkPaidForTest("unlock_special_offer");
+		int completed = 0;
+		UIUnlockFullGameScreen screen = ShowUnlockScreen(() => completed++);
+		StoreScenes.Click(StoreScenes.ButtonOf(screen, 0));
+		Assert.True(inventory.GetUnlockedFullGame());
+		Assert.Equal(1000, inventory.GetWallet());
+		Assert.Equal(lives + 15, inventory.GetTournamentLives());
+		Assert.True(inventory.GetOwned("weapon_goldblack") && inventory.GetOwned("body_goldblack"));
+		Assert.False(Singleton<MasterOfUnlocking>.Instance.GetLocked("CloudHopper"));
+		Assert.False(menu.showWhenLocked[0].activeSelf);
+
+		// "Equip later" leaves the gear off but still lets level select go on.
+		UIConfirmationBox message = StoreScenes.TopConfirmation();
+		Assert.Equal("UnlockedGameMessage", message.descriptionLabel.text);
+		message.Accept(1);
+		EngineHost.RunFrame();
+		Assert.Equal(1, completed);
+		Assert.False(inventory.GetEquipped("body_goldblack"));
+		Assert.True(inventory.GetEquipped("default_body"));
+
+		Assert.Empty(EngineHost.Errors);
+	}
+}
