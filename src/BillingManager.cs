@@ -35,6 +35,10 @@ public class BillingManager : Singleton<BillingManager> {
 
 	void TransactionsRestored(bool success) {
 		Logger.Log("Transactions restored: " + success);
+		if (success) {
+			// A restored full-game unlock is granted once the backend has synced.
+			Singleton<GameUnlockManager>.Instance.TransactionsRestored();
+		}
 		Action<bool> callback = restoreCallback;
 		restoreCallback = null;
 		if (callback != null) {

@@ -37,10 +37,13 @@ static class StoreScenes {
 	}
 
 	/// <summary>Boots a fresh game to the Title scene with billing forgetting every payment.</summary>
-	public static string StartGame(bool billingReachable = true) {
+	public static string StartGame(bool billingReachable = true, string paidBeforeInstall = null) {
 		Prefabs = null;
 		Unibiller.ResetForTest();
 		Unibiller.RestartForTest(billingReachable);
+		if (paidBeforeInstall != null) {
+			Unibiller.MarkPaidForTest(paidBeforeInstall);
+		}
 		string save = Host.NewSaveFolder();
 		if (!Host.StartGame(save)) {
 			throw new Exception("Title not reached");

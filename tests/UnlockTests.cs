@@ -107,4 +107,62 @@ public class UnlockTests {
 
 		Assert.Empty(EngineHost.Errors);
 	}
+
+	[Fact]
+	public void LastChanceShowsOnlyOnceAfterTheOfferExpiredAndWhileBillingWorks() {
+		StoreScenes.StartGame();
+		InventoryManager inventory = Singleton<InventoryManager>.Instance;
+		GameUnlockManager unlock = Singleton<GameUnlockManager>.Instance;
+		unlock.lastChanceDialogPrefab = StoreScenes.LastChancePrefab();
+		int completed = 0;
+		Assert.False(unlock.ShowLastChanceMessage(() => completed++));
+		unlock.SetStartingOfferTime();
+		Assert.False(unlock.ShowLastChanceMessage(() => completed++));
+		inventory.SetOfferTimeStart(Utils.TimeSinceEpoch() - 1801);
+		Assert.True(unlock.ShowLastChanceMessage(() => completed++));
+		EngineHost.RunFrame();
+		UIUnlockLastChanceScreen screen = UnityEngine.Object.FindObjectOfType<UIUnlockLastChanceScreen>();
+		Assert.Equal("$0.99", screen.currentPriceLabel.text);
+		Assert.Equal("67% OFF", screen.percentOffLabel.text);
+		Assert.Equal("$2.99", screen.fullPriceLabel.text);
+
+		StoreScenes.Click(StoreScenes.ButtonOf(screen, 0));
+		Assert.False(inventory.GetUnlockedFullGame());
+		Assert.True(Singleton<WindowManager>.Instance.IsDialogTop(screen));
+		Assert.Equal(0, completed);
+
+		// Paid by the test while the screen is up: the unlock goes through and "equip now" puts
+		// the awarded gear on.
+		Unibiller.MarkPaidForTest("unlock_special_offer");
+		StoreScenes.Click(StoreScenes.ButtonOf(screen, 0));
+		Assert.True(inventory.GetUnlockedFullGame());
+		StoreScenes.TopConfirmation().Accept(0);
+		EngineHost.RunFrame();
+		Assert.Equal(1, completed);
+		Assert.True(inventory.GetEvent(InventoryManager.SpecialEvents.PUSH_LAST_CHANCE_UNLOCK));
+		Assert.True(inventory.GetEquipped("body_goldblack") && inventory.GetEquipped("helm_goldblack"));
+		Assert.False(inventory.GetEquipped("default_body"));
+		Assert.False(unlock.ShowLastChanceMessage(() => completed++));
+		Assert.Empty(EngineHost.Errors);
+
+		StoreScenes.StartGame(billingReachable: false);
+		Singleton<GameUnlockManager>.Instance.lastChanceDialogPrefab = StoreScenes.LastChancePrefab();
+		Singleton<InventoryManager>.Instance.SetOfferTimeStart(Utils.TimeSinceEpoch() - 1801);
+		Singleton<InventoryManager>.Instance.SetOfferTimeDuration(1800);
+		Assert.False(Singleton<GameUnlockManager>.Instance.ShowLastChanceMessage(null));
+	}
+
+	[Fact]
+	public void AnUnlockPaidBeforeInstallIsRestoredOnTheFirstStartOnly() {
+		StoreScenes.StartGame(paidBeforeInstall: "unlock_book");
+		InventoryManager inventory = Singleton<InventoryManager>.Instance;
+		EngineHost.RunFrames(5);
+		Assert.True(inventory.GetUnlockedFullGame());
+		Assert.Equal(1000, inventory.GetWallet());
+		// A second restore finds the game already unlocked: no second reward.
+		Singleton<BillingManager>.Instance.RestoreTransactions(null);
+		EngineHost.RunFrames(5);
+		Assert.Equal(1000, inventory.GetWallet());
+		Assert.Empty(EngineHost.Errors);
+	}
 }
