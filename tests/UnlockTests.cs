@@ -165,4 +165,66 @@ public class UnlockTests {
 		Assert.Equal(1000, inventory.GetWallet());
 		Assert.Empty(EngineHost.Errors);
 	}
+
+	static DebugButton DebugButtonFor(DebugButton.Action action) {
+		GameObject obj = new GameObject("Debug" + action);
+		obj.SetActive(false);
+		obj.AddComponent<BoxCollider>();
+		DebugButton button = obj.AddComponent<DebugButton>();
+		button.action = action;
+		obj.SetActive(true);
+		return button;
+	}
+
+	[Fact]
+	public void DebugButtonsWorkInDebugBuildsOnlyAndTheCheatMenuHidesBehindTheTwentySeventhClick() {
+		StoreScenes.StartGame();
+		InventoryManager inventory = Singleton<InventoryManager>.Instance;
+		DebugButton releaseReset = DebugButtonFor(DebugButton.Action.reset);
+		DebugButton cheat = DebugButtonFor(DebugButton.Action.cheatMenu);
+		GameObject cheatPrefab = StoreScenes.Prefab("CheatMenu");
+		cheatPrefab.AddComponent<UIPanel>();
+		CheatDialog cheatDialog = cheatPrefab.AddComponent<CheatDialog>();
+		cheatDialog.payoutAmount = StoreScenes.Label(cheatPrefab, "Payout");
+		cheatDialog.strikethroughs = new[] { StoreScenes.Child(cheatPrefab, "Strike1"), StoreScenes.Child(cheatPrefab, "Strike2"), StoreScenes.Child(cheatPrefab, "Strike3") };
+		cheat.cheatMenuPrefab = cheatPrefab;
+		EngineHost.RunFrame();
+		Assert.True(releaseReset == null);
+
+		Debug.isDebugBuild = true;
+		try {
+			DebugButton unlockAll = DebugButtonFor(DebugButton.Action.unlockAll);
+			DebugButton reset = DebugButtonFor(DebugButton.Action.reset);
+			StoreScenes.Click(unlockAll);
+			// Every level is completed, but the paid levels stay locked.
+			Assert.False(Singleton<MasterOfUnlocking>.Instance.GetLocked("EasySpeed"));
+			Assert.True(Singleton<MasterOfUnlocking>.Instance.GetLocked("CloudHopper"));
+			Assert.False(inventory.GetUnlockedFullGame());
+
+			for (int i = 0; i < 26; i++) {
+				StoreScenes.Click(cheat);
+			}
+			Assert.Null(UnityEngine.Object.FindObjectOfType<CheatDialog>());
+			StoreScenes.Click(cheat);
+			CheatDialog shown = UnityEngine.Object.FindObjectOfType<CheatDialog>();
+			Assert.True(Singleton<WindowManager>.Instance.IsDialogTop(shown));
+			shown.Accept(1);
+			shown.Accept(1);
+			Assert.Equal("1100", shown.payoutAmount.text);
+			Assert.True(shown.strikethroughs[0].activeSelf && !shown.strikethroughs[1].activeSelf);
+			shown.Accept(0);
+			Assert.Equal(1000 + 1100, inventory.GetWallet());
+			Assert.True(inventory.GetUnlockedFullGame());
+
+			StoreScenes.Click(reset);
+			StoreScenes.TopConfirmation().Accept((int)UIConfirmationBox.Result.YES);
+			EngineHost.RunSeconds(2.1f);
+			Assert.False(inventory.GetOwned("default_body"));
+			Assert.Equal(0, inventory.GetWallet());
+			Assert.True(Application.QuitRequested);
+		} finally {
+			Debug.isDebugBuild = false;
+		}
+		Assert.Empty(EngineHost.Errors);
+	}
 }
