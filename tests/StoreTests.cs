@@ -90,4 +90,62 @@ public class StoreTests {
 		Assert.All(shop.skuUnavailableObjects, o => Assert.True(o.activeSelf));
 		Assert.Empty(EngineHost.Errors);
 	}
+
+	[Fact]
+	public void LockedItemsAreRefusedWithTheirReason() {
+		StoreScenes.StartGame();
+		InventoryManager inventory = Singleton<InventoryManager>.Instance;
+		inventory.AddNotes(5000);
+		StoreScenes.Armory a = StoreScenes.OpenArmory();
+		foreach (var locked in new[] { ("helm_champion", "StoreLockedTournamentMessage"), ("helm_secret", "UnlockHelmDescription"), ("helm_goldblack", "StoreLockedMessage") }) {
+			a.Select(locked.Item1);
+			StoreScenes.Click(a.buy);
+			UIConfirmationBox box = StoreScenes.TopConfirmation();
+			Assert.Equal(locked.Item2, box.descriptionLabel.text);
+			Assert.Equal(locked.Item1 == "helm_champion", box.acceptButton2.activeSelf);
+			Assert.False(inventory.GetOwned(locked.Item1));
+			box.Accept(0);
+			EngineHost.RunFrame();
+		}
+		Assert.Equal(5000, inventory.GetWallet());
+		Assert.Equal(0, inventory.GetCount(InventoryManager.Count.ArmoryPurchases));
+		Assert.Empty(EngineHost.Errors);
+	}
+
+	[Fact]
+	public void ThirdBoughtItemUnlocksTheArmorAchievementAndDefaultsStayOnWhileTheTrailComesOff() {
+		StoreScenes.StartGame();
+		InventoryManager inventory = Singleton<InventoryManager>.Instance;
+		inventory.AddNotes(900);
+		StoreScenes.Armory a = StoreScenes.OpenArmory();
+		// The default helm replaces the feathered one, and once worn it can't be taken off.
+		a.Select("default_head");
+		StoreScenes.Click(a.equip);
+		StoreScenes.Click(a.equip);
+		Assert.True(inventory.GetEquipped("default_head"));
+		Assert.False(inventory.GetEquipped("helm_feathered"));
+		Assert.Equal("default_head", a.knight.GetEquipped(ItemDatabase.AttachPoint.Head));
+
+		foreach (var bought in new[] { (ItemDatabase.AttachPoint.Head, "helm_horned"), (ItemDatabase.AttachPoint.Trail, "trail_red"), (ItemDatabase.AttachPoint.Weapon, "weapon_broadsword") }) {
+			StoreScenes.Click(a.tabs[bought.Item1]);
+			a.Select(bought.Item2);
+			StoreScenes.Click(a.buy);
+			Assert.True(inventory.GetEquipped(bought.Item2));
+			Assert.Equal(bought.Item2 == "weapon_broadsword", Singleton<AchievementUnlocker>.Instance.IsUnlocked(AchievementUnlocker.ARMOR_BOUGHT_3));
+		}
+		Assert.Equal(0, inventory.GetWallet());
+		a.affordable.gameObject.SetActive(true);
+		Assert.Equal(string.Empty, a.affordable.amountLabel.text);
+		Assert.False(a.affordable.notificationIcon.activeSelf);
+
+		// The trail has no default: taking it off leaves the slot empty.
+		StoreScenes.Click(a.tabs[ItemDatabase.AttachPoint.Trail]);
+		a.Select("trail_red");
+		StoreScenes.Click(a.equip);
+		Assert.False(inventory.GetEquipped("trail_red"));
+		Assert.False(inventory.GetEquipped("trail_blue"));
+		Assert.Null(a.knight.GetEquipped(ItemDatabase.AttachPoint.Trail));
+		Assert.Equal(3, inventory.GetCount(InventoryManager.Count.ArmoryPurchases));
+		Assert.Empty(EngineHost.Errors);
+	}
 }
