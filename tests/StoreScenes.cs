@@ -178,6 +178,8 @@ static class StoreScenes {
 		public Dictionary<ItemDatabase.AttachPoint, ArmoryFilterButton> tabs = new Dictionary<ItemDatabase.AttachPoint, ArmoryFilterButton>();
 		public ArmoryBuyButton buy;
 		public ArmoryEquipButton equip;
+		public FocusableStoreButton storeButton;
+		public FocusableStoreTab tabsHeader;
 		public KnightInventory knight;
 		public Animation knightAnimation;
 		public UILabel wallet;
@@ -242,6 +244,7 @@ static class StoreScenes {
 				tab.attachPoint = point;
 				tab.selectionManager = selection;
 				tab.selectedIndicator = Child(tab.gameObject, "Selected");
+				tab.gameObject.AddComponent<FocusableStoreTab>();
 				tabs.Add(tab);
 				a.tabs[point] = tab;
 			}
@@ -256,6 +259,12 @@ static class StoreScenes {
 			a.store.costLabel = Label(ui, "Cost");
 			a.buy = Button(ui, "Buy").AddComponent<ArmoryBuyButton>();
 			a.equip = Button(ui, "Equip").AddComponent<ArmoryEquipButton>();
+			a.storeButton = Child(ui, "ControllerButton").AddComponent<FocusableStoreButton>();
+			a.storeButton.buyButton = a.buy;
+			a.storeButton.equipButton = a.equip;
+			a.storeButton.focusSpriteBuy = a.buy.gameObject.AddComponent<UISprite>();
+			a.tabsHeader = Child(ui, "TabsHeader").AddComponent<FocusableStoreTab>();
+			a.tabsHeader.selectionManager = selection;
 			a.store.buyButton = a.buy;
 			a.store.equipButton = a.equip;
 			a.store.equippedObj = Child(ui, "Equipped");

@@ -148,4 +148,32 @@ public class StoreTests {
 		Assert.Equal(3, inventory.GetCount(InventoryManager.Count.ArmoryPurchases));
 		Assert.Empty(EngineHost.Errors);
 	}
+
+	[Fact]
+	public void ControllerFocusSelectsTabsAndTheStoreButtonBuysThenEquips() {
+		StoreScenes.StartGame();
+		InventoryManager inventory = Singleton<InventoryManager>.Instance;
+		inventory.AddNotes(450);
+		StoreScenes.Armory a = StoreScenes.OpenArmory();
+		Focusable shieldTab = a.tabs[ItemDatabase.AttachPoint.Shield].GetComponent<Focusable>();
+		shieldTab.Focus(Focusable.Direction.Left);
+		Assert.True(a.tabs[ItemDatabase.AttachPoint.Shield].selectedIndicator.activeSelf);
+		Assert.Equal("default_shield", a.store.titleLabel.text);
+		// Focus arriving on the tab row goes on to the selected tab.
+		shieldTab.Defocus(Focusable.Direction.Left);
+		a.tabsHeader.Focus(Focusable.Direction.Down);
+		Assert.True(shieldTab.Focused);
+		Assert.False(a.tabsHeader.Focused);
+
+		a.Select("shield_tower");
+		a.storeButton.Focus(Focusable.Direction.None);
+		Assert.Equal("buttonGreen", a.storeButton.focusSpriteBuy.spriteName);
+		a.storeButton.Clicked();
+		Assert.True(inventory.GetEquipped("shield_tower"));
+		Assert.Equal(0, inventory.GetWallet());
+		a.storeButton.Clicked();
+		Assert.False(inventory.GetEquipped("shield_tower"));
+		Assert.True(inventory.GetEquipped("default_shield"));
+		Assert.Empty(EngineHost.Errors);
+	}
 }
