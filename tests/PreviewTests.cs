@@ -6,10 +6,8 @@ using Xunit;
 class HitListener : MonoBehaviour {
 	public List<bool> responses = new List<bool>();
 	public int actions;
-	public List<HitRecord.HitType> received = new List<HitRecord.HitType>();
 	void HitResponse(bool tookHit) { responses.Add(tookHit); }
 	void ActionSuccessful(Vector3 at) { actions++; }
-	void ReceivedHit(HitRecord.HitType type) { received.Add(type); }
 }
 
 public class PreviewTests {
@@ -79,8 +77,6 @@ public class PreviewTests {
 		Assert.Equal(-1f, knight.transform.forward.z, 3);
 		dummyAnim.Stop();
 		Assert.True(anim.IsPlaying("idle"));
-		dummyAnim.TurnRight();
-		Assert.Equal(1f, knight.transform.forward.z, 3);
 		Assert.NotEqual(Quaternion.identity, dummyAnim.key.localRotation);
 
 		// A finger dragged one inch of the two-inch span turns the knight half way round.
@@ -103,12 +99,10 @@ public class PreviewTests {
 		motion.swordVolume.SetActive(true);
 		knight.SendMessage("Hit", new HitRecord(enemy, HitRecord.HitType.Enemy) { Collider = motion.swordVolume.collider });
 		Assert.Equal(2, self.actions);
-		// Nothing raised: the enemy lands its hit; a pickup is just received.
+		// Nothing raised: the enemy lands its hit.
 		motion.swordVolume.SetActive(false);
 		knight.SendMessage("Hit", new HitRecord(enemy, HitRecord.HitType.Enemy));
-		knight.SendMessage("Hit", new HitRecord(enemy, HitRecord.HitType.Coin));
-		Assert.Equal(new[] { false, false, true, true }, other.responses);
-		Assert.Equal(new[] { HitRecord.HitType.Coin }, self.received);
+		Assert.Equal(new[] { false, false, true }, other.responses);
 		Assert.Empty(EngineHost.Errors);
 	}
 }

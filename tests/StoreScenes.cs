@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -11,9 +12,7 @@ static class StoreScenes {
 
 	public static GameObject Child(GameObject parent, string name) {
 		GameObject go = new GameObject(name);
-		if (parent != null) {
-			go.transform.parent = parent.transform;
-		}
+		go.transform.parent = parent.transform;
 		return go;
 	}
 
@@ -31,21 +30,18 @@ static class StoreScenes {
 	}
 
 	public static GameObject Button(GameObject parent, string name) {
-		GameObject go = Child(parent, name);
-		go.AddComponent<BoxCollider>();
-		return go;
+		return Child(parent, name).AddComponent<BoxCollider>().gameObject;
 	}
 
 	/// <summary>Boots a fresh game to the Title scene with billing forgetting every payment.</summary>
-	public static string StartGame(bool billingReachable = true, string paidBeforeInstall = null) {
+	public static void StartGame(bool billingReachable = true, string paidBeforeInstall = null) {
 		Prefabs = null;
 		Unibiller.ResetForTest();
 		Unibiller.RestartForTest(billingReachable);
 		if (paidBeforeInstall != null) {
 			Unibiller.MarkPaidForTest(paidBeforeInstall);
 		}
-		string save = Host.NewSaveFolder();
-		if (!Host.StartGame(save)) {
+		if (!Host.StartGame(Host.NewSaveFolder())) {
 			throw new Exception("Title not reached");
 		}
 		EngineHost.RunUntil(() => !Singleton<GameProgression>.Instance.LoadInProgress(), 600);
@@ -53,7 +49,6 @@ static class StoreScenes {
 		GameObject mask = Prefab("Mask");
 		mask.AddComponent<UIPanel>();
 		Singleton<WindowManager>.Instance.uiMaskPrefab = mask;
-		return save;
 	}
 
 	/// <summary>A click as the UI camera sends it, after the click delay.</summary>
@@ -106,14 +101,12 @@ static class StoreScenes {
 		shop.skuUnavailableObjects = new GameObject[n];
 		shop.skuParentObjects = new GameObject[n];
 		shop.saleObjects = new GameObject[n];
-		shop.saleLabels = new UILabel[n];
 		for (int i = 0; i < n; i++) {
 			GameObject pack = Child(shopObj, "Pack" + i);
 			shop.skuParentObjects[i] = pack;
 			shop.skuLabels[i] = Label(pack, "Price");
 			shop.amountLabels[i] = Label(pack, "Amount");
 			shop.saleObjects[i] = Child(pack, "Sale");
-			shop.saleLabels[i] = Label(shop.saleObjects[i], "Percent");
 			shop.skuUnavailableObjects[i] = Child(shopObj, "Unavailable" + i);
 			DialogButton(shop, "Buy" + i, i).transform.parent = pack.transform;
 		}
@@ -127,9 +120,7 @@ static class StoreScenes {
 		obj.AddComponent<UIPanel>();
 		UIUnlockFullGameScreen screen = obj.AddComponent<UIUnlockFullGameScreen>();
 		screen.countdownTimerLabel = Label(obj, "Countdown");
-		screen.saleOfferObjects = new[] { Child(obj, "Sale") };
 		screen.specialOfferObjects = new[] { Child(obj, "Special") };
-		screen.originalPriceObjects = new[] { Child(obj, "Original") };
 		screen.acceptButtonArt = Child(obj, "AcceptArt").AddComponent<UISprite>();
 		screen.currentPriceLabel = Label(obj, "Price");
 		screen.percentOffLabel = Label(obj, "PercentOff");
@@ -164,12 +155,7 @@ static class StoreScenes {
 	}
 
 	public static UIDialogBoxButton ButtonOf(UIDialogBox dialog, int value) {
-		foreach (UIDialogBoxButton button in dialog.GetComponentsInChildren<UIDialogBoxButton>(true)) {
-			if (button.acceptValue == value) {
-				return button;
-			}
-		}
-		return null;
+		return dialog.GetComponentsInChildren<UIDialogBoxButton>(true).First(b => b.acceptValue == value);
 	}
 
 	public class Armory {
@@ -185,35 +171,22 @@ static class StoreScenes {
 		public UILabel wallet;
 		public ShowNumberPurchaseableItems affordable;
 
-		public ArmoryObject Row(string item) {
-			foreach (ArmoryObject row in list.GetComponentsInChildren<ArmoryObject>(true)) {
-				if (row.Item.name == item) {
-					return row;
-				}
-			}
-			return null;
-		}
-
-		public List<string> VisibleRows() {
-			List<string> names = new List<string>();
-			foreach (ArmoryObject row in list.GetComponentsInChildren<ArmoryObject>(false)) {
-				names.Add(row.Item.name);
-			}
-			return names;
+		public string[] VisibleRows() {
+			return list.GetComponentsInChildren<ArmoryObject>(false).Select(r => r.Item.name).ToArray();
 		}
 
 		/// <summary>The list snapped to the row, as a drag ending on it does.</summary>
 		public void Select(string item) {
-			list.SelectChild(Row(item).gameObject, true);
+			list.SelectChild(list.GetComponentsInChildren<ArmoryObject>(true).First(r => r.Item.name == item).gameObject, true);
 			EngineHost.RunFrame();
 		}
 	}
 
 	/// <summary>
-	/// Registers the Store scene: the preview knight, the item list with its tabs, the shared detail
+	/// Goes to the Store scene: the preview knight, the item list with its tabs, the shared detail
 	/// widgets, the wallet and the StoreManager.
 	/// </summary>
-	public static Armory RegisterArmory() {
+	public static Armory OpenArmory() {
 		Armory a = new Armory();
 		GameObject row = Prefab("ArmoryItem");
 		row.AddComponent<BoxCollider>();
@@ -284,11 +257,6 @@ static class StoreScenes {
 			a.affordable.amountLabel = Label(badge, "Count");
 			a.affordable.notificationIcon = Child(badge, "Icon");
 		});
-		return a;
-	}
-
-	public static Armory OpenArmory() {
-		Armory a = RegisterArmory();
 		Singleton<GameProgression>.Instance.GoToStore();
 		EngineHost.RunUntil(() => Application.loadedLevelName == "Store" && !Singleton<GameProgression>.Instance.LoadInProgress(), 600);
 		EngineHost.RunFrames(3);

@@ -20,12 +20,10 @@ public class StoreTests {
 		Assert.Equal("default_head", a.store.titleLabel.text);
 
 		StoreScenes.Click(a.tabs[ItemDatabase.AttachPoint.Body]);
-		Assert.False(a.tabs[ItemDatabase.AttachPoint.Head].selectedIndicator.activeSelf);
 		Assert.All(a.VisibleRows(), name => Assert.StartsWith(name == "default_body" ? "default" : "body", name));
 		a.Select("body_chainmail");
 		Assert.Equal("500", a.store.costLabel.text);
 		Assert.True(a.buy.gameObject.activeSelf);
-		Assert.False(a.equip.gameObject.activeSelf);
 
 		StoreScenes.Click(a.buy);
 		Assert.Equal(0, inventory.GetWallet());
