@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>What an enemy hears back from the knight it hit, and what the knight tells itself.</summary>
-class HitListener : MonoBehaviour {
+class PreviewHitListener : MonoBehaviour {
 	public List<bool> responses = new List<bool>();
 	public int actions;
 	void HitResponse(bool tookHit) { responses.Add(tookHit); }
@@ -56,7 +56,7 @@ public class PreviewTests {
 		drag.m_maxDisplacementSizeInches = new Vector2(2f, 0f);
 		drag.m_loop = true;
 		DummyKnightMotion motion = knight.AddComponent<DummyKnightMotion>();
-		HitListener self = knight.AddComponent<HitListener>();
+		PreviewHitListener self = knight.AddComponent<PreviewHitListener>();
 		motion.shieldUpVolume = StoreScenes.Child(knight, "Shield");
 		motion.shieldUpVolume.AddComponent<BoxCollider>();
 		motion.swordVolume = StoreScenes.Child(knight, "Sword");
@@ -90,7 +90,7 @@ public class PreviewTests {
 
 		// Shield up against something blockable: the knight gains charge and the other misses.
 		GameObject enemy = new GameObject("Enemy");
-		HitListener other = enemy.AddComponent<HitListener>();
+		PreviewHitListener other = enemy.AddComponent<PreviewHitListener>();
 		motion.swordVolume.SetActive(false);
 		knight.SendMessage("Hit", new HitRecord(enemy, HitRecord.HitType.ShieldBlockable));
 		Assert.Equal(1, self.actions);
