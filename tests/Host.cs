@@ -14,6 +14,8 @@ static class Host {
 	public static string Boot(string saveFolder = null) {
 		saveFolder = saveFolder ?? NewSaveFolder();
 		EngineHost.Boot(saveFolder);
+		// A fresh launch has no language loaded until a LanguageSelector loads one.
+		Localization.Load(new TextAsset(""));
 		return saveFolder;
 	}
 

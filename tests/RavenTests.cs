@@ -6,7 +6,6 @@ using Xunit;
 public class RavenTests : System.IDisposable {
 	public void Dispose() {
 		PlatformDevice.Locale = "en";
-		Localization.Load(new TextAsset(""));
 	}
 
 	static readonly Texture2D kingAvatar = new Texture2D(64, 64);
@@ -35,8 +34,8 @@ public class RavenTests : System.IDisposable {
 
 	[Fact]
 	public void ARavenShowsItsLocalizedSenderColouredTagsAndAvatar() {
-		Localization.Load(new TextAsset("RavenNameKing = King Bob\nRavenAddressKing = @kingbob\nRavenNamePrincess = Princess Pea\nRavenTimeStamp = {0}m"));
 		RavenDatabase ravens = StartDatabase("en");
+		Localization.Load(new TextAsset("RavenNameKing = King Bob\nRavenAddressKing = @kingbob\nRavenNamePrincess = Princess Pea\nRavenTimeStamp = {0}m"));
 		GameObject go = new GameObject("Raven");
 		go.SetActive(false);
 		RavenEntry entry = go.AddComponent<RavenEntry>();
