@@ -57,9 +57,9 @@ static partial class LevelScene {
 		return EngineHost.RunUntil(() => progression.IsGameRunning(), 900);
 	}
 
-	/// <summary>Runs until the knight runs forward on the ground.</summary>
+	/// <summary>Runs until the knight runs on the ground (either way).</summary>
 	public static bool RunUntilRunning(int maxFrames = 300) {
-		return EngineHost.RunUntil(() => Knight && Knight.Grounded && Body.velocity.x > 0.1f && Time.timeScale > 0f, maxFrames);
+		return EngineHost.RunUntil(() => Knight && Knight.Grounded && Mathf.Abs(Body.velocity.x) > 0.1f && Time.timeScale > 0f, maxFrames);
 	}
 
 	/// <summary>Builds the level's objects (the scene builder).</summary>

@@ -191,8 +191,11 @@ namespace UnityEngine {
 			} else {
 				Rigidbody ra = a.attachedRigidbody, rb = b.attachedRigidbody;
 				Vector3 rel = (ra ? ra.velocity : Vector3.zero) - (rb ? rb.velocity : Vector3.zero);
-				EngineHost.Send(a.gameObject, "OnCollision" + phase, new Collision { collider = b, relativeVelocity = rel });
-				if (b) EngineHost.Send(b.gameObject, "OnCollision" + phase, new Collision { collider = a, relativeVelocity = -rel });
+				Vector3 p = a.bounds.ClosestPoint(b.bounds.center);
+				ContactPoint[] ab = { new ContactPoint { point = p, normal = Physics.FaceNormal(b.bounds, p), thisCollider = a, otherCollider = b } };
+				ContactPoint[] ba = { new ContactPoint { point = p, normal = -ab[0].normal, thisCollider = b, otherCollider = a } };
+				EngineHost.Send(a.gameObject, "OnCollision" + phase, new Collision { collider = b, relativeVelocity = rel, contacts = ab });
+				if (b) EngineHost.Send(b.gameObject, "OnCollision" + phase, new Collision { collider = a, relativeVelocity = -rel, contacts = ba });
 			}
 		}
 		// Pushes a moving body out of a solid box along the shallowest axis and stops it there.
