@@ -577,7 +577,7 @@ public class GameProgression : Singleton<GameProgression> {
 			// In a tournament a reset counts as a death handled by TournamentManager, not a
 			// restart.
 			if(!Singleton<TournamentManager>.Instance.TournamentActive) {
-				if(Singleton<CheckpointRegistry>.Exists && Singleton<CheckpointRegistry>.Instance.CheckpointSet) {
+				if(Singleton<CheckpointRegistry>.Exists && Singleton<CheckpointRegistry>.Instance.CheckpointSet && Singleton<InventoryManager>.Instance.GetCheckpointsOn()) {
 					StartCoroutine(RestartCheckpoint());
 				}
 				else {

@@ -98,4 +98,82 @@ public class KnightTests {
 		Assert.True(LevelScene.Body.velocity.y < vy);
 		Assert.Empty(EngineHost.Errors);
 	}
+
+	static GameProgression Progression { get { return Singleton<GameProgression>.Instance; } }
+
+	[Fact]
+	public void AHazardKillsTheKnightAndTheLevelGoesBackToTheCheckpoint() {
+		Assert.True(LevelScene.Load(() => LevelScene.Hazard("Spikes", 10f, HitRecord.HitType.Default)));
+		Assert.True(EngineHost.RunUntil(() => Knight.Style == KnightMotion.MovementStyle.Death, 120));
+		Assert.True(LevelScene.Body.velocity.x < 0f);
+		Assert.True(EngineHost.RunUntil(() => LevelScene.Body.isKinematic && !Progression.LoadInProgress(), 300));
+		Assert.Equal(1, Progression.CurrentLevelDeaths);
+		Assert.Equal(1, LevelScene.Builds);
+		Assert.Equal(0f, LevelScene.Player.transform.position.x, 3);
+		Assert.Equal(LevelScene.GroundTop + 1f, LevelScene.Player.transform.position.y, 3);
+		EngineHost.RunFrames(10);
+		Assert.Equal(0f, LevelScene.Player.transform.position.x, 3);
+		LevelScene.Press("Jump", 2);
+		Assert.True(LevelScene.RunUntilRunning());
+		Assert.Empty(EngineHost.Errors);
+	}
+
+	class HitListener : MonoBehaviour {
+		public int answers;
+		public bool took;
+		void HitComplete(bool tookHit) { answers++; took = tookHit; }
+	}
+
+	[Fact]
+	public void TheShieldBlocksABlockableHitAndABouncePadThrowsTheKnightUp() {
+		HitListener listener = null;
+		Assert.True(LevelScene.Load(() => {
+			listener = LevelScene.Hazard("Arrow", 8f, HitRecord.HitType.ShieldBlockable).gameObject.AddComponent<HitListener>();
+			LevelScene.Hazard("Pad", 16f, HitRecord.HitType.Bouncy);
+		}));
+		Input.SetAxis("Vertical", 1f);
+		Assert.True(EngineHost.RunUntil(() => LevelScene.Player.transform.position.x > 9.5f, 120));
+		Input.SetAxis("Vertical", 0f);
+		int answers = listener.answers;
+		Assert.True(answers > 0);
+		Assert.False(listener.took);
+		Assert.NotEqual(KnightMotion.MovementStyle.Death, Knight.Style);
+		Assert.True(EngineHost.RunUntil(() => LevelScene.Body.velocity.y > 10f, 90));
+		Assert.True(Knight.BouncyDoubleJumped);
+		Assert.True(LevelScene.RunUntilRunning());
+		Assert.Equal(0, Progression.CurrentLevelDeaths);
+
+		// Without the shield the same hit is taken
+		LevelScene.Player.transform.position = new Vector3(5f, LevelScene.GroundTop + 1f, 0f);
+		Assert.True(EngineHost.RunUntil(() => listener.answers > answers, 60));
+		Assert.True(listener.took);
+		Assert.Equal(KnightMotion.MovementStyle.Death, Knight.Style);
+		Assert.Empty(EngineHost.Errors);
+	}
+
+	[Fact]
+	public void WithCheckpointsOffAFallIntoAPitReloadsTheLevel() {
+		Assert.True(LevelScene.Load(() => LevelScene.Hazard("Pit", 6f, HitRecord.HitType.Pit),
+			beforeLevel: () => Singleton<InventoryManager>.Instance.SetCheckpointsOn(false)));
+		Assert.True(EngineHost.RunUntil(() => Knight.Style == KnightMotion.MovementStyle.Death, 90));
+		Assert.Equal(Vector3.zero, LevelScene.Body.velocity);
+		Assert.True(EngineHost.RunUntil(() => LevelScene.Builds == 2, 300));
+		Assert.Equal(1, Progression.CurrentLevelDeaths);
+		Assert.True(LevelScene.TapToStart());
+		Assert.Empty(EngineHost.Errors);
+	}
+
+	[Fact]
+	public void WhenTheWindRunsDownTheKnightDiesUnlessAnActionWindsItUp() {
+		Assert.True(LevelScene.Load(() => LevelScene.Inventory.lifeTime = 1f));
+		LevelScene.Inventory.SendMessage("ActionSuccessful");
+		EngineHost.RunSeconds(0.7f);
+		LevelScene.Inventory.SendMessage("ActionSuccessful");
+		EngineHost.RunSeconds(0.7f);
+		Assert.NotEqual(KnightMotion.MovementStyle.Death, Knight.Style);
+		Assert.True(EngineHost.RunUntil(() => Knight.Style == KnightMotion.MovementStyle.Death, 30));
+		Assert.Equal(Vector3.zero, LevelScene.Body.velocity);
+		Assert.True(EngineHost.RunUntil(() => Progression.CurrentLevelDeaths == 1, 60));
+		Assert.Empty(EngineHost.Errors);
+	}
 }

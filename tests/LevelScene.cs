@@ -197,6 +197,14 @@ static partial class LevelScene {
 		return go;
 	}
 
+	/// <summary>A hazard or pickup: a trigger box with a HitObject of the type, standing on the ground at x.</summary>
+	public static HitObject Hazard(string name, float x, HitRecord.HitType type) {
+		GameObject go = Box(name, new Vector3(x, GroundTop + 1f, 0f), new Vector3(1f, 2f, 1f), Constants.Layers.TriggerPlayer, true, null);
+		HitObject hit = go.AddComponent<HitObject>();
+		hit.hitType = type;
+		return hit;
+	}
+
 	/// <summary>Presses or releases a button through the engine's input (as TouchController reads it).</summary>
 	public static void Press(string button, int frames = 1) {
 		Input.Set(button, true);
