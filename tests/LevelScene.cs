@@ -91,7 +91,7 @@ static partial class LevelScene {
 		GameObject shield = Box("ShieldVolume", Player.transform.position + new Vector3(0.6f, 0f, 0f), new Vector3(0.4f, 2f, 1f), Constants.Layers.Shield, true, Player.transform);
 		GameObject sword = Box("SwordVolume", Player.transform.position + new Vector3(1f, 0f, 0f), new Vector3(1.2f, 1f, 1f), Constants.Layers.Weapon, true, Player.transform);
 		Inventory = Player.AddComponent<KnightInventory>();
-		Inventory.lifeTime = 10f;
+		Inventory.lifeTime = 60f;
 		Player.AddComponent<TrackObjectives>();
 		Knight = Player.AddComponent<KnightMotion>();
 		Knight.normalCollider = normal;
