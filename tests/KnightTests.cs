@@ -176,4 +176,70 @@ public class KnightTests {
 		Assert.True(EngineHost.RunUntil(() => Progression.CurrentLevelDeaths == 1, 60));
 		Assert.Empty(EngineHost.Errors);
 	}
+
+	static GameObject Trigger(string name, float x, float width) {
+		return LevelScene.Box(name, new Vector3(x, LevelScene.GroundTop + 1f, 0f), new Vector3(width, 4f, 2f), Constants.Layers.TriggerPlayer, true, null);
+	}
+
+	[Fact]
+	public void SpeedTriggersForcedRollsLaneWarpsAndTheAcceleratorChangeTheRun() {
+		Assert.True(LevelScene.Load(() => {
+			SpeedChangeTrigger fast = Trigger("Fast", 5f, 0.5f).AddComponent<SpeedChangeTrigger>();
+			fast.speedType = SpeedChangeTrigger.SpeedType.Fast;
+			fast.fastSpeed = new Vector3(9f, 0f, 0f);
+			fast.fastSpeedWallJumpX = 7f;
+			fast.fastCameraEqualizationTime = new Vector3(0.3f, 0.3f, 0.3f);
+			SpeedChangeTrigger slow = Trigger("Slow", 20f, 0.5f).AddComponent<SpeedChangeTrigger>();
+			slow.speedType = SpeedChangeTrigger.SpeedType.Slow;
+			slow.slowSpeed = new Vector3(3f, 0f, 0f);
+			Trigger("Roll", 30f, 6f).AddComponent<ForceRoll>();
+			WarpToDifferentZ warp = Trigger("Warp", 40f, 0.5f).AddComponent<WarpToDifferentZ>();
+			warp.warpToLane = 1;
+			warp.playerEffectAway = warp.playerEffectTowards = LevelScene.Inactive("WarpEffect", null);
+			LevelScene.StayInactive(warp.playerEffectAway);
+		}));
+		Assert.True(EngineHost.RunUntil(() => LevelScene.Player.transform.position.x > 6f, 120));
+		Assert.Equal(9f, LevelScene.Body.velocity.x, 3);
+		Assert.Equal(KnightMotion.SpeedType.SpeedUp, Knight.CurrentSpeedType);
+		Assert.Equal(7f, Knight.WallJumpForce.x);
+		Assert.Equal(new Vector3(0.3f, 0.3f, 0.3f), LevelScene.FollowCamera.EqualizationTime);
+		Assert.True(EngineHost.RunUntil(() => LevelScene.Player.transform.position.x > 21f, 120));
+		Assert.Equal(3f, LevelScene.Body.velocity.x, 3);
+
+		// Inside the roll zone the knight slides, and stands up after it
+		Assert.True(EngineHost.RunUntil(() => LevelScene.Player.transform.position.x > 28f, 300));
+		Assert.Equal(KnightMotion.MovementStyle.Slide, Knight.Style);
+		Assert.True(EngineHost.RunUntil(() => LevelScene.Player.transform.position.x > 32.5f, 300));
+		Assert.Equal(KnightMotion.MovementStyle.Slide, Knight.Style);
+		Assert.True(EngineHost.RunUntil(() => LevelScene.Player.transform.position.x > 36f, 300));
+		EngineHost.RunSeconds(0.5f);
+		Assert.Equal(KnightMotion.MovementStyle.Normal, Knight.Style);
+
+		Assert.True(EngineHost.RunUntil(() => LevelScene.Player.transform.position.x > 41f, 300));
+		Assert.Equal(12f, LevelScene.Player.transform.position.z);
+		Assert.True(LevelScene.RunUntilRunning());
+
+		// The accelerator raises the run speed over time
+		new GameObject("Accelerator").AddComponent<KnightAccelerator>().rate = 1f;
+		EngineHost.RunSeconds(1f);
+		Assert.InRange(LevelScene.Body.velocity.x, 5.5f, 6.5f);
+		Assert.Empty(EngineHost.Errors);
+	}
+
+	[Fact]
+	public void AHitOnATagBackObjectIsAnsweredAsNotTaken() {
+		HitListener listener = null;
+		Assert.True(LevelScene.Load(() => {
+			LevelScene.Box("Barrier", new Vector3(20f, 5f, 0f), new Vector3(1f, 2f, 2f), Constants.Layers.Default, true, null).AddComponent<HitTagBack>();
+			GameObject arrow = LevelScene.Box("Arrow", new Vector3(26f, 5f, 0f), new Vector3(0.5f, 0.2f, 0.2f), Constants.Layers.Projectile, true, null);
+			arrow.AddComponent<HitObject>().hitType = HitRecord.HitType.ShieldBlockableArrow;
+			listener = arrow.AddComponent<HitListener>();
+			Rigidbody body = arrow.AddComponent<Rigidbody>();
+			body.useGravity = false;
+			body.velocity = new Vector3(-4f, 0f, 0f);
+		}));
+		Assert.True(EngineHost.RunUntil(() => listener.answers > 0, 90));
+		Assert.False(listener.took);
+		Assert.Empty(EngineHost.Errors);
+	}
 }

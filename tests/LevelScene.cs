@@ -69,7 +69,8 @@ static partial class LevelScene {
 		Root.tag = "LevelRoot";
 		Root.AddComponent<CheckpointAware>();
 
-		Ground = Box("Ground", new Vector3((GroundEnd - 20f) / 2f, GroundTop - 0.5f, 0f), new Vector3(GroundEnd + 20f, 1f, 4f), Constants.Layers.SolidToPlayer, false, Root.transform);
+		// Deep enough for the three depth lanes (z = 0, 12, 24)
+		Ground = Box("Ground", new Vector3((GroundEnd - 20f) / 2f, GroundTop - 0.5f, 12f), new Vector3(GroundEnd + 20f, 1f, 28f), Constants.Layers.SolidToPlayer, false, Root.transform);
 
 		// The knight
 		Player = Inactive("Player", Root.transform);
