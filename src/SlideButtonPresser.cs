@@ -6,7 +6,7 @@ public class SlideButtonPresser : MonoBehaviour {
 	TouchInput.TouchRecord pressedTouch = null;
 
 	/// <summary>
-	/// Latches onto one touch that starts on the button and sends OnPress true; OnPress false is
+	/// Latches onto one touch that is on the button and sends OnPress true; OnPress false is
 	/// sent when that touch is released or ends up off the collider.
 	/// </summary>
 	void Update()
@@ -17,9 +17,8 @@ public class SlideButtonPresser : MonoBehaviour {
 			for (int i = 0; i < count; i++)
 			{
 				var t = Singleton<TouchInput>.Instance.GetTouch(i);
-				// Only fresh touches can press, so a finger sliding onto the button from elsewhere
-				// never triggers it.
-				if (TouchInput.TouchTriggered(t) || (TouchInput.TouchPressed(t) && t.phase == TouchPhase.Began))
+				// A fresh touch or a finger sliding onto the button presses it.
+				if (TouchInput.TouchTriggered(t) || (TouchInput.TouchPressed(t) && t.phase == TouchPhase.Moved))
 					if (Raycast(t).collider != null)
 					{
 						gameObject.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
@@ -28,7 +27,7 @@ public class SlideButtonPresser : MonoBehaviour {
 					}
 			}
 		}
-		else if (TouchInput.TouchPressed(pressedTouch) && pressedTouch.phase == TouchPhase.Began)
+		else if (TouchInput.TouchPressed(pressedTouch) && pressedTouch.phase == TouchPhase.Moved)
 		{
 			if (Raycast(pressedTouch).collider != buttonCollider)
 			{

@@ -1,0 +1,140 @@
+using UnityEngine;
+using Xunit;
+
+public class InputTests {
+	static InputManager Keys { get { return Singleton<InputManager>.Instance; } }
+
+	static void Frame() {
+		EngineHost.RunFrame();
+	}
+
+	[Fact]
+	public void TouchControllerTurnsKeysAxesAndTheSavedMappingIntoKeyEvents() {
+		Host.Boot();
+		new GameObject("Touch Controller").AddComponent<TouchController>();
+		Frame();
+		Input.SetAxis("Horizontal", -1f);
+		Frame();
+		Assert.Equal(InputManager.KeyEventType.Triggered, Keys.GetKeyStatus(InputManager.KeyType.Left));
+		Frame();
+		Assert.Equal(InputManager.KeyEventType.Pressed, Keys.GetKeyStatus(InputManager.KeyType.Left));
+		Input.SetAxis("Horizontal", 0f);
+		Frame();
+		Assert.True(Keys.GetReleaseTriggered(InputManager.KeyType.Left));
+		Frame();
+		Assert.Equal(InputManager.KeyEventType.Released, Keys.GetKeyStatus(InputManager.KeyType.Left));
+
+		// The pad's d-pad counts when the main axis is idle; its vertical is upside down
+		Input.SetAxis("DpadVertAlt", 1f);
+		Frame();
+		Assert.True(Keys.GetTriggered(Constants.ActionToKey(Constants.ActionKeyMap.Slide)));
+		Input.SetAxis("DpadVertAlt", 0f);
+		Frame();
+
+		// A saved mapping replaces the Jump button
+		Singleton<InventoryManager>.Instance.SetControllerMapping(InventoryManager.ConfigurableKey.Jump, "space");
+		Input.Set("Jump", true);
+		Frame();
+		Assert.False(Keys.GetPressed(InputManager.KeyType.LogicalJump));
+		Input.Set("space", true);
+		Frame();
+		Assert.True(Keys.GetTriggered(InputManager.KeyType.LogicalJump));
+		Input.Set("space", false);
+		Frame();
+		Assert.True(Keys.GetReleaseTriggered(InputManager.KeyType.Button1));
+		Assert.Empty(EngineHost.Errors);
+	}
+
+	[Fact]
+	public void InputManagerKeysGoThroughTriggeredPressedReleasedUntilReset() {
+		Host.Boot();
+		InputManager keys = Keys;
+		Assert.False(keys.AnyKeyPressed());
+		keys.KeyEvent(InputManager.KeyType.Button2, InputManager.KeyEventType.Triggered);
+		Assert.True(keys.GetPressed(InputManager.KeyType.Button2) && keys.AnyKeyPressed());
+		keys.EatTriggered(InputManager.KeyType.Button2);
+		Assert.False(keys.GetTriggered(InputManager.KeyType.Button2));
+		Assert.True(keys.GetPressed(InputManager.KeyType.Button2));
+		keys.KeyEvent(InputManager.KeyType.Button2, InputManager.KeyEventType.None);
+		Assert.True(keys.GetPressed(InputManager.KeyType.Button2));
+		keys.KeyEvent(InputManager.KeyType.Button2, InputManager.KeyEventType.ReleaseTriggered);
+		Assert.False(keys.GetPressed(InputManager.KeyType.Button2));
+		keys.NextFrame();
+		Assert.Equal(InputManager.KeyEventType.Released, keys.GetKeyStatus(InputManager.KeyType.Button2));
+		keys.KeyEvent(InputManager.KeyType.Up, InputManager.KeyEventType.Pressed);
+		keys.Reset();
+		Assert.Equal(InputManager.KeyEventType.None, keys.GetKeyStatus(InputManager.KeyType.Up));
+		Assert.False(keys.AnyKeyPressed());
+	}
+
+	static readonly Vector3 OnButton = new Vector3(640f, 360f, 0f);
+	static readonly Vector3 OffButton = new Vector3(1000f, 150f, 0f);
+
+	/// <summary>The HUD's jump button (KeyButton pressed by SlideButtonPresser) under the UI camera, and a swipe reader.</summary>
+	static void TouchControls() {
+		GameObject ui = LevelScene.Inactive("UI Camera", null);
+		ui.transform.position = new Vector3(0f, -100f, -10f);
+		Camera camera = ui.AddComponent<Camera>();
+		camera.orthographic = true;
+		ui.AddComponent<UICamera>();
+		UICamera.currentCamera = camera;
+		GameObject button = LevelScene.Box("JumpButton", new Vector3(0f, -100f, 0f), new Vector3(1f, 1f, 1f), Constants.Layers.GUI, false, ui.transform);
+		button.AddComponent<KeyButton>().action = Constants.ActionKeyMap.Jump;
+		button.AddComponent<SlideButtonPresser>().buttonCollider = button.GetComponent<Collider>();
+		SwipeInput swipe = LevelScene.Inactive("Swipe", null).AddComponent<SwipeInput>();
+		swipe.minimumLengthInches = 0.3f;
+		swipe.maximumDuration = 0.5f;
+		swipe.maximumAngleError = 30f;
+	}
+
+	/// <summary>Touches (the mouse as the touch) and runs the frames the touch takes to reach the key.</summary>
+	static void Touch(Vector3 at) {
+		Input.mousePosition = at;
+		Input.Set("mouse 0", true);
+		EngineHost.RunFrames(4);
+	}
+
+	static void Move(Vector3 to) {
+		Input.mousePosition = to;
+		EngineHost.RunFrames(4);
+	}
+
+	static void Lift() {
+		Input.Set("mouse 0", false);
+		EngineHost.RunFrames(4);
+	}
+
+	[Fact]
+	public void TouchingTheJumpButtonJumpsAndASwipeSlides() {
+		Assert.True(LevelScene.Load(TouchControls));
+		Assert.True(LevelScene.RunUntilRunning());
+		Touch(OnButton);
+		Assert.False(LevelScene.Knight.Grounded);
+		Lift();
+		Assert.False(Keys.GetPressed(InputManager.KeyType.LogicalJump));
+		Assert.True(LevelScene.RunUntilRunning());
+
+		Touch(OffButton);
+		Move(OffButton + new Vector3(0f, 100f, 0f));
+		Assert.Equal(KnightMotion.MovementStyle.Slide, LevelScene.Knight.Style);
+		Lift();
+		Assert.True(LevelScene.Knight.Grounded);
+		Assert.Empty(EngineHost.Errors);
+	}
+
+	[Fact]
+	public void AFingerSlidingOffTheButtonReleasesItAndSlidingOntoItPressesIt() {
+		Assert.True(LevelScene.Load(TouchControls));
+		Assert.True(LevelScene.RunUntilRunning());
+		Touch(OnButton);
+		Assert.True(Keys.GetPressed(InputManager.KeyType.LogicalJump));
+		Move(OffButton);
+		Assert.False(Keys.GetPressed(InputManager.KeyType.LogicalJump));
+		Assert.True(LevelScene.RunUntilRunning());
+		Move(OnButton);
+		Assert.True(Keys.GetPressed(InputManager.KeyType.LogicalJump));
+		Assert.False(LevelScene.Knight.Grounded);
+		Lift();
+		Assert.Empty(EngineHost.Errors);
+	}
+}
