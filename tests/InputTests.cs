@@ -1,5 +1,7 @@
 using UnityEngine;
 using Xunit;
+using static LevelScene;
+using Style = KnightMotion.MovementStyle;
 
 public class InputTests {
 	static InputManager Keys { get { return Singleton<InputManager>.Instance; } }
@@ -72,16 +74,16 @@ public class InputTests {
 
 	/// <summary>The HUD's jump button (KeyButton pressed by SlideButtonPresser) under the UI camera, and a swipe reader.</summary>
 	static void TouchControls() {
-		GameObject ui = LevelScene.Inactive("UI Camera", null);
+		GameObject ui = Inactive("UI Camera", null);
 		ui.transform.position = new Vector3(0f, -100f, -10f);
 		Camera camera = ui.AddComponent<Camera>();
 		camera.orthographic = true;
 		ui.AddComponent<UICamera>();
 		UICamera.currentCamera = camera;
-		GameObject button = LevelScene.Box("JumpButton", new Vector3(0f, -100f, 0f), new Vector3(1f, 1f, 1f), Constants.Layers.GUI, false, ui.transform);
+		GameObject button = Box("JumpButton", new Vector3(0f, -100f, 0f), new Vector3(1f, 1f, 1f), Constants.Layers.GUI, false, ui.transform);
 		button.AddComponent<KeyButton>().action = Constants.ActionKeyMap.Jump;
 		button.AddComponent<SlideButtonPresser>().buttonCollider = button.GetComponent<Collider>();
-		SwipeInput swipe = LevelScene.Inactive("Swipe", null).AddComponent<SwipeInput>();
+		SwipeInput swipe = Inactive("Swipe", null).AddComponent<SwipeInput>();
 		swipe.minimumLengthInches = 0.3f;
 		swipe.maximumDuration = 0.5f;
 		swipe.maximumAngleError = 30f;
@@ -106,34 +108,34 @@ public class InputTests {
 
 	[Fact]
 	public void TouchingTheJumpButtonJumpsAndASwipeSlides() {
-		Assert.True(LevelScene.Load(TouchControls));
-		Assert.True(LevelScene.RunUntilRunning());
+		Assert.True(Load(TouchControls));
+		Assert.True(RunUntilRunning());
 		Touch(OnButton);
-		Assert.False(LevelScene.Knight.Grounded);
+		Assert.False(Knight.Grounded);
 		Lift();
 		Assert.False(Keys.GetPressed(InputManager.KeyType.LogicalJump));
-		Assert.True(LevelScene.RunUntilRunning());
+		Assert.True(RunUntilRunning());
 
 		Touch(OffButton);
 		Move(OffButton + new Vector3(0f, 100f, 0f));
-		Assert.Equal(KnightMotion.MovementStyle.Slide, LevelScene.Knight.Style);
+		Assert.Equal(Style.Slide, Knight.Style);
 		Lift();
-		Assert.True(LevelScene.Knight.Grounded);
+		Assert.True(Knight.Grounded);
 		Assert.Empty(EngineHost.Errors);
 	}
 
 	[Fact]
 	public void AFingerSlidingOffTheButtonReleasesItAndSlidingOntoItPressesIt() {
-		Assert.True(LevelScene.Load(TouchControls));
-		Assert.True(LevelScene.RunUntilRunning());
+		Assert.True(Load(TouchControls));
+		Assert.True(RunUntilRunning());
 		Touch(OnButton);
 		Assert.True(Keys.GetPressed(InputManager.KeyType.LogicalJump));
 		Move(OffButton);
 		Assert.False(Keys.GetPressed(InputManager.KeyType.LogicalJump));
-		Assert.True(LevelScene.RunUntilRunning());
+		Assert.True(RunUntilRunning());
 		Move(OnButton);
 		Assert.True(Keys.GetPressed(InputManager.KeyType.LogicalJump));
-		Assert.False(LevelScene.Knight.Grounded);
+		Assert.False(Knight.Grounded);
 		Lift();
 		Assert.Empty(EngineHost.Errors);
 	}

@@ -3,13 +3,10 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// A gameplay level's objects as the scene holds them: the level root (checkpoint aware, tagged
-/// "LevelRoot") with a ground of solid boxes, the "Player" (KnightMotion, KnightInventory,
-/// TrackObjectives, Rigidbody, capsule collider; normal/slide colliders, shield and sword volumes as
-/// children) and the "MainCamera" (Camera, FollowCameraScript); beside it the "Game Flow Controller",
-/// the level's CheckpointRegistry and the input reader (TouchController). Objects are built inactive,
-/// their inspector fields set, then activated, so Awake sees the fields as with a prefab.
-/// Load starts the game, then enters the level through GameProgression as the player does.
+/// A gameplay level's objects as the scene holds them: under the checkpoint-aware "LevelRoot" the
+/// ground, the "Player" (with its colliders, shield and sword volumes as children) and the
+/// "MainCamera"; beside it the "Game Flow Controller", CheckpointRegistry and TouchController. Built
+/// inactive, fields set, then activated (as a prefab). Load enters the level through GameProgression.
 /// </summary>
 static partial class LevelScene {
 	public const string DefaultLevel = "Get Yourself Learned Part 1";
@@ -52,7 +49,7 @@ static partial class LevelScene {
 		if (!EngineHost.RunUntil(() => Application.loadedLevelName == progression.GetCurrentLevel() && Knight != null && Time.timeScale == 0f, 900)) {
 			return false;
 		}
-		EngineHost.RunFrames(3);
+		EngineHost.RunUntil(() => Time.timeScale > 0f, 300);
 		Tap();
 		return EngineHost.RunUntil(() => progression.IsGameRunning(), 900);
 	}
@@ -104,7 +101,6 @@ static partial class LevelScene {
 		Knight.wallMinimumSize = 1f;
 		Knight.jumpForce = new Vector3(0f, 10f, 0f);
 		Knight.doubleJumpForce = new Vector3(0f, 9f, 0f);
-		Knight.doubleJumpFromBouncyPadForce = new Vector3(0f, 9f, 0f);
 		Knight.wallJumpForce = new Vector3(5f, 10f, 0f);
 		Knight.wallJumpStickTime = 0.1f;
 		Knight.bouncyPadForce = new Vector3(0f, 14f, 0f);
@@ -128,14 +124,12 @@ static partial class LevelScene {
 		FollowCamera = MainCamera.AddComponent<FollowCameraScript>();
 		FollowCamera.followTarget = Player.transform;
 		FollowCamera.turnAroundDuration = 0.5f;
-		FollowCamera.turnAroundRotateDuration = 0.5f;
 		FollowCamera.trackingWindowUpY = 2f;
 		FollowCamera.trackingWindowDownY = 1f;
 		FollowCamera.trackingOffsetDownY = 1f;
 		FollowCamera.equalizationTime = new Vector3(0.05f, 0.1f, 0.05f);
 		FollowCamera.fallSpeedCutoff = 12f;
 		FollowCamera.maxMagnetSpeed = 4f;
-		FollowCamera.maxLookAheadDistance = 4f;
 		FollowCamera.groundSearchDistance = 2f;
 		FollowCamera.wallSearchDistance = 6f;
 		FollowCamera.wallSearchMinHeightOffset = -0.5f;
@@ -204,6 +198,16 @@ static partial class LevelScene {
 		HitObject hit = go.AddComponent<HitObject>();
 		hit.hitType = type;
 		return hit;
+	}
+
+	/// <summary>A trigger box standing on the ground at x.</summary>
+	public static GameObject Trigger(string name, float x, float width = 0.5f) {
+		return Box(name, new Vector3(x, GroundTop + 1f, 0f), new Vector3(width, 4f, 2f), Constants.Layers.TriggerPlayer, true, null);
+	}
+
+	/// <summary>Runs frames until the condition holds; the test fails when it never does.</summary>
+	public static void Until(Func<bool> condition, int maxFrames = 300) {
+		Xunit.Assert.True(EngineHost.RunUntil(condition, maxFrames));
 	}
 
 	/// <summary>Presses or releases a button through the engine's input (as TouchController reads it).</summary>
