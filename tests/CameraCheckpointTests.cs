@@ -119,7 +119,7 @@ public class CameraCheckpointTests {
 			shaker.shakeJitterDuration = 0.3f;
 		}));
 		Assert.False(Knight.enabled);
-		Assert.False(FollowCamera.enabled);
+		Assert.False(FollowCamera.enabled || MainCamera.GetComponent<CameraKeepZ>().enabled);
 		EngineHost.RunSeconds(1f);
 		Assert.InRange(Camera.position.z, -42f, -12.5f);
 		Assert.Equal(0f, Player.position.x, 3);

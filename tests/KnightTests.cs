@@ -229,8 +229,8 @@ public class KnightTests {
 	public void AHitOnATagBackObjectIsAnsweredAsNotTaken() {
 		HitListener listener = null;
 		Assert.True(Load(() => {
-			Box("Barrier", new Vector3(20f, 5f, 0f), new Vector3(1f, 2f, 2f), Constants.Layers.Default, true, null).AddComponent<HitTagBack>();
-			GameObject arrow = Box("Arrow", new Vector3(26f, 5f, 0f), new Vector3(0.5f, 0.2f, 0.2f), Constants.Layers.Projectile, true, null);
+			Box("Barrier", new Vector3(20f, 5f, 0f), new Vector3(1f, 2f, 2f), Constants.Layers.Default, false, null).AddComponent<HitTagBack>();
+			GameObject arrow = Box("Arrow", new Vector3(26f, 5f, 0f), new Vector3(0.5f, 0.2f, 0.2f), Constants.Layers.Projectile, false, null);
 			arrow.AddComponent<HitObject>().hitType = HitRecord.HitType.ShieldBlockableArrow;
 			listener = arrow.AddComponent<HitListener>();
 			Rigidbody body = arrow.AddComponent<Rigidbody>();
