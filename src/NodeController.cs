@@ -66,11 +66,10 @@ public class NodeController : SelriRixBehavior
 				m_currentNode.Deselect();
 			}
 			
-			m_currentNode = node;
-			
 			Transform[] optionalNodes = null;
-			// A failed lookup still leaves the node current and selected, but no movement starts.
-			bool found = m_currentNode.TryGetSplineNodes( node, out optionalNodes, 1 );
+			// The way is asked of the node we are at (the node itself when there is none). A failed
+			// lookup leaves the old node current and selected, and no movement starts.
+			bool found = (m_currentNode ? m_currentNode : node).TryGetSplineNodes( node, out optionalNodes, 1 );
 			
 			if(found)
 			{
