@@ -33,7 +33,7 @@ static partial class LevelScene {
 	}
 
 	/// <summary>A box collider of the given size, a trigger when asked; a kinematic body makes it report touches.</summary>
-	public static BoxCollider Box(GameObject go, Vector3 size, bool trigger, int layer = 0) {
+	public static BoxCollider BoxOn(GameObject go, Vector3 size, bool trigger, int layer = 0) {
 		BoxCollider box = go.GetComponent<BoxCollider>() ?? go.AddComponent<BoxCollider>();
 		box.size = size;
 		box.isTrigger = trigger;
@@ -41,7 +41,7 @@ static partial class LevelScene {
 		return box;
 	}
 
-	public static Rigidbody Body(GameObject go, bool kinematic, bool gravity = true) {
+	public static Rigidbody BodyOn(GameObject go, bool kinematic, bool gravity = true) {
 		Rigidbody body = go.GetComponent<Rigidbody>() ?? go.AddComponent<Rigidbody>();
 		body.isKinematic = kinematic;
 		body.useGravity = gravity;
