@@ -53,4 +53,67 @@ public class EnemyTests {
 		Assert.Equal(killed + 1, inventory.GetCount(InventoryManager.Count.EnemiesKilled));
 		Assert.Empty(EngineHost.Errors);
 	}
+
+	static GameObject Hazard(string name, Vector3 position, Vector3 size, HitRecord.HitType type, bool kinematic = true) {
+		GameObject go = LevelScene.Inactive(name, LevelScene.Root.transform);
+		go.transform.position = position;
+		LevelScene.BodyOn(go, kinematic, false);
+		LevelScene.BoxOn(go, size, true);
+		go.AddComponent<HitObject>().hitType = type;
+		return go;
+	}
+
+	[Fact]
+	public void TheShieldBreaksAFallingRockTheSwordCutsAShotAndADiveBomberKillsTheKnight() {
+		GameObject rock = null, loaded = null, bomber = null;
+		Assert.True(LevelScene.Load(() => {
+			rock = Hazard("Rock", new Vector3(16f, 3f, 0f), Vector3.one, HitRecord.HitType.ShieldBlockable);
+			FallingRockControl fall = rock.AddComponent<FallingRockControl>();
+			fall.horizontalTriggerDistance = 2.5f;
+			fall.rockRenderer = rock.AddComponent<MeshRenderer>();
+			fall.shakeMagnitude = 0.3f;
+
+			GameObject shot = LevelScene.Prefab("Shot", typeof(HitObject), typeof(ProjectileControl));
+			LevelScene.BodyOn(shot, false, false).velocity = new Vector3(-6f, 0f, 0f);
+			LevelScene.BoxOn(shot, Vector3.one * 0.5f, true);
+			shot.GetComponent<HitObject>().hitType = HitRecord.HitType.ShieldBlockableArrow;
+			ProjectileShooter shooter = LevelScene.Inactive("Shooter", LevelScene.Root.transform).AddComponent<ProjectileShooter>();
+			shooter.transform.position = new Vector3(32f, 1f, 0f);
+			shooter.projectile = shot;
+			shooter.objectToHide = loaded = LevelScene.Inactive("Loaded shot", shooter.transform);
+			shooter.timeBeforeHidingObject = 0.1f;
+			GameObject toggle = LevelScene.Box("Shooter trigger", new Vector3(22f, 1f, 0f), new Vector3(1f, 4f, 1f), Constants.Layers.TriggerTouch, true, null);
+			CollisionToggle fire = toggle.AddComponent<CollisionToggle>();
+			fire.targets = new[] { shooter.gameObject };
+			fire.action = CollisionToggle.ToggleType.toggle;
+
+			bomber = Hazard("Bomber", new Vector3(45f, 3f, 0f), Vector3.one, HitRecord.HitType.Default);
+			DiveBomber dive = bomber.AddComponent<DiveBomber>();
+			dive.attackDistance = 1.5f;
+			dive.diveSpeed = new Vector3(5f, -12f, 0f);
+		}));
+		KnightMotion knight = LevelScene.Knight;
+		Transform player = LevelScene.Player.transform;
+
+		Assert.True(EngineHost.RunUntil(() => player.position.x > 11f, 300));
+		Assert.False(rock.GetComponent<Renderer>().enabled);
+		Input.SetAxis("Vertical", 1f);
+		Assert.True(EngineHost.RunUntil(() => !rock.activeSelf, 90));
+		Input.SetAxis("Vertical", 0f);
+		Assert.InRange(rock.transform.position.y, 1.5f, 2.9f);
+		Assert.NotEqual(KnightMotion.MovementStyle.Death, knight.Style);
+
+		Func<Transform> flying = () => UnityEngine.Object.FindObjectsOfType<ProjectileControl>().Select(p => p.transform).FirstOrDefault();
+		Assert.True(EngineHost.RunUntil(() => flying() != null, 200));
+		Assert.True(EngineHost.RunUntil(() => flying().position.x - player.position.x < 2.5f, 60));
+		Assert.True(loaded.activeSelf == false);
+		LevelScene.Press("Attack");
+		Assert.True(EngineHost.RunUntil(() => flying() == null, 20));
+		Assert.Equal(1f, LevelScene.Inventory.LifeLeft, 2);
+		Assert.NotEqual(KnightMotion.MovementStyle.Death, knight.Style);
+
+		Assert.True(EngineHost.RunUntil(() => knight.Style == KnightMotion.MovementStyle.Death, 200));
+		Assert.True(bomber.transform.position.y < 2.5f);
+		Assert.Empty(EngineHost.Errors);
+	}
 }
