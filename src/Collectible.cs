@@ -46,6 +46,7 @@ public class Collectible : HitObject {
 			LightFadeWithTime f = l.gameObject.AddComponent("LightFadeWithTime") as LightFadeWithTime;
 			f.duration = lightDieTime;
 			f.light = l;
+			f.startingLightSize = l.range;
 		}
 
 		Singleton<CheckpointRegistry>.Instance.DestroyObject(
