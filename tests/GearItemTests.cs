@@ -1,0 +1,60 @@
+using UnityEngine;
+using Xunit;
+
+public class GearItemTests {
+	[Fact]
+	public void GearFreezesEnemiesAheadStopsTheWindDownWhileStrikingAndSlowsTimeUntilShutdown() {
+		GameObject gear = null, enemy = null;
+		Assert.True(LevelScene.Load(() => {
+			gear = LevelScene.Inactive("Gear", LevelScene.Player.transform);
+			ItemFreezeEnemies freeze = gear.AddComponent<ItemFreezeEnemies>();
+			freeze.distance = 5f;
+			freeze.layer = Constants.Layers.Enemy;
+			freeze.equipFX = LevelScene.Inactive("Frost", gear.transform);
+			ItemStopWindDown hold = gear.AddComponent<ItemStopWindDown>();
+			hold.requireAttack = true;
+			hold.attack = KnightMotion.AttackType.Sword;
+			gear.AddComponent<ItemTimeScale>().timeScale = 0.5f;
+
+			enemy = LevelScene.Inactive("Goblin", LevelScene.Root.transform);
+			enemy.transform.position = new Vector3(15f, 1.2f, 0f);
+			LevelScene.BodyOn(enemy, true);
+			Collider solid = LevelScene.BoxOn(enemy, Vector3.one, false, (int)Constants.Layers.Enemy);
+			enemy.AddComponent<MeshRenderer>();
+			Enemy goblin = enemy.AddComponent<Enemy>();
+			goblin.deactivateComponentsOnDeath = new[] { solid };
+			goblin.frozenRockSpawner = LevelScene.Prefab("Frozen rock", typeof(FrozenEnemyControl));
+			goblin.frozenRockSpawner.GetComponent<FrozenEnemyControl>().triggerDistance = 1.5f;
+		}));
+		LevelScene.FlowObject.tag = "GameFlowController";
+		KnightInventory inventory = LevelScene.Inventory;
+		Transform player = LevelScene.Player.transform;
+		EngineHost.RunFrames(2);
+		Assert.Equal(0.5f, Time.timeScale);
+
+		Assert.True(EngineHost.RunUntil(() => !enemy.GetComponent<Enemy>().enabled, 300));
+		Assert.InRange(enemy.transform.position.x - player.position.x, 4f, 5.5f);
+		Assert.Equal("SelriRix/Stone", enemy.GetComponent<Renderer>().material.shader.name);
+		Assert.False(enemy.collider.enabled);
+		Assert.True(enemy.activeSelf);
+		Assert.True(EngineHost.RunUntil(() => !enemy.activeSelf, 300));
+		Assert.InRange(enemy.transform.position.x - player.position.x, 0f, 1.6f);
+		Assert.NotEqual(KnightMotion.MovementStyle.Death, LevelScene.Knight.Style);
+
+		Assert.True(inventory.WindDownEnabled);
+		LevelScene.Press("Attack");
+		Assert.True(EngineHost.RunUntil(() => !inventory.WindDownEnabled, 10));
+		EngineHost.RunSeconds(1f);
+		Assert.True(inventory.WindDownEnabled);
+
+		gear.BroadcastMessage("Shutdown");
+		EngineHost.RunFrames(2);
+		Assert.Equal(1f, Time.timeScale);
+		Assert.True(gear.transform.Find("Frost").gameObject.activeSelf);
+		LevelScene.Press("Attack");
+		EngineHost.RunFrames(5);
+		Assert.Equal(KnightMotion.AttackType.Sword, LevelScene.Knight.Attack);
+		Assert.True(inventory.WindDownEnabled);
+		Assert.Empty(EngineHost.Errors);
+	}
+}
