@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using Object = UnityEngine.Object;
 
 public class EnemyTests {
 	/// <summary>An enemy prefab as placed in a level: kinematic body, trigger box with its HitObject, Enemy.</summary>
@@ -114,6 +115,43 @@ public class EnemyTests {
 
 		Assert.True(EngineHost.RunUntil(() => knight.Style == KnightMotion.MovementStyle.Death, 200));
 		Assert.True(bomber.transform.position.y < 2.5f);
+		Assert.Empty(EngineHost.Errors);
+	}
+
+	[Fact]
+	public void TheBossLosesHitPointsToTheSwordShowsThemAndLeavesTheLevelEnd() {
+		TrackBoss boss = null;
+		Assert.True(LevelScene.Load(() => {
+			GameObject go = LevelScene.Inactive("Boss", LevelScene.Root.transform);
+			go.transform.position = new Vector3(1.2f, 1f, 0f);
+			LevelScene.BodyOn(go, true);
+			LevelScene.BoxOn(go, new Vector3(1f, 2f, 1f), true);
+			boss = go.AddComponent<TrackBoss>();
+			boss.hitPoints = 3;
+			boss.animator = go.AddComponent<Animation>();
+			boss.spawnPoint = boss.spawnPoint2 = go;
+			boss.rock = boss.projectile = boss.spikeHazard = LevelScene.Prefab("Boss shot");
+			boss.enemies = new[] { boss.rock };
+			boss.levelEnd = LevelScene.Prefab("Level end");
+			boss.deathEffect = LevelScene.Prefab("Boss poof");
+		}));
+		HUDManager hud = Singleton<HUDManager>.Instance;
+		hud.bossHealthLabel = new GameObject("Boss health").AddComponent<UILabel>();
+		hud.bossHealthBar = hud.bossHealthLabel.gameObject.AddComponent<UISprite>();
+		Assert.True(LevelScene.RunUntilRunning());
+		EngineHost.RunSeconds(1f);
+		Assert.Equal(1.2f, boss.transform.position.x - LevelScene.Player.transform.position.x, 2);
+		for (int hits = 1; hits <= 3; hits++) {
+			LevelScene.Press("Attack");
+			EngineHost.RunSeconds(0.6f);
+			Assert.Equal((3 - hits).ToString(), hud.bossHealthLabel.text);
+			Assert.Equal((3 - hits) / 3f, hud.bossHealthBar.fillAmount, 3);
+		}
+		Assert.False(boss.gameObject.activeSelf);
+		Transform end = Object.FindObjectsOfType<Transform>().Single(t => t.name == "Level end(Clone)");
+		Assert.Equal(new Vector3(boss.transform.position.x + 5f, 1.75f, 0f), end.position);
+		Assert.Equal(1, Copies("Boss poof"));
+		Assert.NotEqual(KnightMotion.MovementStyle.Death, LevelScene.Knight.Style);
 		Assert.Empty(EngineHost.Errors);
 	}
 }
