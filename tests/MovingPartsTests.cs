@@ -49,4 +49,89 @@ public class MovingPartsTests {
 		Assert.False(d.Selected);
 		Assert.Empty(EngineHost.Errors);
 	}
+
+	static GameObject Touch(string name, float x) {
+		return LevelScene.Box(name, new Vector3(x, 1f, 0f), new Vector3(1f, 4f, 1f), Constants.Layers.TriggerTouch, true, null);
+	}
+
+	static int Copies(string name) {
+		return Object.FindObjectsOfType<Transform>().Count(t => t.name == name + "(Clone)");
+	}
+
+	[Fact]
+	public void TheKnightsTouchMovesAPlatformOpensAndClosesAGateDropsARockAndSpawnsThings() {
+		GameObject platform = null, bars = null, rock = null, balloon = null;
+		Assert.True(LevelScene.Load(() => {
+			Transform root = LevelScene.Root.transform;
+			GameObject gate = LevelScene.Inactive("Gate", root);
+			gate.transform.position = new Vector3(60f, 1f, 0f);
+			GateControl gc = gate.AddComponent<GateControl>();
+			gc.initialState = GateControl.State.Closed;
+			gc.animator = gate.AddComponent<Animation>();
+			gc.animator.AddClip(new AnimationClip { name = "open" }, "open");
+			gc.animator.AddClip(new AnimationClip { name = "close" }, "close");
+			gc.collision = bars = LevelScene.Inactive("Bars", gate.transform);
+
+			GameObject path = LevelScene.Inactive("Lift", root);
+			platform = LevelScene.Inactive("Platform", path.transform);
+			platform.transform.position = new Vector3(9f, 5f, 0f);
+			FollowPath follow = path.AddComponent<FollowPath>();
+			follow.start = LevelScene.Point("Start", new Vector3(8f, 3f, 0f), path.transform);
+			follow.end = LevelScene.Point("End", new Vector3(12f, 3f, 0f), path.transform);
+			follow.attachedObjects = new[] { platform.transform };
+			follow.speed = 4f;
+			follow.onAtStart = false;
+			follow.completedPathMessageRecipient = gate;
+
+			CollisionToggle toggle = Touch("Lever", 5f).AddComponent<CollisionToggle>();
+			toggle.targets = new[] { path, gate };
+			toggle.deleteOnUse = true;
+
+			rock = LevelScene.Inactive("Rock", root);
+			rock.transform.position = new Vector3(40f, 4f, 0f);
+			LevelScene.BoxOn(rock, Vector3.one, false);
+			LevelScene.BodyOn(rock, true);
+			FallingRockControl fall = rock.AddComponent<FallingRockControl>();
+			fall.rockRenderer = rock.AddComponent<MeshRenderer>();
+			CollisionActivator activator = Touch("Rock trigger", 14f).AddComponent<CollisionActivator>();
+			activator.sendToTarget = rock;
+
+			SpawnObjectsOnTrigger spawn = Touch("Ambush", 18f).AddComponent<SpawnObjectsOnTrigger>();
+			spawn.spawnObjects = new[] { LevelScene.Prefab("Imp") };
+			spawn.spawnObjectsOffset = new[] { Vector3.up };
+			spawn.spawnLocs = new[] { LevelScene.Point("Ambush spot", new Vector3(30f, 0f, 0f), root).gameObject };
+			spawn.deleteInSeconds = 0.5f;
+			spawn.cooldown = 10f;
+
+			Touch("Sparker", 20f).AddComponent<EffectSpawn>().effectToSpawn = LevelScene.Prefab("Spark");
+			balloon = Touch("Balloon", 22f);
+			balloon.AddComponent<DieOnCollision>().deathFX = LevelScene.Prefab("Pop");
+		}));
+		Transform player = LevelScene.Player.transform;
+		Assert.True(bars.activeSelf);
+		Assert.Equal(new Vector3(9f, 3f, 0f), platform.transform.position);
+
+		Assert.True(EngineHost.RunUntil(() => !bars.activeSelf, 120));
+		Assert.InRange(player.position.x, 4f, 5.1f);
+		EngineHost.RunSeconds(0.5f);
+		Assert.InRange(platform.transform.position.x, 10.7f, 11.3f);
+		Assert.True(EngineHost.RunUntil(() => bars.activeSelf, 60));
+		Assert.Equal(new Vector3(12f, 3f, 0f), platform.transform.position);
+		EngineHost.RunSeconds(0.5f);
+		Assert.Equal(new Vector3(12f, 3f, 0f), platform.transform.position);
+
+		Assert.True(EngineHost.RunUntil(() => rock.GetComponent<Renderer>().enabled, 120));
+		Assert.InRange(player.position.x, 13f, 14.1f);
+		Assert.True(EngineHost.RunUntil(() => Copies("Imp") == 1, 120));
+		Transform imp = Object.FindObjectsOfType<Transform>().Single(t => t.name == "Imp(Clone)");
+		Assert.Equal(new Vector3(30f, 1f, 0f), imp.position);
+		Assert.True(EngineHost.RunUntil(() => Copies("Spark") > 0, 60));
+		Assert.Equal(19.5f, Object.FindObjectsOfType<Transform>().First(t => t.name == "Spark(Clone)").position.x);
+		Assert.True(EngineHost.RunUntil(() => !balloon.activeSelf, 60));
+		Assert.Equal(1, Copies("Pop"));
+		EngineHost.RunSeconds(0.5f);
+		Assert.Equal(0, Copies("Imp"));
+		Assert.False(rock.activeSelf);
+		Assert.Empty(EngineHost.Errors);
+	}
 }
