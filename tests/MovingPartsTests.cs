@@ -134,4 +134,61 @@ public class MovingPartsTests {
 		Assert.False(rock.activeSelf);
 		Assert.Empty(EngineHost.Errors);
 	}
+
+	[Fact]
+	public void ObjectsRemovedThroughTheRegistryComeBackOnRestoreAndADoorIsDraggedWithinItsRange() {
+		Host.Boot();
+		GameObject level = new GameObject("Level");
+		level.SetActive(false);
+		level.tag = "LevelRoot";
+		level.AddComponent<CheckpointAware>();
+		GameObject crate = LevelScene.Point("Crate", Vector3.zero, level.transform).gameObject;
+		crate.AddComponent<DieOnHitComplete>();
+		GameObject ghost = LevelScene.Point("Ghost", new Vector3(0f, 5f, 0f), level.transform).gameObject;
+		LevelScene.BoxOn(ghost, Vector3.one, true);
+		ghost.AddComponent<DieOnCollision>();
+		GameObject smoke = LevelScene.Point("Smoke", Vector3.zero, level.transform).gameObject;
+		smoke.AddComponent<DieAfterTime>().lifeTime = 100f;
+		level.SetActive(true);
+		GameObject spark = new GameObject("Spark");
+		spark.AddComponent<DieAfterTime>().lifeTime = 0.5f;
+		GameObject ball = new GameObject("Ball");
+		ball.transform.position = new Vector3(0f, 8f, 0f);
+		LevelScene.BoxOn(ball, Vector3.one, false);
+		LevelScene.BodyOn(ball, false);
+
+		DoorControl door = LevelScene.Placed<DoorControl>("Door", new Vector3(40f, 0f, 0f), d => {
+			LevelScene.BodyOn(d.gameObject, true, false);
+			d.dragSpeed = 0.01f;
+			d.maxOffset = new Vector2(0f, 3f);
+		});
+		CheckpointRegistry registry = Singleton<CheckpointRegistry>.Instance;
+		EngineHost.RunFrames(2);
+		registry.SetCheckpoint();
+		crate.SendMessage("HitComplete", true);
+		Assert.True(EngineHost.RunUntil(() => !ghost.activeSelf, 60));
+		Assert.False(crate.activeSelf);
+		EngineHost.RunSeconds(0.6f);
+		Assert.True(spark == null);
+
+		registry.RestoreCheckpoint();
+		Assert.True(crate.activeSelf);
+		Assert.True(ghost.activeSelf);
+		Assert.False(smoke.activeSelf);
+
+		Input.mousePosition = new Vector3(100f, 100f, 0f);
+		door.SendMessage("TouchDown");
+		Input.Set("mouse 0", true);
+		Input.mousePosition = new Vector3(300f, 200f, 0f);
+		EngineHost.RunFrame();
+		Assert.Equal(new Vector3(40f, 1f, 0f), door.transform.position);
+		Input.mousePosition = new Vector3(300f, 900f, 0f);
+		EngineHost.RunFrame();
+		Assert.Equal(new Vector3(40f, 3f, 0f), door.transform.position);
+		Assert.False(door.rigidbody.useGravity);
+		Input.Set("mouse 0", false);
+		EngineHost.RunFrame();
+		Assert.True(door.rigidbody.useGravity);
+		Assert.Empty(EngineHost.Errors);
+	}
 }
