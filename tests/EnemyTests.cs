@@ -107,7 +107,7 @@ public class EnemyTests {
 		Func<Transform> flying = () => UnityEngine.Object.FindObjectsOfType<ProjectileControl>().Select(p => p.transform).FirstOrDefault();
 		Assert.True(EngineHost.RunUntil(() => flying() != null, 200));
 		Assert.True(EngineHost.RunUntil(() => flying().position.x - player.position.x < 2.5f, 60));
-		Assert.True(loaded.activeSelf == false);
+		Assert.False(loaded.activeSelf);
 		LevelScene.Press("Attack");
 		Assert.True(EngineHost.RunUntil(() => flying() == null, 20));
 		Assert.Equal(1f, LevelScene.Inventory.LifeLeft, 2);
@@ -151,6 +151,45 @@ public class EnemyTests {
 		Transform end = Object.FindObjectsOfType<Transform>().Single(t => t.name == "Level end(Clone)");
 		Assert.Equal(new Vector3(boss.transform.position.x + 5f, 1.75f, 0f), end.position);
 		Assert.Equal(1, Copies("Boss poof"));
+		Assert.NotEqual(KnightMotion.MovementStyle.Death, LevelScene.Knight.Style);
+		Assert.Empty(EngineHost.Errors);
+	}
+
+	[Fact]
+	public void TheSwordBreaksARollingBarrelABatSettlesAboveTheGroundAnArrowShowsLate() {
+		GameObject barrel = null;
+		FireBatControl bat = null;
+		FlyingArrow arrow = null;
+		TweenPosition blade = null;
+		Assert.True(LevelScene.Load(() => {
+			barrel = Hazard("Barrel", new Vector3(20f, 1.2f, 0f), Vector3.one, HitRecord.HitType.Default);
+			barrel.transform.rotation = Quaternion.Euler(0f, -90f, 0f);
+			MovingBarrel roll = barrel.AddComponent<MovingBarrel>();
+			roll.barrelArt = LevelScene.Inactive("Art", barrel.transform).transform;
+			roll.movementSpeed = 0.1f;
+			roll.horizontalTriggerDistance = 10f;
+			roll.verticalTriggerDistance = 2f;
+			bat = Hazard("Bat", new Vector3(40f, 9f, 0f), Vector3.one, HitRecord.HitType.Default).AddComponent<FireBatControl>();
+			bat.anim = bat.gameObject.AddComponent<Animation>();
+			bat.correctHeight = 4f;
+			bat.orbitRadius = 1f;
+			arrow = LevelScene.Inactive("Arrow", LevelScene.Root.transform).AddComponent<FlyingArrow>();
+			arrow.anim = arrow.gameObject.AddComponent<Animation>();
+			arrow.renderMesh = arrow.gameObject.AddComponent<MeshRenderer>();
+			arrow.timeBeforeShowingObject = 1f;
+			GuillotineHazard cut = LevelScene.Inactive("Guillotine", LevelScene.Root.transform).AddComponent<GuillotineHazard>();
+			cut.highYPos = 3f;
+			blade = LevelScene.Inactive("Blade", cut.transform).AddComponent<TweenPosition>();
+		}));
+		Assert.Equal(3f, blade.to.y);
+		Assert.InRange(bat.transform.position.y, 3f, 5f);
+		Assert.False(arrow.renderMesh.enabled);
+		Assert.True(EngineHost.RunUntil(() => arrow.renderMesh.enabled, 60));
+		Transform player = LevelScene.Player.transform;
+		Assert.True(EngineHost.RunUntil(() => barrel.transform.position.x < 19.5f, 100));
+		Assert.True(EngineHost.RunUntil(() => barrel.transform.position.x - player.position.x < 2.5f, 100));
+		LevelScene.Press("Attack");
+		Assert.True(EngineHost.RunUntil(() => !barrel.activeSelf, 20));
 		Assert.NotEqual(KnightMotion.MovementStyle.Death, LevelScene.Knight.Style);
 		Assert.Empty(EngineHost.Errors);
 	}

@@ -32,7 +32,6 @@ static partial class LevelScene {
 		return c;
 	}
 
-	/// <summary>A box collider of the given size, a trigger when asked; a kinematic body makes it report touches.</summary>
 	public static BoxCollider BoxOn(GameObject go, Vector3 size, bool trigger, int layer = 0) {
 		BoxCollider box = go.GetComponent<BoxCollider>() ?? go.AddComponent<BoxCollider>();
 		box.size = size;

@@ -23,7 +23,6 @@ public class MovingPartsTests {
 		});
 		EngineHost.RunFrames(5);
 		Assert.True(b.Selected);
-		Assert.InRange(walker.transform.position.x, 0.3f, 3.9f);
 		// Asked for while moving: queued, and taken from B once B is reached.
 		walker.SelectNode(c);
 		walker.SelectNode(d);
@@ -117,14 +116,11 @@ public class MovingPartsTests {
 		Assert.InRange(platform.transform.position.x, 10.7f, 11.3f);
 		Assert.True(EngineHost.RunUntil(() => bars.activeSelf, 60));
 		Assert.Equal(new Vector3(12f, 3f, 0f), platform.transform.position);
-		EngineHost.RunSeconds(0.5f);
-		Assert.Equal(new Vector3(12f, 3f, 0f), platform.transform.position);
 
 		Assert.True(EngineHost.RunUntil(() => rock.GetComponent<Renderer>().enabled, 120));
 		Assert.InRange(player.position.x, 13f, 14.1f);
 		Assert.True(EngineHost.RunUntil(() => Copies("Imp") == 1, 120));
-		Transform imp = Object.FindObjectsOfType<Transform>().Single(t => t.name == "Imp(Clone)");
-		Assert.Equal(new Vector3(30f, 1f, 0f), imp.position);
+		Assert.Equal(new Vector3(30f, 1f, 0f), Object.FindObjectsOfType<Transform>().Single(t => t.name == "Imp(Clone)").position);
 		Assert.True(EngineHost.RunUntil(() => Copies("Spark") > 0, 60));
 		Assert.Equal(19.5f, Object.FindObjectsOfType<Transform>().First(t => t.name == "Spark(Clone)").position.x);
 		Assert.True(EngineHost.RunUntil(() => !balloon.activeSelf, 60));

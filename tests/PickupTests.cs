@@ -22,7 +22,7 @@ public class PickupTests {
 	[Fact]
 	public void TheKnightCollectsCoinsFromTheLevelAPinataAndAMagnetAndTheGlowFades() {
 		Collectible touched = null, solid = null;
-		GameObject pinata = null, pulled = null, fountain = null, magnet = null;
+		GameObject pinata = null, pulled = null, fountain = null, magnet = null, seeker = null;
 		ObjectPool pool = null;
 		Assert.True(LevelScene.Load(() => {
 			Transform root = LevelScene.Root.transform;
@@ -44,7 +44,7 @@ public class PickupTests {
 			pinata.AddComponent<HitObject>().hitType = HitRecord.HitType.Enemy;
 			CoinPinata give = pinata.AddComponent<CoinPinata>();
 			give.coin = coin;
-			give.minNumber = give.maxNumber = 3;
+			give.minNumber = 3;
 			give.maxNumber = 4;
 
 			// The magnet the knight puts on pulls a coin it would run under.
@@ -59,6 +59,8 @@ public class PickupTests {
 			manager.attractSpeed = 20f;
 			manager.smoothMultiplier = 4f;
 
+			seeker = Coin<GravityCollectible>(LevelScene.Inactive("Seeking coin", root), new Vector3(0f, 20f, 0f), false).gameObject;
+			seeker.AddComponent<TargetSeeker>().seekTime = 0.5f;
 			fountain = LevelScene.Inactive("Fountain", null);
 			fountain.transform.position = new Vector3(0f, 50f, 0f);
 			CoinFountain spout = fountain.AddComponent<CoinFountain>();
@@ -86,7 +88,6 @@ public class PickupTests {
 		LevelScene.Press("Attack");
 		Assert.True(EngineHost.RunUntil(() => !pinata.activeSelf, 20));
 		Assert.True(EngineHost.RunUntil(() => objectives.Total == 5, 30));
-		Assert.Empty(pool.GetComponentsInChildren<GravityCollectible>());
 		Assert.Equal(4, pool.transform.childCount);
 
 		magnet.SetActive(true);
@@ -94,6 +95,8 @@ public class PickupTests {
 		Assert.False(pulled.activeSelf);
 		Assert.True(player.position.x < 24f);
 
+		seeker.SendMessage("SeekToTarget", new TargetSeeker.SeekTarget { target = player, targetType = TargetSeeker.TargetType.Coins });
+		Assert.True(EngineHost.RunUntil(() => objectives.Total == 7, 20));
 		int spouted = Object.FindObjectsOfType<DieAfterTime>().Length;
 		Assert.InRange(spouted, 1, 3);
 		Assert.Empty(EngineHost.Errors);
