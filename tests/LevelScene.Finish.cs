@@ -1,0 +1,90 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// What finishing a level needs besides the knight: the results screen prefab as the UI scene holds
+/// it, the colour swatch, and the HUD's objective counter and gear.
+/// </summary>
+static partial class LevelScene {
+	static T Child<T>(GameObject parent, string name) where T : Component {
+		GameObject go = new GameObject(name);
+		go.transform.parent = parent.transform;
+		return go.AddComponent<T>();
+	}
+
+	/// <summary>The scene's colour swatch, with the results bars' colours.</summary>
+	public static ColorSwatch Swatch() {
+		GameObject go = new GameObject("ColorSwatch");
+		go.SetActive(false);
+		ColorSwatch swatch = go.AddComponent<ColorSwatch>();
+		ColorSwatch.ColorName[] names = (ColorSwatch.ColorName[])Enum.GetValues(typeof(ColorSwatch.ColorName));
+		swatch.standardColors = new ColorSwatch.ColorMap[names.Length];
+		for (int i = 0; i < names.Length; i++) {
+			swatch.standardColors[i] = new ColorSwatch.ColorMap { colorName = names[i], color = new Color(i / 100f, 0, 0, 1) };
+		}
+		go.SetActive(true);
+		return swatch;
+	}
+
+	static ResultsBarParams Bar(GameObject parent, string name, AudioClip loop) {
+		ResultsBarParams bar = Child<ResultsBarParams>(parent, name);
+		bar.descriptionLabel = Child<UILabel>(bar.gameObject, "Description");
+		bar.descriptionLabel.gameObject.AddComponent<ColorSelector>();
+		bar.priceLabel = Child<UILabel>(bar.gameObject, "Price");
+		bar.priceLabel.gameObject.AddComponent<ColorSelector>();
+		bar.coinIcon = Child<UISprite>(bar.gameObject, "CoinIcon");
+		bar.coinFX = new GameObject("CoinFX");
+		bar.coinFX.SetActive(false);
+		bar.coinCounterLoopSFX = loop;
+		bar.delayBetweenCoins = 0.01f;
+		return bar;
+	}
+
+	/// <summary>
+	/// The results screen prefab (inactive, as prefabs are not in the scene) with three bonus bars,
+	/// buttons 0 (continue) and 1 (replay), and handed to UIManager; the UI camera that the effects
+	/// need is put in the scene.
+	/// </summary>
+	public static ResultsScreen ResultsPrefab() {
+		Swatch();
+		new GameObject("UICamera", typeof(Camera), typeof(UICamera));
+		GameObject mask = new GameObject("Mask", typeof(UIPanel));
+		mask.SetActive(false);
+		Singleton<WindowManager>.Instance.uiMaskPrefab = mask;
+		GameObject go = new GameObject("ResultsScreen");
+		go.SetActive(false);
+		ResultsScreen screen = go.AddComponent<ResultsScreen>();
+		Child<UIPanel>(go, "Panel");
+		screen.titleLabel = Child<UILabel>(go, "Title");
+		screen.objectiveIcon = Child<UISprite>(go, "ObjectiveIcon");
+		screen.levelGradeIcon = Child<UISprite>(go, "Grade");
+		TweenScale stamp = screen.levelGradeIcon.gameObject.AddComponent<TweenScale>();
+		stamp.from = Vector3.one * 3f;
+		stamp.duration = 0.3f;
+		AudioClip loop = new AudioClip { name = "coinCounter" };
+		screen.bonusBars = new ResultsBarParams[] { Bar(go, "Bar1", loop), Bar(go, "Bar2", loop), Bar(go, "Bar3", loop) };
+		screen.confettiAnchor = new GameObject("ConfettiAnchor");
+		screen.confettiAnchor.transform.parent = go.transform;
+		screen.hatFound = new GameObject("HatFound");
+		screen.hatFound.transform.parent = go.transform;
+		screen.completedObjectiveCheck = new GameObject("Check");
+		screen.completedObjectiveCheck.transform.parent = go.transform;
+		foreach (string fx in new[] { "Confetti", "GotCoins", "Checkmark", "GradeFX" }) {
+			GameObject effect = new GameObject(fx);
+			effect.SetActive(false);
+			if (fx == "Confetti") screen.completedObjectiveFX = effect;
+			if (fx == "GotCoins") screen.gotCoinsFX = effect;
+			if (fx == "Checkmark") screen.checkmarkFX = effect;
+			if (fx == "GradeFX") screen.gradeFX = effect;
+		}
+		screen.delayBetweenShowingRewardBar = 0.2f;
+		for (int value = 0; value < 2; value++) {
+			UIDialogBoxButton button = Child<UIDialogBoxButton>(go, "Button" + value);
+			button.gameObject.AddComponent<BoxCollider>();
+			button.dialogBox = screen;
+			button.acceptValue = value;
+		}
+		Singleton<UIManager>.Instance.resultsPrefab = go;
+		return screen;
+	}
+}
