@@ -11,14 +11,15 @@ using System.Collections.Generic;
 public class InventoryManager : Singleton<InventoryManager> {
 	/// <summary>
 	/// Better grades have lower values: LevelEnd replaces a stored grade by a new one that compares
-	/// lower. Incomplete, the grade of a level never graded, is the highest.
+	/// lower. Incomplete, the grade of a level never graded, is the highest. U, an ungraded run,
+	/// is the default value (0) that results of other objectives keep.
 	/// </summary>
 	public enum LevelGrade {
+		U,
 		S,
 		A,
 		B,
 		C,
-		U,
 		Incomplete
 	}
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -86,5 +87,44 @@ static partial class LevelScene {
 		}
 		Singleton<UIManager>.Instance.resultsPrefab = go;
 		return screen;
+	}
+}
+
+static partial class LevelScene {
+	/// <summary>A pickup (coin, gear, ...) the knight runs through at height 1.</summary>
+	public static Collectible Pickup(HitRecord.HitType type, float x) {
+		GameObject go = Box(type + "Pickup", new Vector3(x, GroundTop + 1f, 0f), new Vector3(0.5f, 0.5f, 1f), Constants.Layers.Default, true, null);
+		go.AddComponent<Rigidbody>().isKinematic = true;
+		Collectible pickup = go.AddComponent<Collectible>();
+		pickup.hitType = type;
+		return pickup;
+	}
+
+	/// <summary>The level's end trigger at x.</summary>
+	public static LevelEnd End(float x) {
+		GameObject go = Box("LevelEnd", new Vector3(x, GroundTop + 2f, 0f), new Vector3(1f, 4f, 4f), Constants.Layers.Default, true, null);
+		LevelEnd end = go.AddComponent<LevelEnd>();
+		end.victoryAnimationDelay = 1f;
+		return end;
+	}
+
+	/// <summary>One clip for each victory tune of the music controller, named after its VictoryType.</summary>
+	public static void VictoryMusic() {
+		MusicController music = Singleton<MusicController>.Instance;
+		AudioSet[] sets = { music.victoryMusicSet, music.sRankVictorySet, music.bowlingVictorySet, music.knightmareVictorySet, music.failureMusicSet };
+		for (int i = 0; i < sets.Length; i++) {
+			sets[i].clips = new AudioClip[] { new AudioClip { name = ((MusicController.VictoryType)i).ToString() } };
+		}
+	}
+
+	/// <summary>Names of the clips the sound player is playing.</summary>
+	public static string[] Playing() {
+		List<string> names = new List<string>();
+		foreach (AudioSource source in UnityEngine.Object.FindObjectsOfType<AudioSource>()) {
+			if (source.isPlaying && source.clip != null) {
+				names.Add(source.clip.name);
+			}
+		}
+		return names.ToArray();
 	}
 }

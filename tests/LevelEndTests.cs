@@ -1,0 +1,141 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using Payout = LevelEnd.ResultsInfo.PayoutType;
+using Grade = InventoryManager.LevelGrade;
+using Type = ObjectivesManager.ObjectiveType;
+
+public class LevelEndTests {
+	const string Level = LevelScene.DefaultLevel;
+
+	/// <summary>
+	/// Loads the level with coins at x = 8.. (those past <paramref name="reached"/> hang out of
+	/// reach), the hat (gear) when asked, and the end at x = 25; runs until the results show.
+	/// </summary>
+	static ResultsScreen Finish(int coins, int reached, bool hat, System.Action beforeLevel = null) {
+		Assert.True(LevelScene.Load(() => {
+			for (int i = 0; i < coins; i++) {
+				LevelScene.Pickup(HitRecord.HitType.Coin, 8 + i).transform.position += i < reached ? Vector3.zero : Vector3.up * 10f;
+			}
+			if (hat) {
+				LevelScene.Pickup(HitRecord.HitType.Gear, 14);
+			}
+			LevelScene.End(25);
+		}, Level, beforeLevel));
+		LevelScene.ResultsPrefab();
+		LevelScene.VictoryMusic();
+		Assert.True(EngineHost.RunUntil(() => Object.FindObjectOfType<ResultsScreen>() != null, 600));
+		return Object.FindObjectOfType<ResultsScreen>();
+	}
+
+	static LevelEnd.ResultsInfo Results(ResultsScreen screen) {
+		return (LevelEnd.ResultsInfo)typeof(ResultsScreen).GetField("results", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(screen);
+	}
+
+	[Fact]
+	public void TheKnightReachingTheEndIsPaidGradedSavedAndShownTheResults() {
+		PlatformAchievements.Reset();
+		int wallet = 0;
+		ResultsScreen screen = Finish(4, 4, true, () => {
+			// Ten objectives done before: this finish sends the quests mail event.
+			foreach (string level in new[] { "Get Yourself Learned Part 2", "EasySpeed", "HeadScratcher", "CloudHopper", "SkyHigh" }) {
+				Singleton<InventoryManager>.Instance.SetLevelObjectiveComplete(level, Type.CompleteLevel);
+				Singleton<InventoryManager>.Instance.SetLevelObjectiveComplete(level, Type.Coins);
+			}
+			Singleton<ObjectivesManager>.Instance.UpdateStatistics();
+			wallet = Singleton<InventoryManager>.Instance.GetWallet();
+		});
+		InventoryManager inventory = Singleton<InventoryManager>.Instance;
+		LevelEnd.ResultsInfo results = Results(screen);
+		Assert.Equal(Grade.S, results.earnedGrade);
+		Assert.True(results.secretFound && results.completedObjectiveThisRun);
+		Assert.Equal(new[] { Payout.NoCheckpoints, Payout.CollectedCoins, Payout.SRank }, results.payouts.Keys.ToArray());
+		Assert.Equal(50 + 4 + 150, inventory.GetWallet() - wallet);
+		Assert.Equal(Grade.S, inventory.GetLevelGrade(Level));
+		foreach (Type objective in new[] { Type.CompleteLevel, Type.Coins, Type.GotSecret }) {
+			Assert.True(inventory.GetLevelObjectiveComplete(Level, objective), objective.ToString());
+		}
+		Assert.False(inventory.GetLevelObjectiveComplete(Level, Type.RedCoins));
+		Assert.True(inventory.GetEvent(InventoryManager.SpecialEvents.FOUND_A_HAT));
+		Assert.True(inventory.GetEvent(InventoryManager.SpecialEvents.DID_SOME_QUESTS));
+		Assert.Equal(1, inventory.GetCount(InventoryManager.Count.LevelCompleted));
+		Assert.Equal(new[] { "first_level", "found_hat", "all_coins", "s_rank", "no_deaths", "no_checkpoints" }.OrderBy(a => a), PlatformAchievements.Unlocked.OrderBy(a => a));
+		Assert.Contains("SRank", LevelScene.Playing());
+		// The knight stopped at the end, time froze, saves are written again, the HUD is away.
+		Assert.Equal(25f, LevelScene.Player.transform.position.x, 2);
+		Assert.Equal(0f, Time.timeScale);
+		Assert.True(inventory.AllowSaves);
+		Assert.Equal("gradeS", EngineHost.RunUntil(() => screen.levelGradeIcon.gameObject.activeSelf, 300) ? screen.levelGradeIcon.spriteName : null);
+		Assert.Empty(EngineHost.Errors);
+	}
+
+	[Theory]
+	[InlineData(4, 4, false, Grade.Incomplete, Grade.A, Grade.A, "Normal")]
+	[InlineData(5, 4, false, Grade.Incomplete, Grade.B, Grade.B, "Normal")]
+	[InlineData(4, 3, false, Grade.B, Grade.C, Grade.B, "Normal")]
+	[InlineData(4, 3, true, Grade.S, Grade.A, Grade.S, "Normal")]
+	[InlineData(4, 4, true, Grade.S, Grade.S, Grade.S, "SRank")]
+	public void TheGradeFollowsCoinsAndHatAndTheBestGradeIsKept(int coins, int reached, bool hat, Grade before, Grade earned, Grade kept, string music) {
+		ResultsScreen screen = Finish(coins, reached, hat, () => {
+			if (before != Grade.Incomplete) {
+				Singleton<InventoryManager>.Instance.SetLevelGrade(Level, before);
+			}
+		});
+		LevelEnd.ResultsInfo results = Results(screen);
+		Assert.Equal(earned, results.earnedGrade);
+		Assert.Equal(kept, Singleton<InventoryManager>.Instance.GetLevelGrade(Level));
+		Assert.Equal(reached, results.payouts[Payout.CollectedCoins]);
+		Assert.Equal(earned == Grade.S && before == Grade.S, results.payouts.ContainsKey(Payout.SRankAgain));
+		Assert.False(results.payouts.ContainsKey(Payout.SRank));
+		Assert.Equal(coins == reached, Singleton<InventoryManager>.Instance.GetLevelObjectiveComplete(Level, Type.Coins));
+		Assert.Contains(music, LevelScene.Playing());
+		Assert.Empty(EngineHost.Errors);
+	}
+
+	[Theory]
+	[InlineData(true, false, Payout.CompletedObjective, 75, "Normal")]
+	[InlineData(true, true, Payout.CompletedObjectiveAgain, 20, "Normal")]
+	[InlineData(false, false, Payout.BeatLevel, 0, "Failure")]
+	public void AnObjectivePaysInFullOnceThenTheRepeatAwardAndIsNotGraded(bool allCoins, bool doneBefore, Payout payout, int award, string music) {
+		int wallet = 0;
+		ResultsScreen screen = Finish(3, allCoins ? 3 : 2, false, () => {
+			Singleton<ObjectivesManager>.Instance.SelectedObjective = Type.RedCoins;
+			if (doneBefore) {
+				Singleton<InventoryManager>.Instance.SetLevelObjectiveComplete(Level, Type.RedCoins);
+			}
+			wallet = Singleton<InventoryManager>.Instance.GetWallet();
+		});
+		InventoryManager inventory = Singleton<InventoryManager>.Instance;
+		LevelEnd.ResultsInfo results = Results(screen);
+		Assert.Equal(allCoins, results.completedObjectiveThisRun);
+		Assert.Equal(Constants.AWARD_BEAT_LEVEL, results.payouts[Payout.BeatLevel]);
+		Assert.Equal(award, results.payouts.ContainsKey(payout) && payout != Payout.BeatLevel ? results.payouts[payout] : 0);
+		Assert.Equal(allCoins ? 3 : 2, results.payouts.Count);
+		Assert.Equal(Constants.AWARD_NO_CHECKPOINTS + Constants.AWARD_BEAT_LEVEL + award, inventory.GetWallet() - wallet);
+		Assert.Equal(allCoins || doneBefore, inventory.GetLevelObjectiveComplete(Level, Type.RedCoins));
+		Assert.True(inventory.GetLevelObjectiveComplete(Level, Type.CompleteLevel));
+		Assert.Equal(Grade.Incomplete, inventory.GetLevelGrade(Level));
+		Assert.Contains(music, LevelScene.Playing());
+		Assert.Empty(EngineHost.Errors);
+	}
+
+	[Fact]
+	public void InATournamentTheEndGoesOnToTheNextTournamentLevel() {
+		int wallet = 0;
+		Assert.True(LevelScene.Load(() => LevelScene.End(15), Level, () => {
+			Singleton<TournamentManager>.Instance.TournamentActive = true;
+			wallet = Singleton<InventoryManager>.Instance.GetWallet();
+		}));
+		LevelScene.VictoryMusic();
+		Assert.True(EngineHost.RunUntil(() => Time.timeScale == 0f, 600));
+		Assert.Contains("Normal", LevelScene.Playing());
+		Assert.True(EngineHost.RunUntil(() => Application.loadedLevelName != Level, 600));
+		Assert.True(Singleton<GameProgression>.Instance.IsGameplayLevel(Application.loadedLevelName));
+		Assert.Equal(Type.Tournament, Singleton<ObjectivesManager>.Instance.SelectedObjective);
+		InventoryManager inventory = Singleton<InventoryManager>.Instance;
+		Assert.Equal(wallet, inventory.GetWallet());
+		Assert.False(inventory.GetLevelObjectiveComplete(Level, Type.CompleteLevel));
+		Assert.Null(Object.FindObjectOfType<ResultsScreen>());
+		Assert.Empty(EngineHost.Errors);
+	}
+}
