@@ -86,7 +86,25 @@ static partial class LevelScene {
 			button.acceptValue = value;
 		}
 		Singleton<UIManager>.Instance.resultsPrefab = go;
+		Singleton<UIManager>.Instance.levelStartPrefab = LevelStartPrefab();
 		return screen;
+	}
+
+	/// <summary>The level-start dialog prefab: title, three objective crests, grade and hat.</summary>
+	static GameObject LevelStartPrefab() {
+		GameObject go = new GameObject("LevelStart");
+		go.SetActive(false);
+		LevelSelectScreen start = go.AddComponent<LevelSelectScreen>();
+		Child<UIPanel>(go, "Panel");
+		start.titleText = Child<UILabel>(go, "Title");
+		start.stars = new UILevelStartSelection[3];
+		for (int i = 0; i < 3; i++) {
+			start.stars[i] = Child<UILevelStartSelection>(go, "Crest" + i);
+		}
+		start.levelGradeIcon = Child<UISprite>(go, "Grade");
+		start.foundHat = new GameObject("Hat");
+		start.foundHat.transform.parent = go.transform;
+		return go;
 	}
 }
 
