@@ -99,6 +99,15 @@ public class HUDManager : Singleton<HUDManager> {
 		}
 	}
 
+	/// <summary>
+	/// The knight was wound up, by a key or by a successful action: the gear shows it.
+	/// </summary>
+	public void WindUp(bool viaKey) {
+		if (gear != null) {
+			gear.WindUp(viaKey);
+		}
+	}
+
 	public void LevelEnd() {
 		if (gear != null) {
 			gear.StopGear();

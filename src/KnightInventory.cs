@@ -132,6 +132,7 @@ public class KnightInventory : MonoBehaviour {
 	/// </summary>
 	public void ActionSuccessful() {
 		life = lifeTime;
+		Singleton<HUDManager>.Instance.WindUp(false);
 	}
 
 	/// <summary>
@@ -141,6 +142,7 @@ public class KnightInventory : MonoBehaviour {
 	void ReceivedHit(HitRecord.HitType type) {
 		if (type == HitRecord.HitType.WindUpKey) {
 			life = lifeTime;
+			Singleton<HUDManager>.Instance.WindUp(true);
 		} else if (type == HitRecord.HitType.Gear) {
 			collectedSecret = true;
 		}

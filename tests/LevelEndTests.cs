@@ -138,4 +138,41 @@ public class LevelEndTests {
 		Assert.Null(Object.FindObjectOfType<ResultsScreen>());
 		Assert.Empty(EngineHost.Errors);
 	}
+
+	[Fact]
+	public void TheGearShowsTheKnightWindingDownAndUpAndStopsAtTheEnd() {
+		GearParams gear = null;
+		Assert.True(LevelScene.Load(() => {
+			gear = LevelScene.Gear();
+			LevelScene.Pickup(HitRecord.HitType.WindUpKey, 42);
+			LevelScene.End(60);
+		}));
+		Animation key = gear.keyAnimation;
+		Assert.True(key.gameObject.activeSelf && !gear.fakeKeySprite.activeSelf && key.isPlaying);
+		Assert.Equal(200, gear.barSprite.width);
+		Assert.Equal(LevelScene.Green, gear.barSprite.color);
+
+		// Ten seconds of wind: at about a third left the bar is yellow and a third of its width.
+		Assert.True(EngineHost.RunUntil(() => LevelScene.Player.transform.position.x > 40f, 600));
+		Assert.Equal(LevelScene.Yellow, gear.barSprite.color);
+		Assert.InRange(gear.barSprite.width, 60, 90);
+		Assert.Equal(1f, key["KeyTurn"].speed);
+
+		// The key winds it up: the bar waits for the key's flight, then grows, turning the key back.
+		Assert.True(EngineHost.RunUntil(() => gear.barSprite.color == LevelScene.Green, 60));
+		int width = gear.barSprite.width;
+		EngineHost.RunSeconds(0.3f);
+		Assert.Equal(width, gear.barSprite.width);
+		Assert.True(EngineHost.RunUntil(() => gear.barSprite.width > width, 30));
+		Assert.Equal(-2f, key["KeyTurn"].speed);
+		Assert.True(EngineHost.RunUntil(() => gear.barSprite.width > 180, 60));
+
+		// At the end the gear stops and the knight's wind no longer moves it.
+		Assert.True(EngineHost.RunUntil(() => !key.isPlaying, 300));
+		Color color = gear.barSprite.color;
+		EngineHost.RunSeconds(1);
+		Assert.Equal(color, gear.barSprite.color);
+		Assert.True(EngineHost.RunUntil(() => !Singleton<HUDManager>.Instance.hudRoot.activeSelf, 300));
+		Assert.Empty(EngineHost.Errors);
+	}
 }

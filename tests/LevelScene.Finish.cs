@@ -146,3 +146,32 @@ static partial class LevelScene {
 		return names.ToArray();
 	}
 }
+
+static partial class LevelScene {
+	public static readonly Color Red = new Color(1, 0, 0, 1), Yellow = new Color(1, 1, 0, 1), Green = new Color(0, 1, 0, 1);
+
+	/// <summary>The level's HUD with its wind-up gear (bar 200 wide, a looping key animation).</summary>
+	public static GearParams Gear() {
+		GameObject hud = Inactive("HUD", null);
+		HUDManager manager = hud.AddComponent<HUDManager>();
+		manager.hudRoot = Inactive("HUD Root", hud.transform);
+		GearParams gear = Inactive("Gear", manager.hudRoot.transform).AddComponent<GearParams>();
+		manager.gear = gear;
+		gear.barSprite = Inactive("Bar", gear.transform).AddComponent<UISprite>();
+		gear.barSprite.width = 200;
+		gear.redColor = Red;
+		gear.yellowColor = Yellow;
+		gear.greenColor = Green;
+		gear.deathColor = Color.black;
+		gear.windDownBarSpeed = 5f;
+		gear.windUpBarSpeed = 5f;
+		gear.windUpAnimationSpeedMultiplier = 2f;
+		gear.windUpKeyDelay = 0.5f;
+		gear.glowParticlesDuration = 0.5f;
+		gear.keyAnimation = Inactive("Key", gear.transform).AddComponent<Animation>();
+		gear.keyAnimation.clip = new AnimationClip { name = "KeyTurn", wrapMode = WrapMode.Loop };
+		gear.fakeKeySprite = Inactive("FakeKey", gear.transform);
+		gear.glowParticles = Inactive("Glow", gear.transform).AddComponent<ParticleSystem>();
+		return gear;
+	}
+}
