@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 using Type = ObjectivesManager.ObjectiveType;
@@ -33,6 +34,73 @@ public class ObjectivesTests {
 		Singleton<GameProgression>.Instance.CompleteLevel("KnightmareTraining", new[] { Type.CompleteLevel });
 		Assert.True(inventory.GetOwned("body_knightmare"));
 		Assert.Equal(5, objectives.ObjectivesComplete);
+		Assert.Empty(EngineHost.Errors);
+	}
+
+	[Fact]
+	public void TheHudCountsTheSelectedObjectiveDuringTheRun() {
+		ObjectiveHUDParams hud = null;
+		Assert.True(LevelScene.Load(() => {
+			hud = LevelScene.Inactive("ObjectiveHUD", null).AddComponent<ObjectiveHUDParams>();
+			hud.objectiveText = hud.gameObject.AddComponent<UILabel>();
+			LevelScene.Player.GetComponent<TrackObjectives>().objectiveHUD = hud;
+			for (int i = 0; i < 4; i++) {
+				LevelScene.Pickup(HitRecord.HitType.Coin, 8 + i).transform.position += i < 3 ? Vector3.zero : Vector3.up * 10f;
+			}
+			LevelScene.Pickup(HitRecord.HitType.Fairy, 5).transform.position += Vector3.up * 10f;
+		}, LevelScene.DefaultLevel, () => Singleton<ObjectivesManager>.Instance.SelectedObjective = Type.RedCoins));
+		Assert.Equal("0/4", hud.objectiveText.text);
+		Assert.True(EngineHost.RunUntil(() => LevelScene.Player.transform.position.x > 12f, 300));
+		Assert.Equal("3/4", hud.objectiveText.text);
+		Assert.Equal(3, Singleton<TrackObjectives>.Instance.Total);
+		Assert.Empty(EngineHost.Errors);
+	}
+
+	[Fact]
+	public void EachObjectiveIsMetOnlyByWhatTheRunDid() {
+		Host.Boot();
+		GameObject player = new GameObject("Player");
+		player.tag = "Player";
+		TrackObjectives track = player.AddComponent<TrackObjectives>();
+		track.rollTimeGoal = 1f;
+		HitObject[] things = new HitObject[5];
+		HitRecord.HitType[] types = { HitRecord.HitType.Fairy, HitRecord.HitType.Fairy, HitRecord.HitType.Bowling, HitRecord.HitType.DeathCoin, HitRecord.HitType.DeathCoin };
+		for (int i = 0; i < things.Length; i++) {
+			things[i] = new GameObject("Thing" + i).AddComponent<HitObject>();
+			things[i].hitType = types[i];
+		}
+		EngineHost.RunFrame();
+		ObjectivesManager objectives = Singleton<ObjectivesManager>.Instance;
+		System.Func<Type, bool> met = objective => {
+			objectives.SelectedObjective = objective;
+			return track.CalculateResults();
+		};
+		Type[] kinds = { Type.Fairy, Type.Bowling, Type.DeathCoins, Type.Rain, Type.Pacifist, Type.Roll, Type.Coins, Type.Boss };
+		Assert.Equal(new[] { false, false, false, true, true, false, false, true }, kinds.Select(met));
+
+		// Half of each kind done.
+		player.SendMessage("ReceivedHit", HitRecord.HitType.Fairy);
+		Singleton<CheckpointRegistry>.Instance.DestroyObject(things[3].gameObject);
+		for (int i = 0; i < 15; i++) {
+			EngineHost.RunFrame();
+			track.Rolling();
+		}
+		Assert.Equal(new[] { false, false, false, true, true, false, false, true }, kinds.Select(met));
+
+		// All of each kind done, and rain and an enemy kill spoil their objectives.
+		player.SendMessage("ReceivedHit", HitRecord.HitType.Fairy);
+		player.SendMessage("ReceivedHit", HitRecord.HitType.Bowling);
+		player.SendMessage("ReceivedHit", HitRecord.HitType.Rain);
+		Singleton<CheckpointRegistry>.Instance.DestroyObject(things[4].gameObject);
+		Singleton<AchievementUnlocker>.Instance.IncreaseEnemiesKilled(LevelScene.DefaultLevel);
+		for (int i = 0; i < 15; i++) {
+			EngineHost.RunFrame();
+			track.Rolling();
+		}
+		Assert.Equal(new[] { true, true, true, false, false, true, false, true }, kinds.Select(met));
+		// A new level (or a restart) forgets the kill.
+		Singleton<AchievementUnlocker>.Instance.NewLevel();
+		Assert.True(met(Type.Pacifist));
 		Assert.Empty(EngineHost.Errors);
 	}
 }
