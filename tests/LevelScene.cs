@@ -3,13 +3,10 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// A gameplay level's objects as the scene holds them: the level root (checkpoint aware, tagged
-/// "LevelRoot") with a ground of solid boxes, the "Player" (KnightMotion, KnightInventory,
-/// TrackObjectives, Rigidbody, capsule collider; normal/slide colliders, shield and sword volumes as
-/// children) and the "MainCamera" (Camera, FollowCameraScript); beside it the "Game Flow Controller",
-/// the level's CheckpointRegistry and the input reader (TouchController). Objects are built inactive,
-/// their inspector fields set, then activated, so Awake sees the fields as with a prefab.
-/// Load starts the game, then enters the level through GameProgression as the player does.
+/// A gameplay level's objects as the scene holds them: under the checkpoint-aware "LevelRoot" the
+/// ground, the "Player" (with its colliders, shield and sword volumes as children) and the
+/// "MainCamera"; beside it the "Game Flow Controller", CheckpointRegistry and TouchController. Built
+/// inactive, fields set, then activated (as a prefab). Load enters the level through GameProgression.
 /// </summary>
 static partial class LevelScene {
 	public const string DefaultLevel = "Get Yourself Learned Part 1";
@@ -52,14 +49,14 @@ static partial class LevelScene {
 		if (!EngineHost.RunUntil(() => Application.loadedLevelName == progression.GetCurrentLevel() && Knight != null && Time.timeScale == 0f, 900)) {
 			return false;
 		}
-		EngineHost.RunFrames(3);
+		EngineHost.RunUntil(() => Time.timeScale > 0f, 300);
 		Tap();
 		return EngineHost.RunUntil(() => progression.IsGameRunning(), 900);
 	}
 
-	/// <summary>Runs until the knight runs forward on the ground.</summary>
+	/// <summary>Runs until the knight runs on the ground (either way).</summary>
 	public static bool RunUntilRunning(int maxFrames = 300) {
-		return EngineHost.RunUntil(() => Knight && Knight.Grounded && Body.velocity.x > 0.1f && Time.timeScale > 0f, maxFrames);
+		return EngineHost.RunUntil(() => Knight && Knight.Grounded && Mathf.Abs(Body.velocity.x) > 0.1f && Time.timeScale > 0f, maxFrames);
 	}
 
 	/// <summary>Builds the level's objects (the scene builder).</summary>
@@ -69,7 +66,8 @@ static partial class LevelScene {
 		Root.tag = "LevelRoot";
 		Root.AddComponent<CheckpointAware>();
 
-		Ground = Box("Ground", new Vector3((GroundEnd - 20f) / 2f, GroundTop - 0.5f, 0f), new Vector3(GroundEnd + 20f, 1f, 4f), Constants.Layers.SolidToPlayer, false, Root.transform);
+		// Deep enough for the three depth lanes (z = 0, 12, 24)
+		Ground = Box("Ground", new Vector3((GroundEnd - 20f) / 2f, GroundTop - 0.5f, 12f), new Vector3(GroundEnd + 20f, 1f, 28f), Constants.Layers.SolidToPlayer, false, Root.transform);
 
 		// The knight
 		Player = Inactive("Player", Root.transform);
@@ -91,7 +89,7 @@ static partial class LevelScene {
 		GameObject shield = Box("ShieldVolume", Player.transform.position + new Vector3(0.6f, 0f, 0f), new Vector3(0.4f, 2f, 1f), Constants.Layers.Shield, true, Player.transform);
 		GameObject sword = Box("SwordVolume", Player.transform.position + new Vector3(1f, 0f, 0f), new Vector3(1.2f, 1f, 1f), Constants.Layers.Weapon, true, Player.transform);
 		Inventory = Player.AddComponent<KnightInventory>();
-		Inventory.lifeTime = 10f;
+		Inventory.lifeTime = 60f;
 		Player.AddComponent<TrackObjectives>();
 		Knight = Player.AddComponent<KnightMotion>();
 		Knight.normalCollider = normal;
@@ -103,7 +101,6 @@ static partial class LevelScene {
 		Knight.wallMinimumSize = 1f;
 		Knight.jumpForce = new Vector3(0f, 10f, 0f);
 		Knight.doubleJumpForce = new Vector3(0f, 9f, 0f);
-		Knight.doubleJumpFromBouncyPadForce = new Vector3(0f, 9f, 0f);
 		Knight.wallJumpForce = new Vector3(5f, 10f, 0f);
 		Knight.wallJumpStickTime = 0.1f;
 		Knight.bouncyPadForce = new Vector3(0f, 14f, 0f);
@@ -127,14 +124,12 @@ static partial class LevelScene {
 		FollowCamera = MainCamera.AddComponent<FollowCameraScript>();
 		FollowCamera.followTarget = Player.transform;
 		FollowCamera.turnAroundDuration = 0.5f;
-		FollowCamera.turnAroundRotateDuration = 0.5f;
 		FollowCamera.trackingWindowUpY = 2f;
 		FollowCamera.trackingWindowDownY = 1f;
 		FollowCamera.trackingOffsetDownY = 1f;
 		FollowCamera.equalizationTime = new Vector3(0.05f, 0.1f, 0.05f);
 		FollowCamera.fallSpeedCutoff = 12f;
 		FollowCamera.maxMagnetSpeed = 4f;
-		FollowCamera.maxLookAheadDistance = 4f;
 		FollowCamera.groundSearchDistance = 2f;
 		FollowCamera.wallSearchDistance = 6f;
 		FollowCamera.wallSearchMinHeightOffset = -0.5f;
@@ -195,6 +190,24 @@ static partial class LevelScene {
 		box.size = size;
 		box.isTrigger = trigger;
 		return go;
+	}
+
+	/// <summary>A hazard or pickup: a trigger box with a HitObject of the type, standing on the ground at x.</summary>
+	public static HitObject Hazard(string name, float x, HitRecord.HitType type) {
+		GameObject go = Box(name, new Vector3(x, GroundTop + 1f, 0f), new Vector3(1f, 2f, 1f), Constants.Layers.TriggerPlayer, true, null);
+		HitObject hit = go.AddComponent<HitObject>();
+		hit.hitType = type;
+		return hit;
+	}
+
+	/// <summary>A trigger box standing on the ground at x.</summary>
+	public static GameObject Trigger(string name, float x, float width = 0.5f) {
+		return Box(name, new Vector3(x, GroundTop + 1f, 0f), new Vector3(width, 4f, 2f), Constants.Layers.TriggerPlayer, true, null);
+	}
+
+	/// <summary>Runs frames until the condition holds; the test fails when it never does.</summary>
+	public static void Until(Func<bool> condition, int maxFrames = 300) {
+		Xunit.Assert.True(EngineHost.RunUntil(condition, maxFrames));
 	}
 
 	/// <summary>Presses or releases a button through the engine's input (as TouchController reads it).</summary>
