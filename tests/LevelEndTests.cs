@@ -21,9 +21,14 @@ public class LevelEndTests {
 				LevelScene.Pickup(HitRecord.HitType.Gear, 14);
 			}
 			LevelScene.End(25);
-		}, Level, beforeLevel));
+		}, Level, () => {
+			LevelScene.VictoryMusic();
+			if (beforeLevel != null) {
+				beforeLevel();
+			}
+		}));
+		Assert.Contains("World1", LevelScene.Playing());
 		LevelScene.ResultsPrefab();
-		LevelScene.VictoryMusic();
 		Assert.True(EngineHost.RunUntil(() => Object.FindObjectOfType<ResultsScreen>() != null, 600));
 		return Object.FindObjectOfType<ResultsScreen>();
 	}
@@ -61,6 +66,8 @@ public class LevelEndTests {
 		Assert.Equal(1, inventory.GetCount(InventoryManager.Count.LevelCompleted));
 		Assert.Equal(new[] { "first_level", "found_hat", "all_coins", "s_rank", "no_deaths", "no_checkpoints" }.OrderBy(a => a), PlatformAchievements.Unlocked.OrderBy(a => a));
 		Assert.Contains("SRank", LevelScene.Playing());
+		// The level's music fades out, though time is frozen.
+		Assert.True(EngineHost.RunUntil(() => !LevelScene.Playing().Contains("World1"), 300));
 		// The knight stopped at the end, time froze, saves are written again, the HUD is away.
 		Assert.Equal(25f, LevelScene.Player.transform.position.x, 2);
 		Assert.Equal(0f, Time.timeScale);
@@ -144,6 +151,7 @@ public class LevelEndTests {
 		GearParams gear = null;
 		Assert.True(LevelScene.Load(() => {
 			gear = LevelScene.Gear();
+			LevelScene.Inventory.lifeTime = 10f;
 			LevelScene.Pickup(HitRecord.HitType.WindUpKey, 42);
 			LevelScene.End(60);
 		}));

@@ -126,9 +126,13 @@ static partial class LevelScene {
 		return end;
 	}
 
-	/// <summary>One clip for each victory tune of the music controller, named after its VictoryType.</summary>
+	/// <summary>
+	/// One clip for each victory tune of the music controller, named after its VictoryType, and
+	/// the first world's music ("World1").
+	/// </summary>
 	public static void VictoryMusic() {
 		MusicController music = Singleton<MusicController>.Instance;
+		music.world1Music = new AudioClip { name = "World1" };
 		AudioSet[] sets = { music.victoryMusicSet, music.sRankVictorySet, music.bowlingVictorySet, music.knightmareVictorySet, music.failureMusicSet };
 		for (int i = 0; i < sets.Length; i++) {
 			sets[i].clips = new AudioClip[] { new AudioClip { name = ((MusicController.VictoryType)i).ToString() } };

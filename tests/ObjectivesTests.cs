@@ -103,4 +103,38 @@ public class ObjectivesTests {
 		Assert.True(met(Type.Pacifist));
 		Assert.Empty(EngineHost.Errors);
 	}
+
+	[Fact]
+	public void AContinuedGameReportsItsAchievementsAndTheCountsItReached() {
+		string save = Host.NewSaveFolder();
+		Assert.True(Host.StartGame(save));
+		InventoryManager inventory = Singleton<InventoryManager>.Instance;
+		inventory.SetEventString("ACHIEVEMENT_" + AchievementUnlocker.S_RANK, true);
+		inventory.AddNotes(1000);
+		Assert.True(inventory.BuyItem("helm_horned", 300));
+		Assert.True(inventory.BuyItem("body_chainmail", 500));
+		for (int i = 0; i < 109; i++) {
+			inventory.IncrementCount(i < 10 ? InventoryManager.Count.LevelCompleted : InventoryManager.Count.EnemiesKilled);
+		}
+		inventory.IncrementCount(InventoryManager.Count.TournamentPlays);
+		EngineHost.Quit();
+
+		PlatformAchievements.Reset();
+		Assert.True(Host.StartGame(save));
+		Assert.Equal(new[] { "complete_10_levels", "s_rank", "tournament_played" }, PlatformAchievements.Unlocked.OrderBy(a => a));
+
+		// The hundredth kill and the third armor bought with notes.
+		inventory = Singleton<InventoryManager>.Instance;
+		AchievementUnlocker achievements = Singleton<AchievementUnlocker>.Instance;
+		achievements.IncreaseEnemiesKilled(Level1);
+		Assert.True(PlatformAchievements.IsUnlocked(AchievementUnlocker.KILL_100_ENEMIES));
+		Assert.True(inventory.BuyItem("helm_secret", 0));
+		achievements.CheckNumberOfArmorTypesOwned(true);
+		Assert.False(PlatformAchievements.IsUnlocked(AchievementUnlocker.ARMOR_BOUGHT_3));
+		Assert.True(inventory.BuyItem("trail_red", 200));
+		achievements.CheckNumberOfArmorTypesOwned(true);
+		Assert.True(PlatformAchievements.IsUnlocked(AchievementUnlocker.ARMOR_BOUGHT_3));
+		Assert.True(achievements.IsUnlocked(AchievementUnlocker.ARMOR_BOUGHT_3));
+		Assert.Empty(EngineHost.Errors);
+	}
 }
