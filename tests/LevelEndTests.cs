@@ -183,4 +183,26 @@ public class LevelEndTests {
 		Assert.True(EngineHost.RunUntil(() => !Singleton<HUDManager>.Instance.hudRoot.activeSelf, 300));
 		Assert.Empty(EngineHost.Errors);
 	}
+
+	[Fact]
+	public void ADeathOnTheWayCostsTheNoCheckpointAwardAndItsAchievements() {
+		PlatformAchievements.Reset();
+		Assert.True(LevelScene.Load(() => {
+			LevelScene.Trigger("Checkpoint", 5f).AddComponent<LevelCheckpoint>();
+			LevelScene.Hazard("Spikes", 10f, HitRecord.HitType.Default);
+			LevelScene.End(25);
+		}));
+		LevelScene.ResultsPrefab();
+		LevelScene.Until(() => LevelScene.Knight.Style == KnightMotion.MovementStyle.Death, 120);
+		LevelScene.Until(() => LevelScene.Body.isKinematic && !Singleton<GameProgression>.Instance.LoadInProgress());
+		LevelScene.Press("Jump", 2);
+		LevelScene.Until(() => LevelScene.Player.transform.position.x > 7f);
+		LevelScene.Press("Jump", 2);
+		LevelScene.Until(() => Object.FindObjectOfType<ResultsScreen>() != null, 600);
+		LevelEnd.ResultsInfo results = Results(Object.FindObjectOfType<ResultsScreen>());
+		Assert.Equal(new[] { Payout.CollectedCoins }, results.payouts.Keys.ToArray());
+		Assert.True(Singleton<InventoryManager>.Instance.GetLevelObjectiveComplete(Level, Type.CompleteLevel));
+		Assert.Equal(new[] { "first_level" }, PlatformAchievements.Unlocked);
+		Assert.Empty(EngineHost.Errors);
+	}
 }
