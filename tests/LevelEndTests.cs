@@ -15,19 +15,19 @@ public class LevelEndTests {
 	static ResultsScreen Finish(int coins, int reached, bool hat, System.Action beforeLevel = null) {
 		Assert.True(LevelScene.Load(() => {
 			for (int i = 0; i < coins; i++) {
-				LevelScene.Pickup(HitRecord.HitType.Coin, 8 + i).transform.position += i < reached ? Vector3.zero : Vector3.up * 10f;
+				LevelScene.FinishPickup(HitRecord.HitType.Coin, 8 + i).transform.position += i < reached ? Vector3.zero : Vector3.up * 10f;
 			}
 			if (hat) {
-				LevelScene.Pickup(HitRecord.HitType.Gear, 14);
+				LevelScene.FinishPickup(HitRecord.HitType.Gear, 14);
 			}
-			LevelScene.End(25);
+			LevelScene.FinishLine(25);
 		}, Level, () => {
-			LevelScene.VictoryMusic();
+			LevelScene.FinishMusic();
 			if (beforeLevel != null) {
 				beforeLevel();
 			}
 		}));
-		Assert.Contains("World1", LevelScene.Playing());
+		Assert.Contains("World1", LevelScene.PlayingClips());
 		LevelScene.ResultsPrefab();
 		Assert.True(EngineHost.RunUntil(() => Object.FindObjectOfType<ResultsScreen>() != null, 600));
 		return Object.FindObjectOfType<ResultsScreen>();
@@ -65,9 +65,9 @@ public class LevelEndTests {
 		Assert.True(inventory.GetEvent(InventoryManager.SpecialEvents.DID_SOME_QUESTS));
 		Assert.Equal(1, inventory.GetCount(InventoryManager.Count.LevelCompleted));
 		Assert.Equal(new[] { "first_level", "found_hat", "all_coins", "s_rank", "no_deaths", "no_checkpoints" }.OrderBy(a => a), PlatformAchievements.Unlocked.OrderBy(a => a));
-		Assert.Contains("SRank", LevelScene.Playing());
+		Assert.Contains("SRank", LevelScene.PlayingClips());
 		// The level's music fades out, though time is frozen.
-		Assert.True(EngineHost.RunUntil(() => !LevelScene.Playing().Contains("World1"), 300));
+		Assert.True(EngineHost.RunUntil(() => !LevelScene.PlayingClips().Contains("World1"), 300));
 		// The knight stopped at the end, time froze, saves are written again, the HUD is away.
 		Assert.Equal(25f, LevelScene.Player.transform.position.x, 2);
 		Assert.Equal(0f, Time.timeScale);
@@ -95,7 +95,7 @@ public class LevelEndTests {
 		Assert.Equal(earned == Grade.S && before == Grade.S, results.payouts.ContainsKey(Payout.SRankAgain));
 		Assert.False(results.payouts.ContainsKey(Payout.SRank));
 		Assert.Equal(coins == reached, Singleton<InventoryManager>.Instance.GetLevelObjectiveComplete(Level, Type.Coins));
-		Assert.Contains(music, LevelScene.Playing());
+		Assert.Contains(music, LevelScene.PlayingClips());
 		Assert.Empty(EngineHost.Errors);
 	}
 
@@ -122,20 +122,20 @@ public class LevelEndTests {
 		Assert.Equal(allCoins || doneBefore, inventory.GetLevelObjectiveComplete(Level, Type.RedCoins));
 		Assert.True(inventory.GetLevelObjectiveComplete(Level, Type.CompleteLevel));
 		Assert.Equal(Grade.Incomplete, inventory.GetLevelGrade(Level));
-		Assert.Contains(music, LevelScene.Playing());
+		Assert.Contains(music, LevelScene.PlayingClips());
 		Assert.Empty(EngineHost.Errors);
 	}
 
 	[Fact]
 	public void InATournamentTheEndGoesOnToTheNextTournamentLevel() {
 		int wallet = 0;
-		Assert.True(LevelScene.Load(() => LevelScene.End(15), Level, () => {
+		Assert.True(LevelScene.Load(() => LevelScene.FinishLine(15), Level, () => {
 			Singleton<TournamentManager>.Instance.TournamentActive = true;
 			wallet = Singleton<InventoryManager>.Instance.GetWallet();
 		}));
-		LevelScene.VictoryMusic();
+		LevelScene.FinishMusic();
 		Assert.True(EngineHost.RunUntil(() => Time.timeScale == 0f, 600));
-		Assert.Contains("Normal", LevelScene.Playing());
+		Assert.Contains("Normal", LevelScene.PlayingClips());
 		Assert.True(EngineHost.RunUntil(() => Application.loadedLevelName != Level, 600));
 		Assert.True(Singleton<GameProgression>.Instance.IsGameplayLevel(Application.loadedLevelName));
 		Assert.Equal(Type.Tournament, Singleton<ObjectivesManager>.Instance.SelectedObjective);
@@ -150,24 +150,24 @@ public class LevelEndTests {
 	public void TheGearShowsTheKnightWindingDownAndUpAndStopsAtTheEnd() {
 		GearParams gear = null;
 		Assert.True(LevelScene.Load(() => {
-			gear = LevelScene.Gear();
+			gear = LevelScene.GearHud();
 			LevelScene.Inventory.lifeTime = 10f;
-			LevelScene.Pickup(HitRecord.HitType.WindUpKey, 42);
-			LevelScene.End(60);
+			LevelScene.FinishPickup(HitRecord.HitType.WindUpKey, 42);
+			LevelScene.FinishLine(60);
 		}));
 		Animation key = gear.keyAnimation;
 		Assert.True(key.gameObject.activeSelf && !gear.fakeKeySprite.activeSelf && key.isPlaying);
 		Assert.Equal(200, gear.barSprite.width);
-		Assert.Equal(LevelScene.Green, gear.barSprite.color);
+		Assert.Equal(LevelScene.GearGreen, gear.barSprite.color);
 
 		// Ten seconds of wind: at about a third left the bar is yellow and a third of its width.
 		Assert.True(EngineHost.RunUntil(() => LevelScene.Player.transform.position.x > 40f, 600));
-		Assert.Equal(LevelScene.Yellow, gear.barSprite.color);
+		Assert.Equal(LevelScene.GearYellow, gear.barSprite.color);
 		Assert.InRange(gear.barSprite.width, 60, 90);
 		Assert.Equal(1f, key["KeyTurn"].speed);
 
 		// The key winds it up: the bar waits for the key's flight, then grows, turning the key back.
-		Assert.True(EngineHost.RunUntil(() => gear.barSprite.color == LevelScene.Green, 60));
+		Assert.True(EngineHost.RunUntil(() => gear.barSprite.color == LevelScene.GearGreen, 60));
 		int width = gear.barSprite.width;
 		EngineHost.RunSeconds(0.3f);
 		Assert.Equal(width, gear.barSprite.width);
@@ -190,7 +190,7 @@ public class LevelEndTests {
 		Assert.True(LevelScene.Load(() => {
 			LevelScene.Trigger("Checkpoint", 5f).AddComponent<LevelCheckpoint>();
 			LevelScene.Hazard("Spikes", 10f, HitRecord.HitType.Default);
-			LevelScene.End(25);
+			LevelScene.FinishLine(25);
 		}));
 		LevelScene.ResultsPrefab();
 		LevelScene.Until(() => LevelScene.Knight.Style == KnightMotion.MovementStyle.Death, 120);

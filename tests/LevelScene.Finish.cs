@@ -1,116 +1,16 @@
 using System;
-using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
-/// What finishing a level needs besides the knight: the results screen prefab as the UI scene holds
-/// it, the colour swatch, and the HUD's objective counter and gear.
+/// What finishing a level needs beside the knight: pickups, the level end, the music's clips, the
+/// HUD's gear, and the results (and level-start) prefabs with the UI camera, mask and colour swatch.
 /// </summary>
 static partial class LevelScene {
-	static T Child<T>(GameObject parent, string name) where T : Component {
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent.transform;
-		return go.AddComponent<T>();
-	}
+	public static readonly Color GearRed = new Color(1, 0, 0, 1), GearYellow = new Color(1, 1, 0, 1), GearGreen = new Color(0, 1, 0, 1);
 
-	/// <summary>The scene's colour swatch, with the results bars' colours.</summary>
-	public static ColorSwatch Swatch() {
-		GameObject go = new GameObject("ColorSwatch");
-		go.SetActive(false);
-		ColorSwatch swatch = go.AddComponent<ColorSwatch>();
-		ColorSwatch.ColorName[] names = (ColorSwatch.ColorName[])Enum.GetValues(typeof(ColorSwatch.ColorName));
-		swatch.standardColors = new ColorSwatch.ColorMap[names.Length];
-		for (int i = 0; i < names.Length; i++) {
-			swatch.standardColors[i] = new ColorSwatch.ColorMap { colorName = names[i], color = new Color(i / 100f, 0, 0, 1) };
-		}
-		go.SetActive(true);
-		return swatch;
-	}
-
-	static ResultsBarParams Bar(GameObject parent, string name, AudioClip loop) {
-		ResultsBarParams bar = Child<ResultsBarParams>(parent, name);
-		bar.descriptionLabel = Child<UILabel>(bar.gameObject, "Description");
-		bar.descriptionLabel.gameObject.AddComponent<ColorSelector>();
-		bar.priceLabel = Child<UILabel>(bar.gameObject, "Price");
-		bar.priceLabel.gameObject.AddComponent<ColorSelector>();
-		bar.coinIcon = Child<UISprite>(bar.gameObject, "CoinIcon");
-		bar.coinFX = new GameObject("CoinFX");
-		bar.coinFX.SetActive(false);
-		bar.coinCounterLoopSFX = loop;
-		bar.delayBetweenCoins = 0.01f;
-		return bar;
-	}
-
-	/// <summary>
-	/// The results screen prefab (inactive, as prefabs are not in the scene) with three bonus bars,
-	/// buttons 0 (continue) and 1 (replay), and handed to UIManager; the UI camera that the effects
-	/// need is put in the scene.
-	/// </summary>
-	public static ResultsScreen ResultsPrefab() {
-		Swatch();
-		new GameObject("UICamera", typeof(Camera), typeof(UICamera));
-		GameObject mask = new GameObject("Mask", typeof(UIPanel));
-		mask.SetActive(false);
-		Singleton<WindowManager>.Instance.uiMaskPrefab = mask;
-		GameObject go = new GameObject("ResultsScreen");
-		go.SetActive(false);
-		ResultsScreen screen = go.AddComponent<ResultsScreen>();
-		Child<UIPanel>(go, "Panel");
-		screen.titleLabel = Child<UILabel>(go, "Title");
-		screen.objectiveIcon = Child<UISprite>(go, "ObjectiveIcon");
-		screen.levelGradeIcon = Child<UISprite>(go, "Grade");
-		TweenScale stamp = screen.levelGradeIcon.gameObject.AddComponent<TweenScale>();
-		stamp.from = Vector3.one * 3f;
-		stamp.duration = 0.3f;
-		AudioClip loop = new AudioClip { name = "coinCounter" };
-		screen.bonusBars = new ResultsBarParams[] { Bar(go, "Bar1", loop), Bar(go, "Bar2", loop), Bar(go, "Bar3", loop) };
-		screen.confettiAnchor = new GameObject("ConfettiAnchor");
-		screen.confettiAnchor.transform.parent = go.transform;
-		screen.hatFound = new GameObject("HatFound");
-		screen.hatFound.transform.parent = go.transform;
-		screen.completedObjectiveCheck = new GameObject("Check");
-		screen.completedObjectiveCheck.transform.parent = go.transform;
-		foreach (string fx in new[] { "Confetti", "GotCoins", "Checkmark", "GradeFX" }) {
-			GameObject effect = new GameObject(fx);
-			effect.SetActive(false);
-			if (fx == "Confetti") screen.completedObjectiveFX = effect;
-			if (fx == "GotCoins") screen.gotCoinsFX = effect;
-			if (fx == "Checkmark") screen.checkmarkFX = effect;
-			if (fx == "GradeFX") screen.gradeFX = effect;
-		}
-		screen.delayBetweenShowingRewardBar = 0.2f;
-		for (int value = 0; value < 2; value++) {
-			UIDialogBoxButton button = Child<UIDialogBoxButton>(go, "Button" + value);
-			button.gameObject.AddComponent<BoxCollider>();
-			button.dialogBox = screen;
-			button.acceptValue = value;
-		}
-		Singleton<UIManager>.Instance.resultsPrefab = go;
-		Singleton<UIManager>.Instance.levelStartPrefab = LevelStartPrefab();
-		return screen;
-	}
-
-	/// <summary>The level-start dialog prefab: title, three objective crests, grade and hat.</summary>
-	static GameObject LevelStartPrefab() {
-		GameObject go = new GameObject("LevelStart");
-		go.SetActive(false);
-		LevelSelectScreen start = go.AddComponent<LevelSelectScreen>();
-		Child<UIPanel>(go, "Panel");
-		start.titleText = Child<UILabel>(go, "Title");
-		start.stars = new UILevelStartSelection[3];
-		for (int i = 0; i < 3; i++) {
-			start.stars[i] = Child<UILevelStartSelection>(go, "Crest" + i);
-		}
-		start.levelGradeIcon = Child<UISprite>(go, "Grade");
-		start.foundHat = new GameObject("Hat");
-		start.foundHat.transform.parent = go.transform;
-		return go;
-	}
-}
-
-static partial class LevelScene {
-	/// <summary>A pickup (coin, gear, ...) the knight runs through at height 1.</summary>
-	public static Collectible Pickup(HitRecord.HitType type, float x) {
+	/// <summary>A pickup (coin, gear, key, ...) the knight runs through at height 1.</summary>
+	public static Collectible FinishPickup(HitRecord.HitType type, float x) {
 		GameObject go = Box(type + "Pickup", new Vector3(x, GroundTop + 1f, 0f), new Vector3(0.5f, 0.5f, 1f), Constants.Layers.Default, true, null);
 		go.AddComponent<Rigidbody>().isKinematic = true;
 		Collectible pickup = go.AddComponent<Collectible>();
@@ -118,19 +18,14 @@ static partial class LevelScene {
 		return pickup;
 	}
 
-	/// <summary>The level's end trigger at x.</summary>
-	public static LevelEnd End(float x) {
-		GameObject go = Box("LevelEnd", new Vector3(x, GroundTop + 2f, 0f), new Vector3(1f, 4f, 4f), Constants.Layers.Default, true, null);
-		LevelEnd end = go.AddComponent<LevelEnd>();
+	public static LevelEnd FinishLine(float x) {
+		LevelEnd end = Box("LevelEnd", new Vector3(x, GroundTop + 2f, 0f), new Vector3(1f, 4f, 4f), Constants.Layers.Default, true, null).AddComponent<LevelEnd>();
 		end.victoryAnimationDelay = 1f;
 		return end;
 	}
 
-	/// <summary>
-	/// One clip for each victory tune of the music controller, named after its VictoryType, and
-	/// the first world's music ("World1").
-	/// </summary>
-	public static void VictoryMusic() {
+	/// <summary>The first world's music ("World1") and a clip for each victory tune, named after its VictoryType.</summary>
+	public static void FinishMusic() {
 		MusicController music = Singleton<MusicController>.Instance;
 		music.world1Music = new AudioClip { name = "World1" };
 		AudioSet[] sets = { music.victoryMusicSet, music.sRankVictorySet, music.bowlingVictorySet, music.knightmareVictorySet, music.failureMusicSet };
@@ -139,43 +34,104 @@ static partial class LevelScene {
 		}
 	}
 
-	/// <summary>Names of the clips the sound player is playing.</summary>
-	public static string[] Playing() {
-		List<string> names = new List<string>();
-		foreach (AudioSource source in UnityEngine.Object.FindObjectsOfType<AudioSource>()) {
-			if (source.isPlaying && source.clip != null) {
-				names.Add(source.clip.name);
-			}
-		}
-		return names.ToArray();
+	/// <summary>Names of the clips playing.</summary>
+	public static string[] PlayingClips() {
+		return UnityEngine.Object.FindObjectsOfType<AudioSource>().Where(s => s.isPlaying && s.clip != null).Select(s => s.clip.name).ToArray();
 	}
-}
-
-static partial class LevelScene {
-	public static readonly Color Red = new Color(1, 0, 0, 1), Yellow = new Color(1, 1, 0, 1), Green = new Color(0, 1, 0, 1);
 
 	/// <summary>The level's HUD with its wind-up gear (bar 200 wide, a looping key animation).</summary>
-	public static GearParams Gear() {
-		GameObject hud = Inactive("HUD", null);
-		HUDManager manager = hud.AddComponent<HUDManager>();
-		manager.hudRoot = Inactive("HUD Root", hud.transform);
-		GearParams gear = Inactive("Gear", manager.hudRoot.transform).AddComponent<GearParams>();
-		manager.gear = gear;
+	public static GearParams GearHud() {
+		HUDManager manager = Inactive("HUD", null).AddComponent<HUDManager>();
+		manager.hudRoot = Inactive("HUD Root", manager.transform);
+		GearParams gear = manager.gear = Inactive("Gear", manager.hudRoot.transform).AddComponent<GearParams>();
 		gear.barSprite = Inactive("Bar", gear.transform).AddComponent<UISprite>();
 		gear.barSprite.width = 200;
-		gear.redColor = Red;
-		gear.yellowColor = Yellow;
-		gear.greenColor = Green;
-		gear.deathColor = Color.black;
-		gear.windDownBarSpeed = 5f;
-		gear.windUpBarSpeed = 5f;
+		gear.redColor = GearRed;
+		gear.yellowColor = GearYellow;
+		gear.greenColor = GearGreen;
+		gear.windDownBarSpeed = gear.windUpBarSpeed = 5f;
 		gear.windUpAnimationSpeedMultiplier = 2f;
-		gear.windUpKeyDelay = 0.5f;
-		gear.glowParticlesDuration = 0.5f;
+		gear.windUpKeyDelay = gear.glowParticlesDuration = 0.5f;
 		gear.keyAnimation = Inactive("Key", gear.transform).AddComponent<Animation>();
 		gear.keyAnimation.clip = new AnimationClip { name = "KeyTurn", wrapMode = WrapMode.Loop };
 		gear.fakeKeySprite = Inactive("FakeKey", gear.transform);
 		gear.glowParticles = Inactive("Glow", gear.transform).AddComponent<ParticleSystem>();
 		return gear;
+	}
+
+	static GameObject FinishPart(GameObject parent, string name) {
+		GameObject go = new GameObject(name);
+		if (parent != null) {
+			go.transform.parent = parent.transform;
+		} else {
+			go.SetActive(false);
+		}
+		return go;
+	}
+
+	static T FinishPart<T>(GameObject parent, string name) where T : Component {
+		return FinishPart(parent, name).AddComponent<T>();
+	}
+
+	static ResultsBarParams ResultsBar(GameObject parent, string name, AudioClip loop) {
+		ResultsBarParams bar = FinishPart<ResultsBarParams>(parent, name);
+		bar.descriptionLabel = FinishPart<UILabel>(bar.gameObject, "Description");
+		bar.descriptionLabel.gameObject.AddComponent<ColorSelector>();
+		bar.priceLabel = FinishPart<UILabel>(bar.gameObject, "Price");
+		bar.priceLabel.gameObject.AddComponent<ColorSelector>();
+		bar.coinIcon = FinishPart<UISprite>(bar.gameObject, "CoinIcon");
+		bar.coinFX = FinishPart(null, "CoinFX");
+		bar.coinCounterLoopSFX = loop;
+		bar.delayBetweenCoins = 0.01f;
+		return bar;
+	}
+
+	/// <summary>
+	/// The results screen prefab (kept inactive: prefabs are not in the scene) with three bonus
+	/// bars and the buttons 0 (continue) and 1 (replay), and the level-start prefab, handed to
+	/// UIManager; the UI camera, the dialog mask and the colour swatch go in the scene.
+	/// </summary>
+	public static ResultsScreen ResultsPrefab() {
+		ColorSwatch swatch = FinishPart<ColorSwatch>(null, "ColorSwatch");
+		swatch.standardColors = ((ColorSwatch.ColorName[])Enum.GetValues(typeof(ColorSwatch.ColorName)))
+			.Select(n => new ColorSwatch.ColorMap { colorName = n, color = new Color((int)n / 100f, 0, 0, 1) }).ToArray();
+		swatch.gameObject.SetActive(true);
+		new GameObject("UICamera", typeof(Camera), typeof(UICamera));
+		Singleton<WindowManager>.Instance.uiMaskPrefab = FinishPart<UIPanel>(null, "Mask").gameObject;
+
+		ResultsScreen screen = FinishPart<ResultsScreen>(null, "ResultsScreen");
+		GameObject go = screen.gameObject;
+		FinishPart<UIPanel>(go, "Panel");
+		screen.titleLabel = FinishPart<UILabel>(go, "Title");
+		screen.objectiveIcon = FinishPart<UISprite>(go, "ObjectiveIcon");
+		screen.levelGradeIcon = FinishPart<UISprite>(go, "Grade");
+		TweenScale stamp = screen.levelGradeIcon.gameObject.AddComponent<TweenScale>();
+		stamp.from = Vector3.one * 3f;
+		stamp.duration = 0.3f;
+		AudioClip loop = new AudioClip { name = "coinCounter" };
+		screen.bonusBars = new ResultsBarParams[] { ResultsBar(go, "Bar1", loop), ResultsBar(go, "Bar2", loop), ResultsBar(go, "Bar3", loop) };
+		screen.confettiAnchor = FinishPart(go, "ConfettiAnchor");
+		screen.hatFound = FinishPart(go, "HatFound");
+		screen.completedObjectiveCheck = FinishPart(go, "Check");
+		screen.completedObjectiveFX = FinishPart(null, "Confetti");
+		screen.checkmarkFX = FinishPart(null, "Checkmark");
+		screen.gradeFX = FinishPart(null, "GradeFX");
+		screen.delayBetweenShowingRewardBar = 0.2f;
+		for (int value = 0; value < 2; value++) {
+			UIDialogBoxButton button = FinishPart<UIDialogBoxButton>(go, "Button" + value);
+			button.gameObject.AddComponent<BoxCollider>();
+			button.dialogBox = screen;
+			button.acceptValue = value;
+		}
+		Singleton<UIManager>.Instance.resultsPrefab = go;
+
+		LevelSelectScreen start = FinishPart<LevelSelectScreen>(null, "LevelStart");
+		FinishPart<UIPanel>(start.gameObject, "Panel");
+		start.titleText = FinishPart<UILabel>(start.gameObject, "Title");
+		start.stars = Enumerable.Range(0, 3).Select(i => FinishPart<UILevelStartSelection>(start.gameObject, "Crest" + i)).ToArray();
+		start.levelGradeIcon = FinishPart<UISprite>(start.gameObject, "Grade");
+		start.foundHat = FinishPart(start.gameObject, "Hat");
+		Singleton<UIManager>.Instance.levelStartPrefab = start.gameObject;
+		return screen;
 	}
 }

@@ -45,9 +45,9 @@ public class ObjectivesTests {
 			hud.objectiveText = hud.gameObject.AddComponent<UILabel>();
 			LevelScene.Player.GetComponent<TrackObjectives>().objectiveHUD = hud;
 			for (int i = 0; i < 4; i++) {
-				LevelScene.Pickup(HitRecord.HitType.Coin, 8 + i).transform.position += i < 3 ? Vector3.zero : Vector3.up * 10f;
+				LevelScene.FinishPickup(HitRecord.HitType.Coin, 8 + i).transform.position += i < 3 ? Vector3.zero : Vector3.up * 10f;
 			}
-			LevelScene.Pickup(HitRecord.HitType.Fairy, 5).transform.position += Vector3.up * 10f;
+			LevelScene.FinishPickup(HitRecord.HitType.Fairy, 5).transform.position += Vector3.up * 10f;
 		}, LevelScene.DefaultLevel, () => Singleton<ObjectivesManager>.Instance.SelectedObjective = Type.RedCoins));
 		Assert.Equal("0/4", hud.objectiveText.text);
 		Assert.True(EngineHost.RunUntil(() => LevelScene.Player.transform.position.x > 12f, 300));
