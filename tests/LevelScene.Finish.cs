@@ -30,7 +30,7 @@ static partial class LevelScene {
 		music.world1Music = new AudioClip { name = "World1" };
 		AudioSet[] sets = { music.victoryMusicSet, music.sRankVictorySet, music.bowlingVictorySet, music.knightmareVictorySet, music.failureMusicSet };
 		for (int i = 0; i < sets.Length; i++) {
-			sets[i].clips = new AudioClip[] { new AudioClip { name = ((MusicController.VictoryType)i).ToString() } };
+			sets[i].clips = new AudioClip[] { new AudioClip { name = ((MusicController.VictoryType)i).ToString(), length = 30f } };
 		}
 	}
 
