@@ -520,8 +520,8 @@ public class LevelSelectWorld : MonoBehaviour
             else
             {
                 // Grows from the previous normal level toward the newly unlocked one; the first
-                // level has no previous one, so the lookup throws.
-                BuildTrail(this.trailOverlay, levelTrailNodeMap[GetPreviousLevel(lastUnlockedLevel)], levelTrailNodeMap[lastUnlockedLevel], 1f - (unlockAnimationElapsed / animateLineTime));
+                // level has no previous one, so it grows from itself.
+                BuildTrail(this.trailOverlay, levelTrailNodeMap[GetPreviousLevel(lastUnlockedLevel) ?? lastUnlockedLevel], levelTrailNodeMap[lastUnlockedLevel], 1f - (unlockAnimationElapsed / animateLineTime));
             }
         }
     }

@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 using UnityEngine;
 
 /// <summary>
@@ -25,6 +26,21 @@ static class MapScenes {
 			go.AddComponent(t);
 		}
 		return go;
+	}
+
+	/// <summary>Gives every unset GameObject, label, sprite and texture field of c a child of its own.</summary>
+	public static T Fill<T>(T c) where T : Component {
+		foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public)) {
+			if (f.GetValue(c) as UnityEngine.Object != null) {
+				continue;
+			}
+			if (f.FieldType == typeof(GameObject)) {
+				f.SetValue(c, Child(c.gameObject, f.Name));
+			} else if (f.FieldType == typeof(UILabel) || f.FieldType == typeof(UISprite) || f.FieldType == typeof(UITexture)) {
+				f.SetValue(c, Child(c.gameObject, f.Name, f.FieldType).GetComponent(f.FieldType));
+			}
+		}
+		return c;
 	}
 
 	static T Label<T>(GameObject parent, string name) where T : Component {
@@ -82,7 +98,10 @@ static class MapScenes {
 	/// until the title's load is done.
 	/// </summary>
 	public static bool StartGame(params (string, Action)[] scenes) {
-		GameObject singletons = GlobalSingletons();
+		return StartGame(GlobalSingletons(), scenes);
+	}
+
+	static bool StartGame(GameObject singletons, (string, Action)[] scenes) {
 		EngineHost.RegisterScene("Startup", () => {
 			Scene<DebugController>("Debug", d => d.globalSingletonsPrefab = singletons);
 			new GameObject("Startup").AddComponent<Startup>();
@@ -92,5 +111,131 @@ static class MapScenes {
 		}
 		EngineHost.LoadFirstScene("Startup");
 		return EngineHost.RunUntil(() => Application.loadedLevelName == "Title" && !Singleton<GameProgression>.Instance.LoadInProgress(), 600);
+	}
+
+	// ---- the level-select map ----
+	public static GameObject levelButton, gateButton, constructionButton, tournamentButton, gateNode, mapUI;
+	public static GameObject emailDialog, questRewardDialog, earnedCoinsDialog;
+
+	/// <summary>The map's prefabs, and the level-start, loading and unlock screens UIManager shows.</summary>
+	public static void MapPrefabs(UIManager ui) {
+		levelButton = Prefab("Level Button", typeof(BoxCollider), typeof(LevelSelectLevelButtonLevel));
+		LevelSelectLevelButtonLevel level = Fill(levelButton.GetComponent<LevelSelectLevelButtonLevel>());
+		level.quests = new[] { Child(levelButton, "Quest1", typeof(UISprite)).GetComponent<UISprite>(), Child(levelButton, "Quest2", typeof(UISprite)).GetComponent<UISprite>() };
+		level.questOnSpriteName = "questOn";
+		level.questOffSpriteName = "questOff";
+		level.completeAnimation = Fill(Child(levelButton, "Complete FX", typeof(LevelSelectButtonUnlockAnimation)).GetComponent<LevelSelectButtonUnlockAnimation>());
+		level.animateOpen = Fill(Child(levelButton, "Open FX", typeof(LevelSelectButtonUnlockAnimation)).GetComponent<LevelSelectButtonUnlockAnimation>());
+		gateButton = Prefab("Gate Button", typeof(BoxCollider), typeof(LevelSelectLevelButtonGate));
+		LevelSelectLevelButtonGate gate = Fill(gateButton.GetComponent<LevelSelectLevelButtonGate>());
+		gate.animateOpen = Fill(Child(gateButton, "Open FX", typeof(LevelSelectButtonUnlockAnimation)).GetComponent<LevelSelectButtonUnlockAnimation>());
+		constructionButton = Prefab("Construction Button", typeof(BoxCollider), typeof(LevelSelectLevelButtonConstruction));
+		tournamentButton = Prefab("Tournament Button", typeof(BoxCollider), typeof(LevelSelectLevelButtonTournament));
+		gateNode = Prefab("Gate Node", typeof(LevelSelectParams));
+		gateNode.GetComponent<LevelSelectParams>().levelType = LevelSelectParams.LevelType.Gate;
+		gateNode.GetComponent<LevelSelectParams>().levelButtonPrefab = gateButton;
+		mapUI = Prefab("Level Select UI", typeof(LevelSelectUIController));
+		mapUI.GetComponent<LevelSelectUIController>().worldUIRoots = new[] { Child(mapUI, "World 1"), Child(mapUI, "World 2") };
+		emailDialog = Prefab("Email", typeof(UIPanel), typeof(EmailDialogBox));
+		Fill(emailDialog.GetComponent<EmailDialogBox>());
+		questRewardDialog = ConfirmBox<UIDailyRewardConfirmationBox>("Quest Reward Box");
+		earnedCoinsDialog = ConfirmBox<UIEarnedCoinsConfirmationBox>("Free Coins Box");
+
+		ui.levelStartPrefab = Prefab("Level Start", typeof(UIPanel), typeof(UILevelStartSelectionManager), typeof(LevelSelectScreen));
+		LevelSelectScreen start = Fill(ui.levelStartPrefab.GetComponent<LevelSelectScreen>());
+		start.stars = new UILevelStartSelection[4];
+		for (int i = 0; i < start.stars.Length; i++) {
+			start.stars[i] = Fill(Child(ui.levelStartPrefab, "Crest" + i, typeof(UILevelStartSelection)).GetComponent<UILevelStartSelection>());
+			start.stars[i].crestSprite = Child(start.stars[i].gameObject, "Crest", typeof(UISprite)).GetComponent<UISprite>();
+		}
+		ui.levelLoadingPrefab = Prefab("Level Loading", typeof(UILabel));
+		ui.levelReadyPrefab = Prefab("Level Ready", typeof(UILabel));
+		ui.unlockFullGamePrefab = Prefab("Unlock Full Game", typeof(UIPanel), typeof(UIUnlockFullGameScreen));
+		Fill(ui.unlockFullGamePrefab.GetComponent<UIUnlockFullGameScreen>());
+	}
+
+	/// <summary>
+	/// One map node: (level name, world, type), named so the map's natural order is the list's order.
+	/// </summary>
+	public static readonly (string, int, LevelSelectParams.LevelType)[] Nodes = {
+		("Get Yourself Learned Part 1", 0, LevelSelectParams.LevelType.Level),
+		("Get Yourself Learned Part 2", 0, LevelSelectParams.LevelType.Level),
+		("EasySpeed", 0, LevelSelectParams.LevelType.Level),
+		("KnightmareTraining", 0, LevelSelectParams.LevelType.Knightmare),
+		("HeadScratcher", 0, LevelSelectParams.LevelType.Level),
+		("CloudHopper", 1, LevelSelectParams.LevelType.Level),
+		("SkyHigh", 1, LevelSelectParams.LevelType.Level),
+		("RotatingFloor", 1, LevelSelectParams.LevelType.Level),
+		("WorldBuilding", 1, LevelSelectParams.LevelType.Construction),
+		("Tournament", 0, LevelSelectParams.LevelType.Tournament),
+	};
+
+	/// <summary>The LevelSelect scene: the main camera, and the manager holding the map and its prompts.</summary>
+	public static void LevelSelectScene() {
+		GameObject camera = new GameObject("Main Camera", typeof(Camera));
+		camera.tag = "MainCamera";
+		camera.transform.position = new Vector3(0, 0, -10);
+
+		GameObject root = new GameObject("Level Select");
+		root.SetActive(false);
+		LevelSelectManager manager = root.AddComponent<LevelSelectManager>();
+		manager.levelSelectUIPrefab = mapUI;
+		manager.emailManager = root.AddComponent<EmailManager>();
+		manager.emailManager.latestEmailDialog = emailDialog;
+		manager.rewardManager = root.AddComponent<RewardManager>();
+		manager.rewardManager.gotRewardDialogPrefab = questRewardDialog;
+		manager.freeOffersManager = root.AddComponent<FreeOffersManager>();
+		manager.freeOffersManager.earnedFreeCoinsDialogPrefab = earnedCoinsDialog;
+		CameraDrag drag = Child(root, "Map", typeof(CameraDrag)).GetComponent<CameraDrag>();
+		LevelSelectWorld world = Child(drag.gameObject, "World", typeof(LevelSelectWorld)).GetComponent<LevelSelectWorld>();
+		world.cameraDrag = drag;
+		world.gateNodePrefab = gateNode;
+		world.animateLineTime = 1f;
+		world.trail = Child(root, "Trail", typeof(LineRenderer)).GetComponent<LineRenderer>();
+		world.trailOverlay = Child(root, "Trail Overlay", typeof(LineRenderer)).GetComponent<LineRenderer>();
+		manager.world = world;
+		for (int i = 0; i < Nodes.Length; i++) {
+			(string name, int worldIndex, LevelSelectParams.LevelType type) = Nodes[i];
+			LevelSelectParams node = Child(world.gameObject, "Node" + (i + 1), typeof(LevelSelectParams)).GetComponent<LevelSelectParams>();
+			node.transform.localPosition = new Vector3(i * 2f, (i % 2) * 1f, 0f);
+			node.levelName = name;
+			node.uiTitleText = name;
+			node.world = worldIndex;
+			node.levelType = type;
+			node.levelButtonPrefab = type == LevelSelectParams.LevelType.Construction ? constructionButton :
+				type == LevelSelectParams.LevelType.Tournament ? tournamentButton : levelButton;
+		}
+		root.SetActive(true);
+	}
+
+	/// <summary>Boots, builds the prefabs and starts the game with the Title and LevelSelect scenes and the given ones.</summary>
+	public static void StartWithMap(string save, params (string, Action)[] scenes) {
+		Host.Boot(save);
+		GameObject singletons = GlobalSingletons();
+		MapPrefabs(singletons.GetComponent<UIManager>());
+		(string, Action)[] all = new (string, Action)[scenes.Length + 2];
+		all[0] = ("Title", () => { });
+		all[1] = ("LevelSelect", LevelSelectScene);
+		Array.Copy(scenes, 0, all, 2, scenes.Length);
+		if (!StartGame(singletons, all)) {
+			throw new Exception("the title was not reached");
+		}
+	}
+
+	/// <summary>Goes to the map and runs until it is shown.</summary>
+	public static void GoToMap() {
+		Singleton<GameProgression>.Instance.GoToLevelSelect();
+		EngineHost.RunUntil(() => Singleton<GameProgression>.Instance.GetCurrentLevel() == "LevelSelect" && !Singleton<GameProgression>.Instance.LoadInProgress(), 600);
+		EngineHost.RunFrames(3);
+	}
+
+	/// <summary>The button the map spawned for a node (the gate's when gate is set).</summary>
+	public static LevelSelectLevelButton Button(string levelName, bool gate = false) {
+		foreach (LevelSelectLevelButton b in Singleton<LevelSelectManager>.Instance.UIRoot.GetComponentsInChildren<LevelSelectLevelButton>(true)) {
+			if (b.GetName() == levelName && (b is LevelSelectLevelButtonGate) == gate) {
+				return b;
+			}
+		}
+		return null;
 	}
 }

@@ -30,3 +30,38 @@ public class TitleTests {
 		Assert.Empty(EngineHost.Errors);
 	}
 }
+
+public class LevelSelectTests {
+	static LevelSelectLevelButton.ButtonState State(string level) {
+		return MapScenes.Button(level).State;
+	}
+
+	[Fact]
+	public void TheMapShowsEachLevelLockedOrOpenWithItsGradeAndObjectivesFromTheSave() {
+		string save = Host.NewSaveFolder();
+		MapScenes.StartWithMap(save);
+		MapScenes.GoToMap();
+		Assert.Equal("LevelSelect", Application.loadedLevelName);
+		Assert.Equal(LevelSelectLevelButton.ButtonState.Open, State("Get Yourself Learned Part 1"));
+		Assert.Equal(LevelSelectLevelButton.ButtonState.Locked, State("Get Yourself Learned Part 2"));
+		Assert.Equal(LevelSelectLevelButton.ButtonState.Locked, State("EasySpeed"));
+		Assert.Equal(LevelSelectLevelButton.ButtonState.Hidden, State("HeadScratcher"));
+		Assert.Equal(LevelSelectLevelButton.ButtonState.Hidden, State("CloudHopper"));
+		Assert.Empty(EngineHost.Errors);
+
+		InventoryManager inventory = Singleton<InventoryManager>.Instance;
+		Singleton<GameProgression>.Instance.CompleteLevel("Get Yourself Learned Part 1", new[] { ObjectivesManager.ObjectiveType.CompleteLevel, ObjectivesManager.ObjectiveType.Coins });
+		inventory.SetLevelGrade("Get Yourself Learned Part 1", InventoryManager.LevelGrade.A);
+		EngineHost.Quit();
+
+		MapScenes.StartWithMap(save);
+		MapScenes.GoToMap();
+		LevelSelectLevelButton first = MapScenes.Button("Get Yourself Learned Part 1");
+		Assert.Equal(LevelSelectLevelButton.ButtonState.HasGrade, first.State);
+		Assert.Equal("mapGradeA", first.grade.spriteName);
+		Assert.Equal(new[] { "questOn", "questOff" }, first.quests.Select(q => q.spriteName));
+		Assert.Equal(LevelSelectLevelButton.ButtonState.Open, State("Get Yourself Learned Part 2"));
+		Assert.Equal(LevelSelectLevelButton.ButtonState.Locked, State("EasySpeed"));
+		Assert.Empty(EngineHost.Errors);
+	}
+}
