@@ -84,7 +84,8 @@ static class MapScenes {
 	/// the prefabs the inspector gives them.
 	/// </summary>
 	public static GameObject GlobalSingletons() {
-		GameObject go = Prefab("Global Singletons", typeof(PersistentObject), typeof(UIManager), typeof(WindowManager), typeof(DailyRewardManager));
+		GameObject go = Prefab("Global Singletons", typeof(PersistentObject), typeof(UIManager), typeof(WindowManager), typeof(DailyRewardManager), typeof(MusicController));
+		go.GetComponent<MusicController>().world1Music = new AudioClip { name = "World 1 Music" };
 		UIManager ui = go.GetComponent<UIManager>();
 		go.GetComponent<WindowManager>().uiMaskPrefab = Prefab("UI Mask", typeof(UIPanel));
 		ui.confirmBoxPrefab = ConfirmBox<UIConfirmationBox>("Confirm Box");
@@ -227,6 +228,21 @@ static class MapScenes {
 		Singleton<GameProgression>.Instance.GoToLevelSelect();
 		EngineHost.RunUntil(() => Singleton<GameProgression>.Instance.GetCurrentLevel() == "LevelSelect" && !Singleton<GameProgression>.Instance.LoadInProgress(), 600);
 		EngineHost.RunFrames(3);
+	}
+
+	/// <summary>A cutscene scene: after its delay it goes on to the pending level.</summary>
+	public static void CutsceneScene() {
+		new GameObject("Cutscene", typeof(GoToPendingLevel)).GetComponent<GoToPendingLevel>().delay = 3f;
+	}
+
+	/// <summary>A gameplay level: its camera and its HUD.</summary>
+	public static void LevelScene() {
+		GameObject camera = new GameObject("Main Camera", typeof(Camera));
+		camera.tag = "MainCamera";
+		GameObject hud = new GameObject("HUD");
+		hud.SetActive(false);
+		hud.AddComponent<HUDManager>().hudRoot = Child(hud, "HUD Root");
+		hud.SetActive(true);
 	}
 
 	/// <summary>The button the map spawned for a node (the gate's when gate is set).</summary>

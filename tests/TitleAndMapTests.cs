@@ -65,3 +65,46 @@ public class LevelSelectTests {
 		Assert.Empty(EngineHost.Errors);
 	}
 }
+
+public class LevelStartTests {
+	const string First = "Get Yourself Learned Part 1";
+
+	[Fact]
+	public void AnOpenLevelsButtonShowsItsObjectivesAndStartPlaysTheCutsceneThenTheLevelAfterATap() {
+		MapScenes.StartWithMap(Host.NewSaveFolder(), ("TrainingGroundsIntro", MapScenes.CutsceneScene), (First, MapScenes.LevelScene));
+		MapScenes.GoToMap();
+		MapScenes.Button(First).SendMessage("OnClick");
+		EngineHost.RunSeconds(1f);
+		LevelSelectScreen screen = Singleton<UIManager>.Instance.GetRoot().GetComponentInChildren<LevelSelectScreen>();
+		Assert.Equal(First, screen.titleText.text);
+		Assert.Equal(new[] { true, true, true, false }, screen.stars.Select(s => s.gameObject.activeSelf));
+		Assert.Equal(new[] { ObjectivesManager.ObjectiveType.CompleteLevel, ObjectivesManager.ObjectiveType.Coins, ObjectivesManager.ObjectiveType.RedCoins }, screen.stars.Take(3).Select(s => s.Objective));
+		Assert.True(screen.stars[0].selectedIndicator.activeSelf);
+		Assert.Equal(ObjectivesManager.ObjectiveType.CompleteLevel, Singleton<ObjectivesManager>.Instance.SelectedObjective);
+
+		screen.Accept(0);
+		Assert.True(EngineHost.RunUntil(() => Application.loadedLevelName == "TrainingGroundsIntro", 300));
+		Assert.True(EngineHost.RunUntil(() => Application.loadedLevelName == First, 300));
+		EngineHost.RunSeconds(1f);
+		GameProgression progression = Singleton<GameProgression>.Instance;
+		Assert.True(progression.LoadInProgress());
+		GameObject root = Singleton<UIManager>.Instance.GetRoot();
+		Assert.NotNull(root.transform.Find("Level Ready(Clone)"));
+		Assert.Equal(First, root.transform.Find("Level Loading(Clone)").GetComponent<UILabel>().text);
+		Assert.False(Singleton<HUDManager>.Instance.hudRoot.activeSelf);
+
+		Input.Set("mouse 0", true);
+		EngineHost.RunFrame();
+		Input.Set("mouse 0", false);
+		Assert.True(EngineHost.RunUntil(() => !progression.LoadInProgress(), 300));
+		EngineHost.RunFrame();
+		Assert.True(progression.IsGameRunning());
+		Assert.Null(root.transform.Find("Level Ready(Clone)"));
+		Assert.True(Singleton<HUDManager>.Instance.hudRoot.activeSelf);
+		AudioSource music = Singleton<MusicController>.Instance.GetComponent<AudioSource>();
+		Assert.Equal("World 1 Music", music.clip.name);
+		Assert.True(music.isPlaying);
+		Assert.False(progression.HasPendingLevel);
+		Assert.Empty(EngineHost.Errors);
+	}
+}
