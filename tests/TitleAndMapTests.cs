@@ -107,4 +107,32 @@ public class LevelStartTests {
 		Assert.False(progression.HasPendingLevel);
 		Assert.Empty(EngineHost.Errors);
 	}
+
+	static T Top<T>() where T : Component {
+		return Singleton<UIManager>.Instance.GetRoot().GetComponentsInChildren<T>().LastOrDefault();
+	}
+
+	[Fact]
+	public void ALockedLevelShowsWhyAndOnePastTheLastFreeLevelOffersTheUnlockNeitherStarts() {
+		MapScenes.StartWithMap(Host.NewSaveFolder());
+		MapScenes.GoToMap();
+		MapScenes.Button("Get Yourself Learned Part 2").SendMessage("OnClick");
+		EngineHost.RunSeconds(1f);
+		UIConfirmationBox box = Top<UIConfirmationBox>();
+		Assert.Equal("UnlockPrevChapter", box.descriptionLabel.text);
+		Assert.Equal("LevelLockedTitle", box.titleLabel.text);
+		box.Accept(0);
+		EngineHost.RunFrame();
+
+		// A campaign's config moves the last free level, so EasySpeed comes after it.
+		Singleton<ConfigManager>.Instance.RegisterConfigOverride("{\"progression\": {\"lastFreeLevel\": \"Get Yourself Learned Part 2\"}}");
+		EngineHost.RunFrame();
+		MapScenes.Button("EasySpeed").SendMessage("OnClick");
+		EngineHost.RunSeconds(1f);
+		Assert.NotNull(Top<UIUnlockFullGameScreen>());
+		Assert.Null(Top<LevelSelectScreen>());
+		Assert.Equal("LevelSelect", Application.loadedLevelName);
+		Assert.False(Singleton<GameProgression>.Instance.LoadInProgress());
+		Assert.Empty(EngineHost.Errors);
+	}
 }
