@@ -171,14 +171,13 @@ static class MapScenes {
 		("Tournament", 0, LevelSelectParams.LevelType.Tournament),
 	};
 
-	/// <summary>The LevelSelect scene: the main camera, and the manager holding the map and its prompts.</summary>
+	/// <summary>The LevelSelect scene: the manager holding the map's camera, the map and its prompts.</summary>
 	public static void LevelSelectScene() {
-		GameObject camera = new GameObject("Main Camera", typeof(Camera));
-		camera.tag = "MainCamera";
-		camera.transform.position = new Vector3(0, 0, -10);
-
 		GameObject root = new GameObject("Level Select");
 		root.SetActive(false);
+		GameObject camera = Child(root, "Main Camera", typeof(Camera));
+		camera.tag = "MainCamera";
+		camera.transform.position = new Vector3(0, 0, -10);
 		LevelSelectManager manager = root.AddComponent<LevelSelectManager>();
 		manager.levelSelectUIPrefab = mapUI;
 		manager.emailManager = root.AddComponent<EmailManager>();
@@ -243,6 +242,12 @@ static class MapScenes {
 		hud.SetActive(false);
 		hud.AddComponent<HUDManager>().hudRoot = Child(hud, "HUD Root");
 		hud.SetActive(true);
+	}
+
+	/// <summary>The last active T under the UI root: the dialog on top.</summary>
+	public static T Top<T>() where T : Component {
+		T[] all = Singleton<UIManager>.Instance.GetRoot().GetComponentsInChildren<T>();
+		return all.Length > 0 ? all[all.Length - 1] : null;
 	}
 
 	/// <summary>The button the map spawned for a node (the gate's when gate is set).</summary>

@@ -108,17 +108,13 @@ public class LevelStartTests {
 		Assert.Empty(EngineHost.Errors);
 	}
 
-	static T Top<T>() where T : Component {
-		return Singleton<UIManager>.Instance.GetRoot().GetComponentsInChildren<T>().LastOrDefault();
-	}
-
 	[Fact]
 	public void ALockedLevelShowsWhyAndOnePastTheLastFreeLevelOffersTheUnlockNeitherStarts() {
 		MapScenes.StartWithMap(Host.NewSaveFolder());
 		MapScenes.GoToMap();
 		MapScenes.Button("Get Yourself Learned Part 2").SendMessage("OnClick");
 		EngineHost.RunSeconds(1f);
-		UIConfirmationBox box = Top<UIConfirmationBox>();
+		UIConfirmationBox box = MapScenes.Top<UIConfirmationBox>();
 		Assert.Equal("UnlockPrevChapter", box.descriptionLabel.text);
 		Assert.Equal("LevelLockedTitle", box.titleLabel.text);
 		box.Accept(0);
@@ -129,10 +125,56 @@ public class LevelStartTests {
 		EngineHost.RunFrame();
 		MapScenes.Button("EasySpeed").SendMessage("OnClick");
 		EngineHost.RunSeconds(1f);
-		Assert.NotNull(Top<UIUnlockFullGameScreen>());
-		Assert.Null(Top<LevelSelectScreen>());
+		Assert.NotNull(MapScenes.Top<UIUnlockFullGameScreen>());
+		Assert.Null(MapScenes.Top<LevelSelectScreen>());
 		Assert.Equal("LevelSelect", Application.loadedLevelName);
 		Assert.False(Singleton<GameProgression>.Instance.LoadInProgress());
+		Assert.Empty(EngineHost.Errors);
+	}
+}
+
+public class MapPromptTests {
+	static void Reenter() {
+		Singleton<GameProgression>.Instance.GoToTitle();
+		EngineHost.RunUntil(() => Application.loadedLevelName == "Title" && !Singleton<GameProgression>.Instance.LoadInProgress(), 600);
+		MapScenes.GoToMap();
+	}
+
+	[Fact]
+	public void EnteringTheMapShowsOnePromptAtATimeMailThenDailyRewardThenEarnedNotes() {
+		PlatformOfferWall.Clear();
+		MapScenes.StartWithMap(Host.NewSaveFolder());
+		InventoryManager inventory = Singleton<InventoryManager>.Instance;
+		inventory.SpendTournamentLives(5);
+		Singleton<GameProgression>.Instance.CompleteLevel("Get Yourself Learned Part 1", new[] { ObjectivesManager.ObjectiveType.CompleteLevel });
+		MapScenes.GoToMap();
+		EmailDialogBox mail = MapScenes.Top<EmailDialogBox>();
+		Assert.Equal("EmailWelcomeSubject", mail.subjectLabel.text);
+		Assert.True(inventory.GetEvent(InventoryManager.SpecialEvents.EMAIL_WELCOME));
+		Assert.Null(MapScenes.Top<UIDailyRewardConfirmationBox>());
+		mail.Accept(0);
+		EngineHost.RunSeconds(3f);
+		Assert.False(Singleton<WindowManager>.Instance.AnyDialogShowing());
+
+		int lives = inventory.GetTournamentLives();
+		Reenter();
+		Assert.Null(MapScenes.Top<EmailDialogBox>());
+		UIDailyRewardConfirmationBox daily = MapScenes.Top<UIDailyRewardConfirmationBox>();
+		Assert.Equal("DailyReward", daily.titleLabel.text);
+		Assert.Equal(lives + 1, inventory.GetTournamentLives());
+		daily.Accept(0);
+
+		int notes = inventory.GetWallet();
+		PlatformOfferWall.AddPoints(250);
+		EngineHost.RunSeconds(3f);
+		UIEarnedCoinsConfirmationBox coins = MapScenes.Top<UIEarnedCoinsConfirmationBox>();
+		Assert.Equal("x250", coins.amountLabel.text);
+		Assert.Equal(notes + 250, inventory.GetWallet());
+		Assert.Equal(0, PlatformOfferWall.Points);
+		coins.Accept(0);
+		EngineHost.RunSeconds(3f);
+		Assert.False(Singleton<WindowManager>.Instance.AnyDialogShowing());
+		Assert.Equal(notes + 250, inventory.GetWallet());
 		Assert.Empty(EngineHost.Errors);
 	}
 }
