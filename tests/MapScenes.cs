@@ -244,6 +244,21 @@ static class MapScenes {
 		hud.SetActive(true);
 	}
 
+	/// <summary>Leaves for the title and comes back to the map (shown again, not loaded).</summary>
+	public static void Reenter() {
+		Singleton<GameProgression>.Instance.GoToTitle();
+		EngineHost.RunUntil(() => Application.loadedLevelName == "Title" && !Singleton<GameProgression>.Instance.LoadInProgress(), 600);
+		GoToMap();
+	}
+
+	/// <summary>Closes the prompt on top, if any, with its first button.</summary>
+	public static void DismissPrompts() {
+		UIDialogBox top = Top<UIDialogBox>();
+		if (top != null && Singleton<WindowManager>.Instance.IsDialogTop(top)) {
+			top.Accept(0);
+		}
+	}
+
 	/// <summary>The last active T under the UI root: the dialog on top.</summary>
 	public static T Top<T>() where T : Component {
 		T[] all = Singleton<UIManager>.Instance.GetRoot().GetComponentsInChildren<T>();

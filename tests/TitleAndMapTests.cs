@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -134,12 +135,6 @@ public class LevelStartTests {
 }
 
 public class MapPromptTests {
-	static void Reenter() {
-		Singleton<GameProgression>.Instance.GoToTitle();
-		EngineHost.RunUntil(() => Application.loadedLevelName == "Title" && !Singleton<GameProgression>.Instance.LoadInProgress(), 600);
-		MapScenes.GoToMap();
-	}
-
 	[Fact]
 	public void EnteringTheMapShowsOnePromptAtATimeMailThenDailyRewardThenEarnedNotes() {
 		PlatformOfferWall.Clear();
@@ -157,7 +152,7 @@ public class MapPromptTests {
 		Assert.False(Singleton<WindowManager>.Instance.AnyDialogShowing());
 
 		int lives = inventory.GetTournamentLives();
-		Reenter();
+		MapScenes.Reenter();
 		Assert.Null(MapScenes.Top<EmailDialogBox>());
 		UIDailyRewardConfirmationBox daily = MapScenes.Top<UIDailyRewardConfirmationBox>();
 		Assert.Equal("DailyReward", daily.titleLabel.text);
@@ -175,6 +170,54 @@ public class MapPromptTests {
 		EngineHost.RunSeconds(3f);
 		Assert.False(Singleton<WindowManager>.Instance.AnyDialogShowing());
 		Assert.Equal(notes + 250, inventory.GetWallet());
+		Assert.Empty(EngineHost.Errors);
+	}
+}
+
+public class MapUnlockTests {
+	[Fact]
+	public void ALevelUnlockedSinceTheLastVisitGrowsTheTrailAndOpensItsGateOnce() {
+		MapScenes.StartWithMap(Host.NewSaveFolder());
+		AudioClip trailSound = new AudioClip { name = "Trail", length = 0.5f };
+		MapScenes.GoToMap();
+		LevelSelectWorld world = Singleton<LevelSelectManager>.Instance.CurrentWorld;
+		EngineHost.RunSeconds(2f);
+		world.unlockTrailSFX.clips = new[] { trailSound };
+		Assert.Empty(world.trailOverlay.Points);
+		LevelSelectLevelButtonGate gate = (LevelSelectLevelButtonGate)MapScenes.Button("HeadScratcher", true);
+		Assert.Equal(LevelSelectLevelButton.ButtonState.Locked, gate.State);
+		Assert.Equal("0/5", gate.title.text);
+
+		GameProgression progression = Singleton<GameProgression>.Instance;
+		progression.CompleteLevel("Get Yourself Learned Part 1", new[] { ObjectivesManager.ObjectiveType.CompleteLevel, ObjectivesManager.ObjectiveType.Coins, ObjectivesManager.ObjectiveType.RedCoins });
+		progression.CompleteLevel("Get Yourself Learned Part 2", new[] { ObjectivesManager.ObjectiveType.CompleteLevel, ObjectivesManager.ObjectiveType.Coins });
+		progression.CompleteLevel("EasySpeed", new[] { ObjectivesManager.ObjectiveType.CompleteLevel });
+		List<int> trail = new List<int>();
+		MapScenes.Reenter();
+		Assert.Equal(LevelSelectLevelButton.ButtonState.Open, gate.State);
+		Assert.False(gate.hideOnAnimate.activeSelf);
+		for (int i = 0; i < 90; i++) {
+			MapScenes.DismissPrompts();
+			EngineHost.RunFrame();
+			trail.Add(world.trailOverlay.Points.Length);
+		}
+		Assert.Contains(trail, n => n > 20 && n < 30);
+		Assert.Equal(30, trail.Last());
+		Assert.Contains(Singleton<AudioManager>.Instance.GetComponentsInChildren<AudioSource>(), s => s.clip == trailSound && s.isPlaying);
+		Assert.NotNull(gate.animateOpen.transform.Find("explodeFX(Clone)"));
+		Assert.Equal(LevelSelectLevelButton.ButtonState.Open, MapScenes.Button("HeadScratcher").State);
+
+		EngineHost.RunSeconds(1f);
+		trail.Clear();
+		MapScenes.Reenter();
+		for (int i = 0; i < 90; i++) {
+			MapScenes.DismissPrompts();
+			EngineHost.RunFrame();
+			trail.Add(world.trailOverlay.Points.Length);
+		}
+		Assert.All(trail, n => Assert.Equal(30, n));
+		Assert.False(gate.gameObject.activeSelf);
+		Assert.Single(gate.animateOpen.GetComponentsInChildren<Transform>(true), t => t.name == "explodeFX(Clone)");
 		Assert.Empty(EngineHost.Errors);
 	}
 }
