@@ -265,6 +265,23 @@ static class MapScenes {
 		return all.Length > 0 ? all[all.Length - 1] : null;
 	}
 
+	/// <summary>A tap on the screen, as the level-ready prompt waits for.</summary>
+	public static void Tap() {
+		Input.Set("mouse 0", true);
+		EngineHost.RunFrame();
+		Input.Set("mouse 0", false);
+	}
+
+	/// <summary>A clickable scene button with script T.</summary>
+	public static T Button<T>(string name, Action<T> setup = null) where T : Component {
+		GameObject go = new GameObject(name, typeof(BoxCollider));
+		T c = go.AddComponent<T>();
+		if (setup != null) {
+			setup(c);
+		}
+		return c;
+	}
+
 	/// <summary>The button the map spawned for a node (the gate's when gate is set).</summary>
 	public static LevelSelectLevelButton Button(string levelName, bool gate = false) {
 		foreach (LevelSelectLevelButton b in Singleton<LevelSelectManager>.Instance.UIRoot.GetComponentsInChildren<LevelSelectLevelButton>(true)) {

@@ -221,3 +221,51 @@ public class MapUnlockTests {
 		Assert.Empty(EngineHost.Errors);
 	}
 }
+
+public class SceneButtonTests {
+	const string First = "Get Yourself Learned Part 1", Second = "Get Yourself Learned Part 2";
+
+	static void Click(string button) {
+		EngineHost.RunSeconds(0.5f);
+		GameObject.Find(button).SendMessage("OnClick");
+	}
+
+	static void WaitForLevel(string level) {
+		Assert.True(EngineHost.RunUntil(() => Application.loadedLevelName == level, 300));
+		EngineHost.RunSeconds(0.5f);
+		MapScenes.Tap();
+		Assert.True(EngineHost.RunUntil(() => !Singleton<GameProgression>.Instance.LoadInProgress(), 300));
+	}
+
+	[Fact]
+	public void SceneButtonsGoToTheMapTheNextLevelAndThePreviousOne() {
+		System.Action level = () => {
+			MapScenes.LevelScene();
+			MapScenes.Button<GoToNextLevelButton>("Next");
+			MapScenes.Button<GoToPreviousLevelButton>("Back");
+			MapScenes.Button<GoToLevelButton>("Map", b => b.namedLevel = GoToLevelButton.NamedLevel.LevelSelect);
+		};
+		MapScenes.StartWithMap(Host.NewSaveFolder(), (First, level), (Second, level),
+			("Title", () => MapScenes.Button<GoToLevelButton>("Play", b => b.levelName = First)));
+		GameProgression progression = Singleton<GameProgression>.Instance;
+		Click("Play");
+		WaitForLevel(First);
+		Assert.Equal(First, progression.GetCurrentLevel());
+
+		progression.CompleteCurrentLevel(new[] { ObjectivesManager.ObjectiveType.CompleteLevel });
+		Click("Next");
+		WaitForLevel(Second);
+		Assert.Equal(First, progression.GetPreviousLevel());
+
+		Click("Back");
+		WaitForLevel(First);
+		Assert.Equal(Second, progression.GetPreviousLevel());
+
+		Click("Map");
+		Assert.True(EngineHost.RunUntil(() => progression.GetCurrentLevel() == "LevelSelect" && !progression.LoadInProgress(), 300));
+		Assert.Equal("LevelSelect", Application.loadedLevelName);
+		Assert.True(Singleton<LevelSelectManager>.Instance.UIRoot.activeSelf);
+		Assert.Equal(LevelSelectLevelButton.ButtonState.Open, MapScenes.Button(Second).State);
+		Assert.Empty(EngineHost.Errors);
+	}
+}
