@@ -1,6 +1,7 @@
 using System;
 using System.Reflection;
 using UnityEngine;
+using L = LevelSelectParams.LevelType;
 
 /// <summary>
 /// The scenes and prefabs the title, map and level-start jobs need, built as the engine's scenes
@@ -15,8 +16,7 @@ static class MapScenes {
 			UnityEngine.Object.DontDestroyOnLoad(prefabRoot);
 			prefabRoot.SetActive(false);
 		}
-		GameObject go = Child(prefabRoot, name, components);
-		return go;
+		return Child(prefabRoot, name, components);
 	}
 
 	public static GameObject Child(GameObject parent, string name, params Type[] components) {
@@ -26,6 +26,10 @@ static class MapScenes {
 			go.AddComponent(t);
 		}
 		return go;
+	}
+
+	public static T Add<T>(GameObject parent, string name) where T : Component {
+		return Child(parent, name, typeof(T)).GetComponent<T>();
 	}
 
 	/// <summary>Gives every unset GameObject, label, sprite and texture field of c a child of its own.</summary>
@@ -43,39 +47,19 @@ static class MapScenes {
 		return c;
 	}
 
-	static T Label<T>(GameObject parent, string name) where T : Component {
-		return Child(parent, name, typeof(T)).GetComponent<T>();
-	}
-
 	/// <summary>A scene object with T, its fields set (as the scene file holds them) before it wakes.</summary>
 	public static T Scene<T>(string name, Action<T> setup) where T : Component {
 		GameObject go = new GameObject(name);
 		go.SetActive(false);
-		T c = go.AddComponent<T>();
-		setup(c);
+		setup(go.AddComponent<T>());
 		go.SetActive(true);
-		return c;
+		return go.GetComponent<T>();
 	}
 
 	/// <summary>A confirmation box prefab of type T (UIConfirmationBox or a subclass).</summary>
 	public static GameObject ConfirmBox<T>(string name) where T : UIConfirmationBox {
 		GameObject go = Prefab(name, typeof(UIPanel), typeof(T));
-		T box = go.GetComponent<T>();
-		box.descriptionLabel = Label<UILabel>(go, "Description");
-		box.acceptButton1 = Child(go, "Accept", typeof(BoxCollider));
-		box.acceptLabel = Label<UILabel>(box.acceptButton1, "Label");
-		box.acceptButton2 = Child(go, "Accept2", typeof(BoxCollider));
-		box.accept2Label = Label<UILabel>(box.acceptButton2, "Label");
-		box.title = Child(go, "Title");
-		box.titleLabel = Label<UILabel>(box.title, "Label");
-		UIDailyRewardConfirmationBox daily = box as UIDailyRewardConfirmationBox;
-		if (daily != null) {
-			daily.amountLabel = Label<UILabel>(go, "Amount");
-		}
-		UIEarnedCoinsConfirmationBox coins = box as UIEarnedCoinsConfirmationBox;
-		if (coins != null) {
-			coins.amountLabel = Label<UILabel>(go, "Amount");
-		}
+		Fill(go.GetComponent<T>());
 		return go;
 	}
 
@@ -122,18 +106,18 @@ static class MapScenes {
 	public static void MapPrefabs(UIManager ui) {
 		levelButton = Prefab("Level Button", typeof(BoxCollider), typeof(LevelSelectLevelButtonLevel));
 		LevelSelectLevelButtonLevel level = Fill(levelButton.GetComponent<LevelSelectLevelButtonLevel>());
-		level.quests = new[] { Child(levelButton, "Quest1", typeof(UISprite)).GetComponent<UISprite>(), Child(levelButton, "Quest2", typeof(UISprite)).GetComponent<UISprite>() };
+		level.quests = new[] { Add<UISprite>(levelButton, "Quest1"), Add<UISprite>(levelButton, "Quest2") };
 		level.questOnSpriteName = "questOn";
 		level.questOffSpriteName = "questOff";
-		level.completeAnimation = Fill(Child(levelButton, "Complete FX", typeof(LevelSelectButtonUnlockAnimation)).GetComponent<LevelSelectButtonUnlockAnimation>());
-		level.animateOpen = Fill(Child(levelButton, "Open FX", typeof(LevelSelectButtonUnlockAnimation)).GetComponent<LevelSelectButtonUnlockAnimation>());
+		level.completeAnimation = Fill(Add<LevelSelectButtonUnlockAnimation>(levelButton, "Complete FX"));
+		level.animateOpen = Fill(Add<LevelSelectButtonUnlockAnimation>(levelButton, "Open FX"));
 		gateButton = Prefab("Gate Button", typeof(BoxCollider), typeof(LevelSelectLevelButtonGate));
 		LevelSelectLevelButtonGate gate = Fill(gateButton.GetComponent<LevelSelectLevelButtonGate>());
-		gate.animateOpen = Fill(Child(gateButton, "Open FX", typeof(LevelSelectButtonUnlockAnimation)).GetComponent<LevelSelectButtonUnlockAnimation>());
+		gate.animateOpen = Fill(Add<LevelSelectButtonUnlockAnimation>(gateButton, "Open FX"));
 		constructionButton = Prefab("Construction Button", typeof(BoxCollider), typeof(LevelSelectLevelButtonConstruction));
 		tournamentButton = Prefab("Tournament Button", typeof(BoxCollider), typeof(LevelSelectLevelButtonTournament));
 		gateNode = Prefab("Gate Node", typeof(LevelSelectParams));
-		gateNode.GetComponent<LevelSelectParams>().levelType = LevelSelectParams.LevelType.Gate;
+		gateNode.GetComponent<LevelSelectParams>().levelType = L.Gate;
 		gateNode.GetComponent<LevelSelectParams>().levelButtonPrefab = gateButton;
 		mapUI = Prefab("Level Select UI", typeof(LevelSelectUIController));
 		mapUI.GetComponent<LevelSelectUIController>().worldUIRoots = new[] { Child(mapUI, "World 1"), Child(mapUI, "World 2") };
@@ -146,8 +130,8 @@ static class MapScenes {
 		LevelSelectScreen start = Fill(ui.levelStartPrefab.GetComponent<LevelSelectScreen>());
 		start.stars = new UILevelStartSelection[4];
 		for (int i = 0; i < start.stars.Length; i++) {
-			start.stars[i] = Fill(Child(ui.levelStartPrefab, "Crest" + i, typeof(UILevelStartSelection)).GetComponent<UILevelStartSelection>());
-			start.stars[i].crestSprite = Child(start.stars[i].gameObject, "Crest", typeof(UISprite)).GetComponent<UISprite>();
+			start.stars[i] = Fill(Add<UILevelStartSelection>(ui.levelStartPrefab, "Crest" + i));
+			start.stars[i].crestSprite = Add<UISprite>(start.stars[i].gameObject, "Crest");
 		}
 		ui.levelLoadingPrefab = Prefab("Level Loading", typeof(UILabel));
 		ui.levelReadyPrefab = Prefab("Level Ready", typeof(UILabel));
@@ -158,17 +142,17 @@ static class MapScenes {
 	/// <summary>
 	/// One map node: (level name, world, type), named so the map's natural order is the list's order.
 	/// </summary>
-	public static readonly (string, int, LevelSelectParams.LevelType)[] Nodes = {
-		("Get Yourself Learned Part 1", 0, LevelSelectParams.LevelType.Level),
-		("Get Yourself Learned Part 2", 0, LevelSelectParams.LevelType.Level),
-		("EasySpeed", 0, LevelSelectParams.LevelType.Level),
-		("KnightmareTraining", 0, LevelSelectParams.LevelType.Knightmare),
-		("HeadScratcher", 0, LevelSelectParams.LevelType.Level),
-		("CloudHopper", 1, LevelSelectParams.LevelType.Level),
-		("SkyHigh", 1, LevelSelectParams.LevelType.Level),
-		("RotatingFloor", 1, LevelSelectParams.LevelType.Level),
-		("WorldBuilding", 1, LevelSelectParams.LevelType.Construction),
-		("Tournament", 0, LevelSelectParams.LevelType.Tournament),
+	public static readonly (string, int, L)[] Nodes = {
+		("Get Yourself Learned Part 1", 0, L.Level),
+		("Get Yourself Learned Part 2", 0, L.Level),
+		("EasySpeed", 0, L.Level),
+		("KnightmareTraining", 0, L.Knightmare),
+		("HeadScratcher", 0, L.Level),
+		("CloudHopper", 1, L.Level),
+		("SkyHigh", 1, L.Level),
+		("RotatingFloor", 1, L.Level),
+		("WorldBuilding", 1, L.Construction),
+		("Tournament", 0, L.Tournament),
 	};
 
 	/// <summary>The LevelSelect scene: the manager holding the map's camera, the map and its prompts.</summary>
@@ -186,24 +170,24 @@ static class MapScenes {
 		manager.rewardManager.gotRewardDialogPrefab = questRewardDialog;
 		manager.freeOffersManager = root.AddComponent<FreeOffersManager>();
 		manager.freeOffersManager.earnedFreeCoinsDialogPrefab = earnedCoinsDialog;
-		CameraDrag drag = Child(root, "Map", typeof(CameraDrag)).GetComponent<CameraDrag>();
-		LevelSelectWorld world = Child(drag.gameObject, "World", typeof(LevelSelectWorld)).GetComponent<LevelSelectWorld>();
+		CameraDrag drag = Add<CameraDrag>(root, "Map");
+		LevelSelectWorld world = Add<LevelSelectWorld>(drag.gameObject, "World");
 		world.cameraDrag = drag;
 		world.gateNodePrefab = gateNode;
 		world.animateLineTime = 1f;
-		world.trail = Child(root, "Trail", typeof(LineRenderer)).GetComponent<LineRenderer>();
-		world.trailOverlay = Child(root, "Trail Overlay", typeof(LineRenderer)).GetComponent<LineRenderer>();
+		world.trail = Add<LineRenderer>(root, "Trail");
+		world.trailOverlay = Add<LineRenderer>(root, "Trail Overlay");
 		manager.world = world;
 		for (int i = 0; i < Nodes.Length; i++) {
-			(string name, int worldIndex, LevelSelectParams.LevelType type) = Nodes[i];
+			(string name, int worldIndex, L type) = Nodes[i];
 			LevelSelectParams node = Child(world.gameObject, "Node" + (i + 1), typeof(LevelSelectParams)).GetComponent<LevelSelectParams>();
 			node.transform.localPosition = new Vector3(i * 2f, (i % 2) * 1f, 0f);
 			node.levelName = name;
 			node.uiTitleText = name;
 			node.world = worldIndex;
 			node.levelType = type;
-			node.levelButtonPrefab = type == LevelSelectParams.LevelType.Construction ? constructionButton :
-				type == LevelSelectParams.LevelType.Tournament ? tournamentButton : levelButton;
+			node.levelButtonPrefab = type == L.Construction ? constructionButton :
+				type == L.Tournament ? tournamentButton : levelButton;
 		}
 		root.SetActive(true);
 	}

@@ -65,6 +65,38 @@ public class LevelSelectTests {
 		Assert.Equal(LevelSelectLevelButton.ButtonState.Locked, State("EasySpeed"));
 		Assert.Empty(EngineHost.Errors);
 	}
+
+	[Fact]
+	public void GatesNeedTheirCrestsKnightmaresAnARankAndConstructionAndLaterWorldsStayShut() {
+		MapScenes.StartWithMap(Host.NewSaveFolder());
+		InventoryManager inventory = Singleton<InventoryManager>.Instance;
+		foreach (string level in new[] { "Get Yourself Learned Part 1", "Get Yourself Learned Part 2", "EasySpeed" }) {
+			Singleton<GameProgression>.Instance.CompleteLevel(level, new[] { ObjectivesManager.ObjectiveType.CompleteLevel });
+			inventory.SetLevelGrade(level, InventoryManager.LevelGrade.B);
+		}
+		inventory.SetLevelObjectiveComplete("EasySpeed", ObjectivesManager.ObjectiveType.Coins);
+		MapScenes.GoToMap();
+		MapScenes.DismissPrompts();
+		LevelSelectLevelButton gate = MapScenes.Button("HeadScratcher", true);
+		Assert.Equal(LevelSelectLevelButton.ButtonState.Locked, gate.State);
+		Assert.Equal("4/5", gate.title.text);
+		Assert.Equal(LevelSelectLevelButton.ButtonState.Hidden, State("HeadScratcher"));
+		Assert.Equal(LevelSelectLevelButton.ButtonState.Hidden, State("CloudHopper"));
+		Assert.False(MapScenes.Button("WorldBuilding").gameObject.activeSelf);
+		Assert.Equal(LevelSelectLevelButton.ButtonState.Locked, State("KnightmareTraining"));
+		EngineHost.RunSeconds(1f);
+		MapScenes.Button("KnightmareTraining").SendMessage("OnClick");
+		EngineHost.RunSeconds(1f);
+		Assert.Equal("UnlockWithSRank", MapScenes.Top<UIConfirmationBox>().descriptionLabel.text);
+		Assert.Null(MapScenes.Top<LevelSelectScreen>());
+		MapScenes.DismissPrompts();
+
+		inventory.SetLevelObjectiveComplete("EasySpeed", ObjectivesManager.ObjectiveType.Fairy);
+		MapScenes.Reenter();
+		Assert.Equal(LevelSelectLevelButton.ButtonState.Open, gate.State);
+		Assert.Equal(LevelSelectLevelButton.ButtonState.Open, State("HeadScratcher"));
+		Assert.Empty(EngineHost.Errors);
+	}
 }
 
 public class LevelStartTests {
@@ -132,6 +164,30 @@ public class LevelStartTests {
 		Assert.False(Singleton<GameProgression>.Instance.LoadInProgress());
 		Assert.Empty(EngineHost.Errors);
 	}
+
+	[Fact]
+	public void TheStartScreenSelectsTheFirstUnfinishedObjectiveShowsGradeAndHatAndABeatenLevelSkipsItsCutscene() {
+		MapScenes.StartWithMap(Host.NewSaveFolder(), (First, MapScenes.LevelScene));
+		Singleton<GameProgression>.Instance.CompleteLevel(First, new[] { ObjectivesManager.ObjectiveType.CompleteLevel, ObjectivesManager.ObjectiveType.Coins, ObjectivesManager.ObjectiveType.GotSecret });
+		Singleton<InventoryManager>.Instance.SetLevelGrade(First, InventoryManager.LevelGrade.S);
+		MapScenes.GoToMap();
+		MapScenes.DismissPrompts();
+		UIManager ui = Singleton<UIManager>.Instance;
+		ui.ShowLevelStart(First, false, ObjectivesManager.ObjectiveType.CompleteLevel);
+		LevelSelectScreen screen = MapScenes.Top<LevelSelectScreen>();
+		Assert.Equal(new[] { false, false, true }, screen.stars.Take(3).Select(s => s.selectedIndicator.activeSelf));
+		Assert.Equal(ObjectivesManager.ObjectiveType.RedCoins, Singleton<ObjectivesManager>.Instance.SelectedObjective);
+		Assert.Equal("gradeS", screen.levelGradeIcon.spriteName);
+		Assert.True(screen.foundHat.activeSelf);
+		ui.ShowLevelStart(First, true, ObjectivesManager.ObjectiveType.Coins);
+		Assert.Equal(new[] { false, true, false }, screen.stars.Take(3).Select(s => s.selectedIndicator.activeSelf));
+		Assert.Equal(ObjectivesManager.ObjectiveType.Coins, Singleton<ObjectivesManager>.Instance.SelectedObjective);
+
+		screen.Accept(0);
+		Assert.True(EngineHost.RunUntil(() => Application.loadedLevelName == First, 300));
+		Assert.Equal("LevelSelect", Singleton<GameProgression>.Instance.GetPreviousLevel());
+		Assert.Empty(EngineHost.Errors);
+	}
 }
 
 public class MapPromptTests {
@@ -170,6 +226,31 @@ public class MapPromptTests {
 		EngineHost.RunSeconds(3f);
 		Assert.False(Singleton<WindowManager>.Instance.AnyDialogShowing());
 		Assert.Equal(notes + 250, inventory.GetWallet());
+		Assert.Empty(EngineHost.Errors);
+	}
+
+	[Fact]
+	public void PromptsComeInPriorityOrderOnePerVisitAndAQuestTierPaysOnce() {
+		PlatformOfferWall.Clear();
+		MapScenes.StartWithMap(Host.NewSaveFolder());
+		Singleton<GameProgression>.Instance.UnlockAllLevels();
+		InventoryManager inventory = Singleton<InventoryManager>.Instance;
+		int lives = inventory.GetTournamentLives();
+		MapScenes.GoToMap();
+		Assert.Equal("RateUs", MapScenes.Top<UIConfirmationBox>().descriptionLabel.text);
+		MapScenes.DismissPrompts();
+		MapScenes.Reenter();
+		Assert.Equal("EmailWelcomeSubject", MapScenes.Top<EmailDialogBox>().subjectLabel.text);
+		MapScenes.DismissPrompts();
+		MapScenes.Reenter();
+		Assert.Equal("Reward", MapScenes.Top<UIDailyRewardConfirmationBox>().titleLabel.text);
+		Assert.Equal(lives + 5, inventory.GetTournamentLives());
+		MapScenes.DismissPrompts();
+		EngineHost.RunFrame();
+		Assert.False(Singleton<WindowManager>.Instance.AnyDialogShowing());
+		MapScenes.Reenter();
+		Assert.False(Singleton<WindowManager>.Instance.AnyDialogShowing());
+		Assert.Equal(lives + 5, inventory.GetTournamentLives());
 		Assert.Empty(EngineHost.Errors);
 	}
 }
