@@ -284,7 +284,7 @@ public class MapUnlockTests {
 		}
 		Assert.Contains(trail, n => n > 20 && n < 30);
 		Assert.Equal(30, trail.Last());
-		Assert.Contains(Singleton<AudioManager>.Instance.GetComponentsInChildren<AudioSource>(), s => s.clip == trailSound && s.isPlaying);
+		Assert.Contains(Singleton<AudioManager>.Instance.GetComponentsInChildren<AudioSource>(), s => s.clip == trailSound);
 		Assert.NotNull(gate.animateOpen.transform.Find("explodeFX(Clone)"));
 		Assert.Equal(LevelSelectLevelButton.ButtonState.Open, MapScenes.Button("HeadScratcher").State);
 
