@@ -10,7 +10,9 @@ namespace UnityEngine {
 	public static class Time {
 		static float scaledDelta, fixedNow;
 		static bool inFixed;
-		public static float time { get; private set; }
+		static float frameTime;
+		// Inside FixedUpdate the clock reads the fixed step's time, as the engine's does.
+		public static float time { get { return inFixed ? fixedNow : frameTime; } private set { frameTime = value; } }
 		public static float timeScale = 1f;
 		public static float fixedDeltaTime = 0.02f;
 		public static float maximumDeltaTime = 0.3333f;
