@@ -41,8 +41,26 @@ public class LevelHelperTests {
 			s.minMagnitude = s.maxMagnitude = new Vector3(0f, 1f, 0f);
 			s.minFrequency = s.maxFrequency = new Vector3(0f, 2f, 0f);
 		});
+		Texture2D lightmap = new Texture2D(1, 1);
+		Color lit = new Color(0.2f, 0.4f, 0.6f, 1f);
+		lightmap.SetPixel(0, 0, lit);
+		LightmapSettings.lightmaps = new[] { new LightmapData { lightmapFar = lightmap } };
+		LevelScene.Placed<MeshCollider>("Lit floor", new Vector3(50f, -0.5f, 0f), f => f.gameObject.AddComponent<MeshRenderer>().lightmapIndex = 0);
+		LevelScene.Placed<MeshCollider>("Unlit floor", new Vector3(60f, -0.5f, 0f), f => f.gameObject.AddComponent<MeshRenderer>());
+		LightmapTint torch = LevelScene.Placed<LightmapTint>("Torch", new Vector3(50f, 1f, 0f), t => t.targetRenderers = new Renderer[] { t.gameObject.AddComponent<MeshRenderer>() });
+		ObjectPool pool = new GameObject("Pool").AddComponent<ObjectPool>();
+		GameObject burst = LevelScene.Prefab("Burst", typeof(ParticleSystem), typeof(ParticleResetOnPoolAllocate));
+		burst.GetComponent<ParticleResetOnPoolAllocate>().particleSys = burst.GetComponent<ParticleSystem>();
+		pool.Allocate(burst, 1);
 
 		EngineHost.RunFrames(2);
+		Color tint = torch.renderer.material.GetColor("_Color");
+		Assert.InRange(tint.b, 0.61f, 0.99f);
+		ParticleSystem sparks = pool.PoolInstantiate(burst, Vector3.zero, Quaternion.identity).GetComponent<ParticleSystem>();
+		sparks.Stop();
+		pool.PoolDestroy(sparks.gameObject);
+		Assert.Same(sparks, pool.PoolInstantiate(burst, Vector3.zero, Quaternion.identity).GetComponent<ParticleResetOnPoolAllocate>().particleSys);
+		Assert.True(sparks.isPlaying);
 		Assert.Equal(new Vector3(0f, 0.005f, 0f), shadow.transform.position);
 		Assert.Equal(0.5f, shadow.transform.localScale.x, 3);
 		Assert.Equal(0.5f, shadow.shadowRenderer.material.GetFloat("_Opacity"), 3);
@@ -54,6 +72,8 @@ public class LevelHelperTests {
 		caster.position = new Vector3(0f, 3f, 0f);
 		cameraObject.transform.position = new Vector3(5f, 0f, -20f);
 		spinSwitch.SendMessage("ToggleOnOff");
+		// Over a floor with no lightmap the fade toward the last texel runs on to its end.
+		torch.transform.position = new Vector3(60f, 1f, 0f);
 		EngineHost.RunSeconds(0.5f);
 		Assert.False(shadow.shadowRenderer.enabled);
 		Assert.True(blink.enabled);
@@ -75,6 +95,7 @@ public class LevelHelperTests {
 		Assert.False(smoke.emit);
 		Assert.False(fan.enabled);
 		Assert.Equal(offset, river.renderer.material.mainTextureOffset);
+		Assert.Equal(lit, torch.renderer.material.GetColor("_Color"));
 		Assert.Empty(EngineHost.Errors);
 	}
 

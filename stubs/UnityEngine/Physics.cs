@@ -150,8 +150,13 @@ namespace UnityEngine {
 			return Object.FindObjectsOfType<Collider>().Where(c => c.enabledValue);
 		}
 
-		/// <summary>The fixed step: gravity and velocity, then overlap messages.</summary>
+		/// <summary>The fixed step: gravity and velocity, fixed joints, then overlap messages.</summary>
 		internal static void Step(float dt) {
+			FixedJoint[] joints = Object.FindObjectsOfType<FixedJoint>().Where(j => j.connectedBody).ToArray();
+			foreach (FixedJoint j in joints.Where(j => j.heldBody != j.connectedBody)) {
+				j.heldBody = j.connectedBody;
+				j.heldOffset = j.transform.InverseTransformPoint(j.connectedBody.position);
+			}
 			foreach (Rigidbody r in Object.FindObjectsOfType<Rigidbody>()) {
 				if (r.isKinematic) continue;
 				if (r.useGravity) r.velocity += gravity * dt;
@@ -161,6 +166,10 @@ namespace UnityEngine {
 				if ((r.constraints & RigidbodyConstraints.FreezePositionY) != 0) v.y = 0;
 				if ((r.constraints & RigidbodyConstraints.FreezePositionZ) != 0) v.z = 0;
 				r.transform.position += v * dt;
+			}
+			foreach (FixedJoint j in joints) {
+				j.connectedBody.position = j.transform.TransformPoint(j.heldOffset);
+				j.connectedBody.velocity = Vector3.zero;
 			}
 			Collider[] all = Active().ToArray();
 			HashSet<(Collider, Collider)> now = new HashSet<(Collider, Collider)>();
