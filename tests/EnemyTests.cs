@@ -157,7 +157,7 @@ public class EnemyTests {
 
 	[Fact]
 	public void TheSwordBreaksARollingBarrelABatSettlesAboveTheGroundAnArrowShowsLate() {
-		GameObject barrel = null;
+		GameObject barrel = null, far = null;
 		FireBatControl bat = null;
 		FlyingArrow arrow = null;
 		TweenPosition blade = null;
@@ -169,6 +169,13 @@ public class EnemyTests {
 			roll.movementSpeed = 0.1f;
 			roll.horizontalTriggerDistance = 10f;
 			roll.verticalTriggerDistance = 2f;
+			// The far barrel never wakes by distance: the knight entering its trigger starts it.
+			far = Hazard("Far barrel", new Vector3(45f, 1.2f, 0f), Vector3.one, HitRecord.HitType.Default);
+			far.transform.rotation = barrel.transform.rotation;
+			MovingBarrel farRoll = far.AddComponent<MovingBarrel>();
+			farRoll.barrelArt = LevelScene.Inactive("Art", far.transform).transform;
+			farRoll.movementSpeed = 0.1f;
+			LevelScene.Trigger("Barrel trigger", 30f).AddComponent<MovingBarrelTrigger>().barrel = new[] { farRoll };
 			bat = Hazard("Bat", new Vector3(40f, 9f, 0f), Vector3.one, HitRecord.HitType.Default).AddComponent<FireBatControl>();
 			bat.anim = bat.gameObject.AddComponent<Animation>();
 			bat.correctHeight = 4f;
@@ -191,6 +198,9 @@ public class EnemyTests {
 		LevelScene.Press("Attack");
 		Assert.True(EngineHost.RunUntil(() => !barrel.activeSelf, 20));
 		Assert.NotEqual(KnightMotion.MovementStyle.Death, LevelScene.Knight.Style);
+		Assert.True(EngineHost.RunUntil(() => player.position.x > 29f, 300));
+		Assert.Equal(45f, far.transform.position.x);
+		Assert.True(EngineHost.RunUntil(() => far.transform.position.x < 44.5f, 30));
 		Assert.Empty(EngineHost.Errors);
 	}
 }
