@@ -158,8 +158,18 @@ public class MovingPartsTests {
 			d.dragSpeed = 0.01f;
 			d.maxOffset = new Vector2(0f, 3f);
 		});
+		// A jelly's control points hang on its controller; a loose one falls, kept in its Z plane.
+		GameObject tip = LevelScene.Point("Tip", new Vector3(60.5f, 3f, 0f)).gameObject;
+		GameObject loose = LevelScene.Point("Loose", new Vector3(70f, 3f, 1f)).gameObject;
+		PhysicsMesh jelly = LevelScene.Placed<PhysicsMesh>("Jelly", new Vector3(60f, 3f, 0f), j => {
+			j.controller = j.gameObject;
+			j.controlPoints = new[] { tip };
+		});
+		LevelScene.Placed<PhysicsMesh>("Loose jelly", Vector3.zero, j => j.controlPoints = new[] { loose });
 		CheckpointRegistry registry = Singleton<CheckpointRegistry>.Instance;
 		EngineHost.RunFrames(2);
+		loose.rigidbody.velocity = new Vector3(0f, 0f, 5f);
+		jelly.transform.position = new Vector3(62f, 4f, 0f);
 		registry.SetCheckpoint();
 		crate.SendMessage("HitComplete", true);
 		Assert.True(EngineHost.RunUntil(() => !ghost.activeSelf, 60));
@@ -171,6 +181,10 @@ public class MovingPartsTests {
 		Assert.True(crate.activeSelf);
 		Assert.True(ghost.activeSelf);
 		Assert.False(smoke.activeSelf);
+
+		Assert.Equal(new Vector3(62.5f, 4f, 0f), tip.transform.position);
+		Assert.True(loose.transform.position.y < 0f);
+		Assert.Equal(1f, loose.transform.position.z);
 
 		Input.mousePosition = new Vector3(100f, 100f, 0f);
 		door.SendMessage("TouchDown");
