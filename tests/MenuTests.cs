@@ -226,6 +226,21 @@ public class MenuTests {
 		panel.SnapToBounds(true);
 		Assert.Same(items[1], panel.SelectedChild);
 		Assert.Equal(-100f, panel.ScrollOffset.x, 2);
+
+		// ScrollToTop puts its scroll view back at the top on start, and on each enable only with resetOnEnable.
+		GameObject mail = new GameObject("Mail", typeof(UIPanel), typeof(UIScrollView));
+		ScrollToTop top = mail.AddComponent<ScrollToTop>();
+		mail.transform.localPosition = new Vector3(0f, 150f, 0f);
+		EngineHost.RunFrame();
+		Assert.Equal(Vector3.zero, mail.transform.localPosition);
+		mail.transform.localPosition = new Vector3(0f, 150f, 0f);
+		mail.SetActive(false);
+		mail.SetActive(true);
+		Assert.Equal(150f, mail.transform.localPosition.y);
+		top.resetOnEnable = true;
+		mail.SetActive(false);
+		mail.SetActive(true);
+		Assert.Equal(Vector3.zero, mail.transform.localPosition);
 	}
 
 	[Fact]
