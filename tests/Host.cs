@@ -11,17 +11,24 @@ static class Host {
 		return Directory.CreateTempSubdirectory("game-test-").FullName;
 	}
 
+	/// <summary>A fresh launch: no language loaded, and the store and platform services remember nothing.</summary>
 	public static string Boot(string saveFolder = null) {
 		saveFolder = saveFolder ?? NewSaveFolder();
 		EngineHost.Boot(saveFolder);
-		// A fresh launch has no language loaded until a LanguageSelector loads one.
 		Localization.Load(new TextAsset(""));
+		Unibiller.ResetForTest();
+		Unibiller.RestartForTest(true);
+		PlatformAchievements.Reset();
+		PlatformLeaderboard.Reset();
+		PlatformOfferWall.Clear();
 		return saveFolder;
 	}
 
-	/// <summary>Starts the game as the player does: the Startup scene, frames until Title is loaded.</summary>
-	public static bool StartGame(string saveFolder) {
+	/// <summary>Starts the game as the player does: the Startup scene, frames until Title is loaded.
+	/// beforeStart sets up the device and its store for this launch.</summary>
+	public static bool StartGame(string saveFolder, Action beforeStart = null) {
 		Boot(saveFolder);
+		if (beforeStart != null) beforeStart();
 		EngineHost.RegisterScene("Startup", () => new GameObject("Startup").AddComponent<Startup>());
 		EngineHost.LoadFirstScene("Startup");
 		return EngineHost.RunUntil(() => Application.loadedLevelName == "Title", 600);

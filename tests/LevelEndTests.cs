@@ -39,7 +39,6 @@ public class LevelEndTests {
 
 	[Fact]
 	public void TheKnightReachingTheEndIsPaidGradedSavedAndShownTheResults() {
-		PlatformAchievements.Reset();
 		int wallet = 0;
 		ResultsScreen screen = Finish(4, 4, true, () => {
 			// Ten objectives done before: this finish sends the quests mail event.
@@ -186,7 +185,6 @@ public class LevelEndTests {
 
 	[Fact]
 	public void ADeathOnTheWayCostsTheNoCheckpointAwardAndItsAchievements() {
-		PlatformAchievements.Reset();
 		Assert.True(LevelScene.Load(() => {
 			LevelScene.Trigger("Checkpoint", 5f).AddComponent<LevelCheckpoint>();
 			LevelScene.Hazard("Spikes", 10f, HitRecord.HitType.Default);

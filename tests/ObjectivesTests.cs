@@ -9,7 +9,6 @@ public class ObjectivesTests {
 	[Fact]
 	public void CompletingALevelSavesItsObjectivesAndTheTotalShows() {
 		Host.Boot();
-		PlatformAchievements.Reset();
 		InventoryManager inventory = Singleton<InventoryManager>.Instance;
 		inventory.SetLevelObjectiveComplete("EasySpeed", Type.CompleteLevel);
 		ShowTotalObjectivesCompleted total = new GameObject("Total").AddComponent<ShowTotalObjectivesCompleted>();
@@ -119,7 +118,6 @@ public class ObjectivesTests {
 		inventory.IncrementCount(InventoryManager.Count.TournamentPlays);
 		EngineHost.Quit();
 
-		PlatformAchievements.Reset();
 		Assert.True(Host.StartGame(save));
 		Assert.Equal(new[] { "complete_10_levels", "s_rank", "tournament_played" }, PlatformAchievements.Unlocked.OrderBy(a => a));
 

@@ -36,12 +36,12 @@ static class StoreScenes {
 	/// <summary>Boots a fresh game to the Title scene with billing forgetting every payment.</summary>
 	public static void StartGame(bool billingReachable = true, string paidBeforeInstall = null) {
 		Prefabs = null;
-		Unibiller.ResetForTest();
-		Unibiller.RestartForTest(billingReachable);
-		if (paidBeforeInstall != null) {
-			Unibiller.MarkPaidForTest(paidBeforeInstall);
-		}
-		if (!Host.StartGame(Host.NewSaveFolder())) {
+		if (!Host.StartGame(Host.NewSaveFolder(), () => {
+			Unibiller.RestartForTest(billingReachable);
+			if (paidBeforeInstall != null) {
+				Unibiller.MarkPaidForTest(paidBeforeInstall);
+			}
+		})) {
 			throw new Exception("Title not reached");
 		}
 		EngineHost.RunUntil(() => !Singleton<GameProgression>.Instance.LoadInProgress(), 600);

@@ -193,7 +193,6 @@ public class LevelStartTests {
 public class MapPromptTests {
 	[Fact]
 	public void EnteringTheMapShowsOnePromptAtATimeMailThenDailyRewardThenEarnedNotes() {
-		PlatformOfferWall.Clear();
 		MapScenes.StartWithMap(Host.NewSaveFolder());
 		InventoryManager inventory = Singleton<InventoryManager>.Instance;
 		inventory.SpendTournamentLives(5);
@@ -231,7 +230,6 @@ public class MapPromptTests {
 
 	[Fact]
 	public void PromptsComeInPriorityOrderOnePerVisitAndAQuestTierPaysOnce() {
-		PlatformOfferWall.Clear();
 		MapScenes.StartWithMap(Host.NewSaveFolder());
 		Singleton<GameProgression>.Instance.UnlockAllLevels();
 		InventoryManager inventory = Singleton<InventoryManager>.Instance;

@@ -49,7 +49,6 @@ static class TournamentScene {
 	public static void StartGame() {
 		Assert(Host.StartGame(Host.NewSaveFolder()));
 		WaitForLoad("Title");
-		PlatformLeaderboard.Reset();
 		Singleton<WindowManager>.Instance.uiMaskPrefab = Prefab("Mask");
 		Singleton<UIManager>.Instance.confirmBoxPrefab = ConfirmBox<UIConfirmationBox>();
 

@@ -42,7 +42,7 @@ namespace UnityEngine {
 			Errors.Clear();
 			Time.Reset();
 			Input.Reset();
-			Physics.gravity = new Vector3(0, -9.81f, 0);
+			Physics.Reset();
 			Application.Reset(saveFolder);
 			PlayerPrefs.Reload();
 		}
@@ -337,7 +337,7 @@ namespace UnityEngine {
 				if (!Object.Alive(i.owner)) { invocations.Remove(i); continue; }
 				if (i.due > Time.time || !invocations.Contains(i)) continue;
 				if (i.repeat > 0) i.due += i.repeat; else invocations.Remove(i);
-				if (Runs(i.owner) || i.owner.gameObject.activeInHierarchy) Call(i.owner, i.method, null);
+				if (i.owner.gameObject.activeInHierarchy) Call(i.owner, i.method, null);
 			}
 		}
 

@@ -111,6 +111,11 @@ namespace UnityEngine {
 		public static string[] LayerNames = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
 		static readonly HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
 
+		internal static void Reset() {
+			gravity = new Vector3(0, -9.81f, 0);
+			touching.Clear();
+		}
+
 		public static bool Raycast(Vector3 origin, Vector3 direction) { RaycastHit h; return Raycast(origin, direction, out h, Mathf.Infinity, DefaultRaycastLayers); }
 		public static bool Raycast(Vector3 origin, Vector3 direction, float distance) { RaycastHit h; return Raycast(origin, direction, out h, distance, DefaultRaycastLayers); }
 		public static bool Raycast(Vector3 origin, Vector3 direction, float distance, int layerMask) { RaycastHit h; return Raycast(origin, direction, out h, distance, layerMask); }
