@@ -7,15 +7,12 @@ using System.Linq;
 
 namespace UnityEngine {
 
-	public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
 	[Flags] public enum RigidbodyConstraints { None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64, FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126 }
 
 	public struct LayerMask {
 		public int value;
 		public static implicit operator int(LayerMask m) { return m.value; }
 		public static implicit operator LayerMask(int v) { return new LayerMask { value = v }; }
-		public static int NameToLayer(string name) { return Array.IndexOf(Physics.LayerNames, name); }
-		public static string LayerToName(int layer) { return layer >= 0 && layer < Physics.LayerNames.Length ? Physics.LayerNames[layer] : ""; }
 	}
 
 	public struct RaycastHit {
@@ -44,26 +41,13 @@ namespace UnityEngine {
 		public RigidbodyConstraints constraints;
 		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
 		public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
-		public void AddForce(Vector3 f) { AddForce(f, ForceMode.Force); }
-		public void AddForce(Vector3 f, ForceMode mode) {
-			switch (mode) {
-			case ForceMode.Force: velocity += f / mass * Time.fixedDeltaTime; break;
-			case ForceMode.Acceleration: velocity += f * Time.fixedDeltaTime; break;
-			case ForceMode.Impulse: velocity += f / mass; break;
-			default: velocity += f; break;
-			}
-		}
-		public void MovePosition(Vector3 p) { transform.position = p; }
-		public void MoveRotation(Quaternion r) { transform.rotation = r; }
-		public void Sleep() { velocity = Vector3.zero; angularVelocity = Vector3.zero; }
-		public void WakeUp() { }
+		public void AddForce(Vector3 f) { velocity += f / mass * Time.fixedDeltaTime; }
 	}
 
 	public class Collider : Component {
 		internal bool enabledValue = true;
 		public bool enabled { get { return enabledValue; } set { enabledValue = value; } }
 		public bool isTrigger;
-		public PhysicMaterial material, sharedMaterial;
 		public Rigidbody attachedRigidbody { get { for (Transform t = transform; t != null; t = t.parent) { Rigidbody r = t.GetComponent<Rigidbody>(); if (r) return r; } return null; } }
 		internal virtual Vector3 LocalSize { get { return Vector3.one; } }
 		internal virtual Vector3 LocalCenter { get { return Vector3.zero; } }
@@ -89,6 +73,7 @@ namespace UnityEngine {
 		internal override Vector3 LocalSize { get { return size; } }
 		internal override Vector3 LocalCenter { get { return center; } }
 	}
+	public class MeshCollider : Collider { }
 	public class SphereCollider : Collider {
 		public Vector3 center; public float radius = 0.5f;
 		internal override Vector3 LocalSize { get { return Vector3.one * radius * 2f; } }
@@ -99,16 +84,10 @@ namespace UnityEngine {
 		internal override Vector3 LocalSize { get { Vector3 s = Vector3.one * radius * 2f; s[direction] = Math.Max(height, radius * 2f); return s; } }
 		internal override Vector3 LocalCenter { get { return center; } }
 	}
-	public class MeshCollider : Collider { public Mesh sharedMesh; public bool convex; }
-	public class CharacterController : Collider { public bool isGrounded; }
-	public class PhysicMaterial : Object { public float bounciness, dynamicFriction, staticFriction; }
 
 	public static class Physics {
 		public static Vector3 gravity = new Vector3(0, -9.81f, 0);
 		public const int DefaultRaycastLayers = -5;
-		public const int AllLayers = -1;
-		/// <summary>The layer names, as the project's settings would name them; the host may add.</summary>
-		public static string[] LayerNames = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
 		static readonly HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
 
 		internal static void Reset() {
@@ -136,10 +115,6 @@ namespace UnityEngine {
 				if (c.Raycast(ray, out h, distance)) hits.Add(h);
 			}
 			return hits.OrderBy(h => h.distance).ToArray();
-		}
-		public static Collider[] OverlapSphere(Vector3 p, float radius) { return OverlapSphere(p, radius, AllLayers); }
-		public static Collider[] OverlapSphere(Vector3 p, float radius, int layerMask) {
-			return Active().Where(c => (layerMask & (1 << c.gameObject.layer)) != 0 && (c.bounds.ClosestPoint(p) - p).sqrMagnitude <= radius * radius).ToArray();
 		}
 		internal static Vector3 FaceNormal(Bounds b, Vector3 p) {
 			Vector3 d = p - b.center, e = b.extents;

@@ -22,7 +22,6 @@ namespace UnityEngine {
 		public static int frameCount { get; private set; }
 		public static float fixedTime { get { return fixedNow; } }
 		public static float deltaTime { get { return inFixed ? fixedDeltaTime : scaledDelta; } }
-		public static float smoothDeltaTime { get { return deltaTime; } }
 		static float levelStart;
 
 		internal static void Reset() {
@@ -42,7 +41,7 @@ namespace UnityEngine {
 	}
 
 	public enum ThreadPriority { Low, BelowNormal, Normal, High }
-	public enum RuntimePlatform { Android, IPhonePlayer, LinuxPlayer }
+	public enum RuntimePlatform { Android }
 
 	public static class Application {
 		public static string loadedLevelName { get; private set; }
@@ -50,9 +49,7 @@ namespace UnityEngine {
 		public static string persistentDataPath { get; private set; }
 		public static ThreadPriority backgroundLoadingPriority = ThreadPriority.Normal;
 		public static bool isPlaying { get { return true; } }
-		public static bool isLoadingLevel { get { return false; } }
 		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
-		public static int targetFrameRate = -1;
 		/// <summary>The links the game opened, for the host to read.</summary>
 		public static readonly List<string> OpenedURLs = new List<string>();
 		public static bool QuitRequested { get; private set; }
@@ -138,7 +135,6 @@ namespace UnityEngine {
 		public static bool isDebugBuild;
 		public static void Log(object message) { Console.WriteLine(message); }
 		public static void Log(object message, Object context) { Log(message); }
-		public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
 		public static void LogError(object message) { Console.WriteLine("Error: " + message); }
 		public static void LogError(object message, Object context) { LogError(message); }
 		public static void LogException(Exception e) { Console.WriteLine("Exception: " + e); }
@@ -148,7 +144,6 @@ namespace UnityEngine {
 		public static void DrawRay(Vector3 a, Vector3 d) { }
 		public static void DrawRay(Vector3 a, Vector3 d, Color c) { }
 		public static void DrawRay(Vector3 a, Vector3 d, Color c, float duration) { }
-		public static void Break() { }
 	}
 
 	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
@@ -195,7 +190,6 @@ namespace UnityEngine {
 		public static float GetAxis(string name) { float v; return axes.TryGetValue(name, out v) ? v : 0f; }
 		public static float GetAxisRaw(string name) { return GetAxis(name); }
 		public static bool anyKeyDown { get { return down.Count > 0; } }
-		public static bool anyKey { get { return held.Count > 0; } }
 		public static int touchCount { get { return touches.Count; } }
 		public static Touch GetTouch(int i) { return touches[i]; }
 		public static string[] GetJoystickNames() { return joystickNames; }
@@ -206,24 +200,11 @@ namespace UnityEngine {
 		public static int width = 1280;
 		public static int height = 720;
 		public static float dpi = 160f;
-		public static bool fullScreen = true;
-		public static int sleepTimeout;
 	}
 
 	public static class SystemInfo {
 		public static string deviceModel = "Stand-in device";
 		public static string graphicsDeviceName = "Stand-in graphics";
-		public static string deviceUniqueIdentifier = "stand-in-device";
-		public static string operatingSystem = "Linux";
-		public static int systemMemorySize = 2048;
-		public static int processorCount = 2;
 	}
 
-	public static class QualitySettings {
-		public static int antiAliasing;
-		public static int pixelLightCount;
-		public static int GetQualityLevel() { return level; }
-		public static void SetQualityLevel(int value) { level = value; }
-		static int level;
-	}
 }
