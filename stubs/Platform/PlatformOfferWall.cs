@@ -2,7 +2,6 @@
 // starting at 0; only a test adds points, through AddPoints.
 public static class PlatformOfferWall {
 	public static int Points { get; private set; }
-	public static bool Shown { get; private set; }
 
 	public static void AddPoints(int points) {
 		Points += points;
@@ -12,7 +11,7 @@ public static class PlatformOfferWall {
 		Points = 0;
 	}
 
+	// The offer wall's own screen: nothing to draw here.
 	public static void Show() {
-		Shown = true;
 	}
 }

@@ -4,11 +4,8 @@ public static class PlatformSignIn {
 	public const string LocalPlayerId = "local_player";
 
 	public static bool SignedIn { get; private set; }
-	/// <summary>How many sign-in requests were made, with or without UI.</summary>
-	public static int Requests { get; private set; }
 
 	public static bool SignIn(bool showUI) {
-		Requests++;
 		SignedIn = true;
 		return true;
 	}

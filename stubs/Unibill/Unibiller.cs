@@ -14,13 +14,13 @@ public static class Unibiller {
 	public static bool Initialised { get; private set; }
 
 	private static readonly PurchasableItem[] catalog = new PurchasableItem[] {
-		new PurchasableItem("unlock_special_offer", "Unlock (special offer)", 0.99m, false),
-		new PurchasableItem("unlock_book", "Unlock", 2.99m, false),
-		new PurchasableItem("unlock_special_offer_alt", "Unlock (special offer)", 0.99m, false),
-		new PurchasableItem("unlock_book_alt", "Unlock", 2.99m, false),
-		new PurchasableItem("notes_small", "Notes (small)", 0.99m, true),
-		new PurchasableItem("notes_medium", "Notes (medium)", 2.99m, true),
-		new PurchasableItem("notes_large", "Notes (large)", 4.99m, true)
+		new PurchasableItem("unlock_special_offer", 0.99m),
+		new PurchasableItem("unlock_book", 2.99m),
+		new PurchasableItem("unlock_special_offer_alt", 0.99m),
+		new PurchasableItem("unlock_book_alt", 2.99m),
+		new PurchasableItem("notes_small", 0.99m),
+		new PurchasableItem("notes_medium", 2.99m),
+		new PurchasableItem("notes_large", 4.99m)
 	};
 
 	private static Dictionary<string, int> purchaseCounts = new Dictionary<string, int>();
@@ -31,10 +31,6 @@ public static class Unibiller {
 	/// <summary>Starts billing; it stays uninitialised while the store can't be reached.</summary>
 	public static void Initialise() {
 		Initialised = storeReachable;
-	}
-
-	public static PurchasableItem[] AllPurchasableItems {
-		get { return (PurchasableItem[])catalog.Clone(); }
 	}
 
 	public static PurchasableItem GetPurchasableItemById(string id) {
