@@ -56,17 +56,9 @@ public class UIManager : Singleton<UIManager> {
 	}
 
 	/// <summary>
-	/// Spawns prefab under the UI root. A missing prefab gives an empty object, so the caller finds
-	/// none of the components it looks for.
+	/// Spawns prefab under the UI root.
 	/// </summary>
 	public GameObject SpawnPrefab(GameObject prefab) {
-		if (prefab == null) {
-			Logger.Error("UIManager: no prefab to spawn");
-			GameObject empty = new GameObject("Missing UI prefab");
-			empty.transform.parent = GetRoot().transform;
-			empty.layer = GetRoot().layer;
-			return empty;
-		}
 		return NGUITools.AddChild(GetRoot(), prefab);
 	}
 
@@ -90,28 +82,15 @@ public class UIManager : Singleton<UIManager> {
 	public void ShowDialog(string description, string accept, string accept2, string title, Action<int> callback) {
 		GameObject dialog = SpawnPrefab(confirmBoxPrefab);
 		UIConfirmationBox box = dialog.GetComponent<UIConfirmationBox>();
-		if (box == null) {
-			Logger.Error("UIManager: confirmBoxPrefab has no UIConfirmationBox, can't show " + description);
-			return;
-		}
 		box.SetUp(description, accept, accept2, title, callback);
 		Singleton<WindowManager>.Instance.ShowDialog(box);
 	}
 
 	/// <summary>
-	/// Offers the full-game unlock. onComplete runs when the offer is done with; when the offer
-	/// can't be shown it runs at once.
+	/// Offers the full-game unlock. onComplete runs when the offer is done with.
 	/// </summary>
 	public void ShowGameUnlockDialog(Action onComplete) {
-		GameObject dialog = SpawnPrefab(unlockFullGamePrefab);
-		UIUnlockFullGameScreen screen = dialog.GetComponent<UIUnlockFullGameScreen>();
-		if (screen == null) {
-			Logger.Error("UIManager: no full-game unlock screen to show");
-			if (onComplete != null) {
-				onComplete();
-			}
-			return;
-		}
+		UIUnlockFullGameScreen screen = SpawnPrefab(unlockFullGamePrefab).GetComponent<UIUnlockFullGameScreen>();
 		screen.Setup(onComplete);
 		Singleton<WindowManager>.Instance.ShowDialog(screen);
 	}
@@ -123,10 +102,6 @@ public class UIManager : Singleton<UIManager> {
 	public void ShowLevelStart(string levelName, bool forceSelection, ObjectivesManager.ObjectiveType objective) {
 		if (levelStartScreen == null) {
 			levelStartScreen = SpawnPrefab(levelStartPrefab).GetComponent<LevelSelectScreen>();
-		}
-		if (levelStartScreen == null) {
-			Logger.Error("UIManager: no level start screen to show for " + levelName);
-			return;
 		}
 		levelStartScreen.Setup(levelName, forceSelection, objective);
 		Singleton<WindowManager>.Instance.ShowDialog(levelStartScreen);
@@ -185,10 +160,6 @@ public class UIManager : Singleton<UIManager> {
 	/// </summary>
 	public void ShowResults(LevelEnd.ResultsInfo results) {
 		ResultsScreen screen = SpawnPrefab(resultsPrefab).GetComponent<ResultsScreen>();
-		if (screen == null) {
-			Logger.Error("UIManager: no results screen to show for " + results.levelName);
-			return;
-		}
 		screen.SetUp(results);
 		Singleton<WindowManager>.Instance.ShowDialog(screen);
 		screen.StartSequence();

@@ -154,6 +154,7 @@ public class LevelEndTests {
 			LevelScene.FinishPickup(HitRecord.HitType.WindUpKey, 42);
 			LevelScene.FinishLine(60);
 		}));
+		LevelScene.ResultsPrefab();
 		Animation key = gear.keyAnimation;
 		Assert.True(key.gameObject.activeSelf && !gear.fakeKeySprite.activeSelf && key.isPlaying);
 		Assert.Equal(200, gear.barSprite.width);
