@@ -45,7 +45,7 @@ namespace UnityEngine {
 	}
 
 	public class Collider : Component {
-		internal bool enabledValue = true;
+		[SerializeField] internal bool enabledValue = true;
 		public bool enabled { get { return enabledValue; } set { enabledValue = value; } }
 		public bool isTrigger;
 		public Rigidbody attachedRigidbody { get { for (Transform t = transform; t != null; t = t.parent) { Rigidbody r = t.GetComponent<Rigidbody>(); if (r) return r; } return null; } }
