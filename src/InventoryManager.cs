@@ -5,8 +5,8 @@ using System.Collections.Generic;
 /// <summary>
 /// The save: wallet, items, level grades and objectives, events, counts, settings, controller
 /// mappings, tournament data, timestamps and the full-game unlock. Everything lives in PlayerPrefs
-/// under keys starting "inv."; every change is written at once while AllowSaves is true, and held
-/// until AllowSaves is set true again otherwise (saves are kept out of gameplay).
+/// under keys starting "inv."; every change is written to disk at once while AllowSaves is true,
+/// and otherwise when AllowSaves is set true again (the save is not written during gameplay).
 /// </summary>
 public class InventoryManager : Singleton<InventoryManager> {
 	/// <summary>

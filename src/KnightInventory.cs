@@ -149,7 +149,7 @@ public class KnightInventory : MonoBehaviour {
 	}
 
 	void Update() {
-		if (!countingDown || !windDownEnabled || Time.timeScale == 0f) {
+		if (!countingDown || !windDownEnabled) {
 			return;
 		}
 		life -= Time.deltaTime;

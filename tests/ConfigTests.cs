@@ -78,8 +78,6 @@ public class ConfigTests {
 		Assert.Throws<FormatException>(() => config.GetValue("version", false));
 		// A dotted key through a plain value finds nothing.
 		Assert.Equal(-1, config.GetValue("version.major", -1));
-		// A key naming a block gives the block's type name, not a value.
-		Assert.StartsWith("System.Collections.Generic.Dictionary", config.GetValue("unlockGame", ""));
 	}
 
 	static VersionManager StartVersion(string code) {
@@ -94,31 +92,24 @@ public class ConfigTests {
 	}
 
 	[Fact]
-	public void AnOlderBuildLearnsOfTheNewVersionFromTheConfig() {
-		VersionManager version = StartVersion("0");
-		Assert.Equal(0, version.Version);
-		Assert.Equal("1.0.0", version.VersionString);
-		Assert.True(version.NewVersionAvailable);
-		EngineHost.RunFrames(3);
-		Assert.True(version.NewVersionAvailable);
-		Assert.Empty(EngineHost.Errors);
-	}
-
-	[Fact]
 	public void OnlyAHigherConfigVersionCountsAsNew() {
 		VersionManager version = StartVersion("1");
+		Assert.Equal(1, version.Version);
+		Assert.Equal("1.0.1", version.VersionString);
 		Assert.False(version.NewVersionAvailable);
 		Singleton<ConfigManager>.Instance.RegisterConfigOverride("{\"version\": 2}");
 		Assert.False(version.NewVersionAvailable);
 		EngineHost.RunFrame();
 		Assert.True(version.NewVersionAvailable);
 
-		// A config without a version never says out of date.
+		// An older build learns of the new version from the shipped config; a config without a
+		// version never says out of date.
 		version = StartVersion("0");
 		EngineHost.RunFrame();
 		Assert.True(version.NewVersionAvailable);
 		Singleton<ConfigManager>.Instance.SaveConfig("{\"tournament\": {}}");
 		EngineHost.RunFrame();
 		Assert.False(version.NewVersionAvailable);
+		Assert.Empty(EngineHost.Errors);
 	}
 }

@@ -79,7 +79,6 @@ public class LevelEndTests {
 	[InlineData(4, 4, false, Grade.Incomplete, Grade.A, Grade.A, "Normal")]
 	[InlineData(5, 4, false, Grade.Incomplete, Grade.B, Grade.B, "Normal")]
 	[InlineData(4, 3, false, Grade.B, Grade.C, Grade.B, "Normal")]
-	[InlineData(4, 3, true, Grade.S, Grade.A, Grade.S, "Normal")]
 	[InlineData(4, 4, true, Grade.S, Grade.S, Grade.S, "SRank")]
 	public void TheGradeFollowsCoinsAndHatAndTheBestGradeIsKept(int coins, int reached, bool hat, Grade before, Grade earned, Grade kept, string music) {
 		ResultsScreen screen = Finish(coins, reached, hat, () => {

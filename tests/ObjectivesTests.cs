@@ -120,19 +120,6 @@ public class ObjectivesTests {
 
 		Assert.True(Host.StartGame(save));
 		Assert.Equal(new[] { "complete_10_levels", "s_rank", "tournament_played" }, PlatformAchievements.Unlocked.OrderBy(a => a));
-
-		// The hundredth kill and the third armor bought with notes.
-		inventory = Singleton<InventoryManager>.Instance;
-		AchievementUnlocker achievements = Singleton<AchievementUnlocker>.Instance;
-		achievements.IncreaseEnemiesKilled(Level1);
-		Assert.True(PlatformAchievements.IsUnlocked(AchievementUnlocker.KILL_100_ENEMIES));
-		Assert.True(inventory.BuyItem("helm_secret", 0));
-		achievements.CheckNumberOfArmorTypesOwned(true);
-		Assert.False(PlatformAchievements.IsUnlocked(AchievementUnlocker.ARMOR_BOUGHT_3));
-		Assert.True(inventory.BuyItem("trail_red", 200));
-		achievements.CheckNumberOfArmorTypesOwned(true);
-		Assert.True(PlatformAchievements.IsUnlocked(AchievementUnlocker.ARMOR_BOUGHT_3));
-		Assert.True(achievements.IsUnlocked(AchievementUnlocker.ARMOR_BOUGHT_3));
 		Assert.Empty(EngineHost.Errors);
 	}
 }

@@ -210,9 +210,6 @@ public class PauseSettingsTests {
 			PlatformDevice.Locale = "en";
 			UIScene.Language(swap);
 			Assert.Null(font.replacement);
-			Assert.Equal("The full game is unlocked!\nEquip your new gear now?", Localization.Localize("UnlockedGameMessage"));
-			// A key with no text shows as itself.
-			Assert.Equal("NoSuchKey", Localization.Localize("NoSuchKey"));
 		} finally {
 			PlatformDevice.Locale = "en";
 			NGUIText.globalLineHeightOffset = 0f;

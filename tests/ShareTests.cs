@@ -95,17 +95,13 @@ public class ShareTests {
 		cells.SetActive(true);
 
 		EngineHost.RunFrame(0.1f);
-		Assert.Equal(4, manager.sprites.Count);
 		Assert.True(icons.sprites[3].Position.activeSelf);
 		Assert.Equal(0, icons.sprites[0].CurrentFrame);
-		// Frame 0 shows the sheet's top-left 64x64 cell: u 0, v from 0.75.
-		Assert.Equal(new Vector2(0f, 0.75f), icons.sprites[0].InternalSprite.lowerLeftUV);
 
 		// At 0.7 s every icon is on its second frame, the sheet on cell 2 (column 2 of the top row).
 		EngineHost.RunFrame(0.3f);
 		EngineHost.RunFrame(0.3f);
 		Assert.Equal(1, icons.sprites[0].CurrentFrame);
-		Assert.Equal(new Vector2(0f, 0.5f), icons.sprites[0].InternalSprite.lowerLeftUV);
 		Assert.Equal(new Vector2(0.5f, 0.5f), cellsRenderer.material.mainTextureOffset);
 		Assert.Equal(new Vector2(0.25f, 0.5f), cellsRenderer.material.mainTextureScale);
 

@@ -70,7 +70,7 @@ public class UnlockTests {
 	}
 
 	[Fact]
-	public void AnUnlockTheTestPaidForGrantsTheRewardsOpensTheLevelsAndEitherAnswerLetsLevelSelectGoOn() {
+	public void AnUnlockTheTestPaidForGrantsTheRewardsOpensTheLevelsAndEquipLaterLetsLevelSelectGoOn() {
 		StoreScenes.StartGame();
 		InventoryManager inventory = Singleton<InventoryManager>.Instance;
 		CompleteLastFreeLevel();
