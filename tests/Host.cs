@@ -34,6 +34,16 @@ static class Host {
 		return EngineHost.RunUntil(() => Application.loadedLevelName == "Title", 600);
 	}
 
+	/// <summary>A new object under parent with the given components, as a scene or prefab holds it.</summary>
+	public static GameObject Child(GameObject parent, string name, params Type[] components) {
+		GameObject go = new GameObject(name);
+		go.transform.parent = parent.transform;
+		foreach (Type t in components) {
+			go.AddComponent(t);
+		}
+		return go;
+	}
+
 	public static StringWriter CaptureLog() {
 		StringWriter log = new StringWriter();
 		Console.SetOut(log);

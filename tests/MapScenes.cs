@@ -16,20 +16,11 @@ static class MapScenes {
 			UnityEngine.Object.DontDestroyOnLoad(prefabRoot);
 			prefabRoot.SetActive(false);
 		}
-		return Child(prefabRoot, name, components);
-	}
-
-	public static GameObject Child(GameObject parent, string name, params Type[] components) {
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent.transform;
-		foreach (Type t in components) {
-			go.AddComponent(t);
-		}
-		return go;
+		return Host.Child(prefabRoot, name, components);
 	}
 
 	public static T Add<T>(GameObject parent, string name) where T : Component {
-		return Child(parent, name, typeof(T)).GetComponent<T>();
+		return Host.Child(parent, name, typeof(T)).GetComponent<T>();
 	}
 
 	/// <summary>Gives every unset GameObject, label, sprite and texture field of c a child of its own.</summary>
@@ -39,9 +30,9 @@ static class MapScenes {
 				continue;
 			}
 			if (f.FieldType == typeof(GameObject)) {
-				f.SetValue(c, Child(c.gameObject, f.Name));
+				f.SetValue(c, Host.Child(c.gameObject, f.Name));
 			} else if (f.FieldType == typeof(UILabel) || f.FieldType == typeof(UISprite) || f.FieldType == typeof(UITexture)) {
-				f.SetValue(c, Child(c.gameObject, f.Name, f.FieldType).GetComponent(f.FieldType));
+				f.SetValue(c, Host.Child(c.gameObject, f.Name, f.FieldType).GetComponent(f.FieldType));
 			}
 		}
 		return c;
@@ -120,7 +111,7 @@ static class MapScenes {
 		gateNode.GetComponent<LevelSelectParams>().levelType = L.Gate;
 		gateNode.GetComponent<LevelSelectParams>().levelButtonPrefab = gateButton;
 		mapUI = Prefab("Level Select UI", typeof(LevelSelectUIController));
-		mapUI.GetComponent<LevelSelectUIController>().worldUIRoots = new[] { Child(mapUI, "World 1"), Child(mapUI, "World 2") };
+		mapUI.GetComponent<LevelSelectUIController>().worldUIRoots = new[] { Host.Child(mapUI, "World 1"), Host.Child(mapUI, "World 2") };
 		emailDialog = Prefab("Email", typeof(UIPanel), typeof(EmailDialogBox));
 		Fill(emailDialog.GetComponent<EmailDialogBox>());
 		questRewardDialog = ConfirmBox<UIDailyRewardConfirmationBox>("Quest Reward Box");
@@ -159,7 +150,7 @@ static class MapScenes {
 	public static void LevelSelectScene() {
 		GameObject root = new GameObject("Level Select");
 		root.SetActive(false);
-		GameObject camera = Child(root, "Main Camera", typeof(Camera));
+		GameObject camera = Host.Child(root, "Main Camera", typeof(Camera));
 		camera.tag = "MainCamera";
 		camera.transform.position = new Vector3(0, 0, -10);
 		LevelSelectManager manager = root.AddComponent<LevelSelectManager>();
@@ -180,7 +171,7 @@ static class MapScenes {
 		manager.world = world;
 		for (int i = 0; i < Nodes.Length; i++) {
 			(string name, int worldIndex, L type) = Nodes[i];
-			LevelSelectParams node = Child(world.gameObject, "Node" + (i + 1), typeof(LevelSelectParams)).GetComponent<LevelSelectParams>();
+			LevelSelectParams node = Host.Child(world.gameObject, "Node" + (i + 1), typeof(LevelSelectParams)).GetComponent<LevelSelectParams>();
 			node.transform.localPosition = new Vector3(i * 2f, (i % 2) * 1f, 0f);
 			node.levelName = name;
 			node.uiTitleText = name;
@@ -224,7 +215,7 @@ static class MapScenes {
 		camera.tag = "MainCamera";
 		GameObject hud = new GameObject("HUD");
 		hud.SetActive(false);
-		hud.AddComponent<HUDManager>().hudRoot = Child(hud, "HUD Root");
+		hud.AddComponent<HUDManager>().hudRoot = Host.Child(hud, "HUD Root");
 		hud.SetActive(true);
 	}
 

@@ -63,7 +63,7 @@ public class MenuTests {
 		credits.japaneseLocLink = "https://loc.example.jp";
 		GameObject more = UIScene.Button(credits.gameObject, "More", credits, 1);
 		GameObject loc = UIScene.Button(credits.gameObject, "Loc", credits, 2);
-		GameObject site = UIScene.Child(credits.gameObject, "Site");
+		GameObject site = Host.Child(credits.gameObject, "Site");
 		site.AddComponent<BoxCollider>();
 		site.AddComponent<GoToWebLink>().url = "https://www.example.com";
 		credits = Spawn(credits);
@@ -171,7 +171,7 @@ public class MenuTests {
 
 	static GameObject[] Items(ScrollingPanel panel, int count, float spacing) {
 		return Enumerable.Range(0, count).Select(i => {
-			GameObject item = UIScene.Child(panel.gameObject, "Item" + i);
+			GameObject item = Host.Child(panel.gameObject, "Item" + i);
 			item.transform.localPosition = new Vector3(i * spacing, 0, 0);
 			item.AddComponent<UISprite>();
 			item.AddComponent<ScrollingPanelContents>().includeAsSelectableChild = true;
@@ -197,7 +197,7 @@ public class MenuTests {
 		Menu();
 		ScrollingPanel panel = Panel<ScrollingPanel>("Achievements");
 		GameObject[] items = Items(panel, 3, 100f);
-		GameObject arrowObject = UIScene.Child(panel.transform.parent.gameObject, "Right");
+		GameObject arrowObject = Host.Child(panel.transform.parent.gameObject, "Right");
 		ScrollingPanelArrow arrow = arrowObject.AddComponent<ScrollingPanelArrow>();
 		arrow.scrollingPanel = panel;
 		arrow.initialRepeatDelay = 0.5f;
@@ -265,19 +265,19 @@ public class MenuTests {
 	public void ScreenHelpersPlaceStretchAndShowByStoreTvAndQuality() {
 		Menu();
 		GameObject root = UIScene.Prefab("Hud");
-		GameObject corner = UIScene.Child(root, "Corner");
+		GameObject corner = Host.Child(root, "Corner");
 		corner.tag = "GUIRelativePosition";
 		corner.transform.localPosition = new Vector3(0.5f, 0.25f, 3f);
 		root.AddComponent<GUIRelativePositioner>();
 		UISprite fill = UIScene.Add<UISprite>(root, "Back");
 		StretchToFit stretch = fill.gameObject.AddComponent<StretchToFit>();
 		stretch.stretchHorizontal = true;
-		GameObject amazonOnly = UIScene.Child(root, "AmazonOnly");
+		GameObject amazonOnly = Host.Child(root, "AmazonOnly");
 		amazonOnly.AddComponent<ShowOnPlatform>().amazon = true;
-		GameObject everywhere = UIScene.Child(root, "Everywhere");
+		GameObject everywhere = Host.Child(root, "Everywhere");
 		ShowOnPlatform show = everywhere.AddComponent<ShowOnPlatform>();
 		show.android = show.amazon = true;
-		GameObject fancy = UIScene.Child(root, "Fancy");
+		GameObject fancy = Host.Child(root, "Fancy");
 		fancy.AddComponent<RemoveOnQuality>().qualityToRemoveFrom = QualityControlManager.DeviceQuality.Medium;
 		UILabel fps = UIScene.Add<UILabel>(root, "FPS");
 		fps.gameObject.AddComponent<FPSCounter>().label = fps;
@@ -293,7 +293,7 @@ public class MenuTests {
 		PlatformDevice.IsTV = true;
 		try {
 			GameObject tv = UIScene.Prefab("TV");
-			GameObject phoneOnly = UIScene.Child(tv, "PhoneOnly");
+			GameObject phoneOnly = Host.Child(tv, "PhoneOnly");
 			phoneOnly.AddComponent<ShowOnPlatform>().android = true;
 			tv.SetActive(true);
 			EngineHost.RunFrame();

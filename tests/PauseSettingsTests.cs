@@ -31,10 +31,10 @@ public class PauseSettingsTests {
 			new GameObject("Checkpoints").AddComponent<CheckpointRegistry>();
 			HUDManager manager = new GameObject("HUD").AddComponent<HUDManager>();
 			manager.pauseParams = manager.gameObject.AddComponent<PauseParams>();
-			hud.pauseButton = manager.pauseParams.pauseButton = UIScene.Child(manager.gameObject, "Pause");
+			hud.pauseButton = manager.pauseParams.pauseButton = Host.Child(manager.gameObject, "Pause");
 			hud.pauseButton.AddComponent<BoxCollider>();
 			hud.pauseButton.AddComponent<PauseButton>();
-			hud.restartButton = manager.pauseParams.restartButton = UIScene.Child(manager.gameObject, "Restart");
+			hud.restartButton = manager.pauseParams.restartButton = Host.Child(manager.gameObject, "Restart");
 			hud.restartButton.AddComponent<BoxCollider>();
 			hud.restartButton.AddComponent<RestartPauseButton>();
 			manager.pauseScreenPrefab = PausePrefab().gameObject;
@@ -126,7 +126,7 @@ public class PauseSettingsTests {
 	}
 
 	static ToggleButton Toggle<T>(GameObject parent) where T : ToggleButton {
-		GameObject go = UIScene.Child(parent, typeof(T).Name);
+		GameObject go = Host.Child(parent, typeof(T).Name);
 		go.AddComponent<BoxCollider>();
 		UILabel label = UIScene.Add<UILabel>(go, "Label");
 		UISprite sprite = UIScene.Add<UISprite>(go, "Sprite");
@@ -229,7 +229,7 @@ public class PauseSettingsTests {
 		dialog.confirmSFX = UIScene.Sound("keySet");
 		dialog.conflictSFX = UIScene.Sound("keyConflict");
 		buttons = ((InventoryManager.ConfigurableKey[])Enum.GetValues(typeof(InventoryManager.ConfigurableKey))).Select(key => {
-			GameObject go = UIScene.Child(dialog.gameObject, "Key" + key);
+			GameObject go = Host.Child(dialog.gameObject, "Key" + key);
 			go.AddComponent<BoxCollider>();
 			ControllerKeySetupButton button = go.AddComponent<ControllerKeySetupButton>();
 			button.dialog = dialog;

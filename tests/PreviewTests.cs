@@ -47,7 +47,7 @@ public class PreviewTests {
 		dummyAnim.animator = anim;
 		dummyAnim.runAnimation = new AnimationClip { name = "Run" };
 		dummyAnim.idleAnimation = new AnimationClip { name = "Idle" };
-		dummyAnim.key = StoreScenes.Child(knight, "Key").transform;
+		dummyAnim.key = Host.Child(knight, "Key").transform;
 		dummyAnim.keyUnwindSpeed = 90f;
 		DragRotate drag = knight.AddComponent<DragRotate>();
 		drag.m_minAngle = 0f;
@@ -57,9 +57,9 @@ public class PreviewTests {
 		drag.m_loop = true;
 		DummyKnightMotion motion = knight.AddComponent<DummyKnightMotion>();
 		PreviewHitListener self = knight.AddComponent<PreviewHitListener>();
-		motion.shieldUpVolume = StoreScenes.Child(knight, "Shield");
+		motion.shieldUpVolume = Host.Child(knight, "Shield");
 		motion.shieldUpVolume.AddComponent<BoxCollider>();
-		motion.swordVolume = StoreScenes.Child(knight, "Sword");
+		motion.swordVolume = Host.Child(knight, "Sword");
 		motion.swordVolume.AddComponent<BoxCollider>();
 		knight.SetActive(true);
 		EngineHost.RunFrame();

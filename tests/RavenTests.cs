@@ -26,12 +26,6 @@ public class RavenTests : System.IDisposable {
 		return ravens;
 	}
 
-	static GameObject Child(GameObject parent, string name) {
-		GameObject child = new GameObject(name);
-		child.transform.parent = parent.transform;
-		return child;
-	}
-
 	[Fact]
 	public void ARavenShowsItsLocalizedSenderColouredTagsAndAvatar() {
 		RavenDatabase ravens = StartDatabase("en");
@@ -39,14 +33,14 @@ public class RavenTests : System.IDisposable {
 		GameObject go = new GameObject("Raven");
 		go.SetActive(false);
 		RavenEntry entry = go.AddComponent<RavenEntry>();
-		entry.title = Child(go, "Title").AddComponent<UILabel>();
-		entry.address = Child(go, "Address").AddComponent<UILabel>();
-		entry.message = Child(go, "Message").AddComponent<UILabel>();
-		entry.retweetParent = Child(go, "Retweet");
-		entry.retweetedBy = Child(entry.retweetParent, "By").AddComponent<UILabel>();
-		entry.promotedTweet = Child(go, "Promoted");
-		entry.time = Child(go, "Time").AddComponent<UILabel>();
-		entry.avatarTexture = Child(go, "Avatar").AddComponent<UITexture>();
+		entry.title = Host.Child(go, "Title").AddComponent<UILabel>();
+		entry.address = Host.Child(go, "Address").AddComponent<UILabel>();
+		entry.message = Host.Child(go, "Message").AddComponent<UILabel>();
+		entry.retweetParent = Host.Child(go, "Retweet");
+		entry.retweetedBy = Host.Child(entry.retweetParent, "By").AddComponent<UILabel>();
+		entry.promotedTweet = Host.Child(go, "Promoted");
+		entry.time = Host.Child(go, "Time").AddComponent<UILabel>();
+		entry.avatarTexture = Host.Child(go, "Avatar").AddComponent<UITexture>();
 		entry.nameColor = new Color(0f, 0.5f, 1f);
 		entry.hashtagColor = new Color(1f, 0.5f, 0f);
 		go.SetActive(true);

@@ -23,12 +23,12 @@ public class SignInTests {
 		box.SetActive(false);
 		box.AddComponent<UIPanel>();
 		UIConfirmationBox confirm = box.AddComponent<UIConfirmationBox>();
-		confirm.descriptionLabel = Child(box, "Description").AddComponent<UILabel>();
+		confirm.descriptionLabel = Host.Child(box, "Description").AddComponent<UILabel>();
 		confirm.acceptButton1 = Button(box, "Accept", confirm, UIDialogBoxButton.Action.Accept);
 		confirm.acceptLabel = confirm.acceptButton1.AddComponent<UILabel>();
 		confirm.acceptButton2 = Button(box, "Accept2", confirm, UIDialogBoxButton.Action.Accept);
 		confirm.accept2Label = confirm.acceptButton2.AddComponent<UILabel>();
-		confirm.title = Child(box, "Title");
+		confirm.title = Host.Child(box, "Title");
 		confirm.titleLabel = confirm.title.AddComponent<UILabel>();
 		Button(box, "Close", confirm, UIDialogBoxButton.Action.Cancel);
 		Singleton<UIManager>.Instance.confirmBoxPrefab = box;
@@ -40,14 +40,8 @@ public class SignInTests {
 		return signIn;
 	}
 
-	static GameObject Child(GameObject parent, string name) {
-		GameObject child = new GameObject(name);
-		child.transform.parent = parent.transform;
-		return child;
-	}
-
 	static GameObject Button(GameObject box, string name, UIDialogBox dialog, UIDialogBoxButton.Action action) {
-		GameObject go = Child(box, name);
+		GameObject go = Host.Child(box, name);
 		go.AddComponent<BoxCollider>();
 		UIDialogBoxButton button = go.AddComponent<UIDialogBoxButton>();
 		button.dialogBox = dialog;

@@ -10,27 +10,21 @@ using UnityEngine;
 static class StoreScenes {
 	public static GameObject Prefabs;
 
-	public static GameObject Child(GameObject parent, string name) {
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent.transform;
-		return go;
-	}
-
 	public static GameObject Prefab(string name) {
 		if (Prefabs == null) {
 			Prefabs = new GameObject("Prefabs");
 			Prefabs.SetActive(false);
 			UnityEngine.Object.DontDestroyOnLoad(Prefabs);
 		}
-		return Child(Prefabs, name);
+		return Host.Child(Prefabs, name);
 	}
 
 	public static UILabel Label(GameObject parent, string name) {
-		return Child(parent, name).AddComponent<UILabel>();
+		return Host.Child(parent, name).AddComponent<UILabel>();
 	}
 
 	public static GameObject Button(GameObject parent, string name) {
-		return Child(parent, name).AddComponent<BoxCollider>().gameObject;
+		return Host.Child(parent, name).AddComponent<BoxCollider>().gameObject;
 	}
 
 	/// <summary>Boots a fresh game to the Title scene with billing forgetting every payment.</summary>
@@ -102,12 +96,12 @@ static class StoreScenes {
 		shop.skuParentObjects = new GameObject[n];
 		shop.saleObjects = new GameObject[n];
 		for (int i = 0; i < n; i++) {
-			GameObject pack = Child(shopObj, "Pack" + i);
+			GameObject pack = Host.Child(shopObj, "Pack" + i);
 			shop.skuParentObjects[i] = pack;
 			shop.skuLabels[i] = Label(pack, "Price");
 			shop.amountLabels[i] = Label(pack, "Amount");
-			shop.saleObjects[i] = Child(pack, "Sale");
-			shop.skuUnavailableObjects[i] = Child(shopObj, "Unavailable" + i);
+			shop.saleObjects[i] = Host.Child(pack, "Sale");
+			shop.skuUnavailableObjects[i] = Host.Child(shopObj, "Unavailable" + i);
 			DialogButton(shop, "Buy" + i, i).transform.parent = pack.transform;
 		}
 		DialogButton(shop, "Close", n);
@@ -120,15 +114,15 @@ static class StoreScenes {
 		obj.AddComponent<UIPanel>();
 		UIUnlockFullGameScreen screen = obj.AddComponent<UIUnlockFullGameScreen>();
 		screen.countdownTimerLabel = Label(obj, "Countdown");
-		screen.specialOfferObjects = new[] { Child(obj, "Special") };
-		screen.acceptButtonArt = Child(obj, "AcceptArt").AddComponent<UISprite>();
+		screen.specialOfferObjects = new[] { Host.Child(obj, "Special") };
+		screen.acceptButtonArt = Host.Child(obj, "AcceptArt").AddComponent<UISprite>();
 		screen.currentPriceLabel = Label(obj, "Price");
 		screen.percentOffLabel = Label(obj, "PercentOff");
 		screen.fullPriceLabel = Label(obj, "FullPrice");
 		screen.awardDescriptionLabel = Label(obj, "Award");
-		screen.movieVersion = Child(obj, "Movie");
-		screen.slideshowVersion = Child(obj, "Slideshow");
-		screen.slideshowTexture = Child(screen.slideshowVersion, "Picture").AddComponent<UITexture>();
+		screen.movieVersion = Host.Child(obj, "Movie");
+		screen.slideshowVersion = Host.Child(obj, "Slideshow");
+		screen.slideshowTexture = Host.Child(screen.slideshowVersion, "Picture").AddComponent<UITexture>();
 		screen.slideshowTextures = new[] { new Texture2D(1, 1), new Texture2D(1, 1) };
 		screen.slideshowTimeBetweenPictures = 3f;
 		DialogButton(screen, "Accept", 0);
@@ -141,12 +135,12 @@ static class StoreScenes {
 		GameObject obj = Prefab("LastChance");
 		obj.AddComponent<UIPanel>();
 		UIUnlockLastChanceScreen screen = obj.AddComponent<UIUnlockLastChanceScreen>();
-		screen.acceptButtonArt = Child(obj, "AcceptArt").AddComponent<UISprite>();
+		screen.acceptButtonArt = Host.Child(obj, "AcceptArt").AddComponent<UISprite>();
 		screen.currentPriceLabel = Label(obj, "Price");
 		screen.percentOffLabel = Label(obj, "PercentOff");
 		screen.fullPriceLabel = Label(obj, "FullPrice");
 		screen.awardDescriptionLabel = Label(obj, "Award");
-		screen.slideshowTexture = Child(obj, "Picture").AddComponent<UITexture>();
+		screen.slideshowTexture = Host.Child(obj, "Picture").AddComponent<UITexture>();
 		screen.slideshowTextures = new[] { new Texture2D(1, 1) };
 		screen.slideshowTimeBetweenPictures = 3f;
 		DialogButton(screen, "Accept", 0);
@@ -199,12 +193,12 @@ static class StoreScenes {
 		EngineHost.RegisterScene("Store", () => {
 			GameObject knight = new GameObject("Knight");
 			a.knight = knight.AddComponent<KnightInventory>();
-			a.knightAnimation = Child(knight, "Model").AddComponent<Animation>();
+			a.knightAnimation = Host.Child(knight, "Model").AddComponent<Animation>();
 			knight.AddComponent<KnightAnimation>().idleAnimation = new AnimationClip { name = "idle" };
 
 			GameObject ui = new GameObject("UI Root");
 			ui.AddComponent<UIPanel>();
-			GameObject listObj = Child(ui, "List");
+			GameObject listObj = Host.Child(ui, "List");
 			a.list = listObj.AddComponent<ScrollingPanel>();
 			a.list.scrollVertical = true;
 			a.list.applyConstraint = ScrollingPanel.ConstraintType.SnapToChildren;
@@ -216,7 +210,7 @@ static class StoreScenes {
 				ArmoryFilterButton tab = Button(ui, "Tab" + point).AddComponent<ArmoryFilterButton>();
 				tab.attachPoint = point;
 				tab.selectionManager = selection;
-				tab.selectedIndicator = Child(tab.gameObject, "Selected");
+				tab.selectedIndicator = Host.Child(tab.gameObject, "Selected");
 				tab.gameObject.AddComponent<FocusableStoreTab>();
 				tabs.Add(tab);
 				a.tabs[point] = tab;
@@ -232,15 +226,15 @@ static class StoreScenes {
 			a.store.costLabel = Label(ui, "Cost");
 			a.buy = Button(ui, "Buy").AddComponent<ArmoryBuyButton>();
 			a.equip = Button(ui, "Equip").AddComponent<ArmoryEquipButton>();
-			a.storeButton = Child(ui, "ControllerButton").AddComponent<FocusableStoreButton>();
+			a.storeButton = Host.Child(ui, "ControllerButton").AddComponent<FocusableStoreButton>();
 			a.storeButton.buyButton = a.buy;
 			a.storeButton.equipButton = a.equip;
 			a.storeButton.focusSpriteBuy = a.buy.gameObject.AddComponent<UISprite>();
-			a.tabsHeader = Child(ui, "TabsHeader").AddComponent<FocusableStoreTab>();
+			a.tabsHeader = Host.Child(ui, "TabsHeader").AddComponent<FocusableStoreTab>();
 			a.tabsHeader.selectionManager = selection;
 			a.store.buyButton = a.buy;
 			a.store.equipButton = a.equip;
-			a.store.equippedObj = Child(ui, "Equipped");
+			a.store.equippedObj = Host.Child(ui, "Equipped");
 			a.store.GetMoreNotesPrefab = moreNotes;
 			a.store.confirmationPrefab = confirm;
 			a.store.defaultHeadItem = "default_head";
@@ -249,13 +243,13 @@ static class StoreScenes {
 			a.store.defaultShieldItem = "default_shield";
 			a.store.freeOffersManager = storeObj.AddComponent<FreeOffersManager>();
 
-			ShowMoneyAmount money = Child(ui, "Wallet").AddComponent<ShowMoneyAmount>();
+			ShowMoneyAmount money = Host.Child(ui, "Wallet").AddComponent<ShowMoneyAmount>();
 			money.label = a.wallet = Label(money.gameObject, "Amount");
-			GameObject badge = Child(ui, "Badge");
+			GameObject badge = Host.Child(ui, "Badge");
 			badge.SetActive(false);
 			a.affordable = badge.AddComponent<ShowNumberPurchaseableItems>();
 			a.affordable.amountLabel = Label(badge, "Count");
-			a.affordable.notificationIcon = Child(badge, "Icon");
+			a.affordable.notificationIcon = Host.Child(badge, "Icon");
 		});
 		Singleton<GameProgression>.Instance.GoToStore();
 		EngineHost.RunUntil(() => Application.loadedLevelName == "Store" && !Singleton<GameProgression>.Instance.LoadInProgress(), 600);

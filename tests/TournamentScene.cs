@@ -23,10 +23,6 @@ static class TournamentScene {
 		return go.AddComponent<T>();
 	}
 
-	public static GameObject Child(GameObject parent, string name) {
-		return Child<Transform>(parent, name).gameObject;
-	}
-
 	public static GameObject ConfirmBox<T>() where T : UIConfirmationBox {
 		GameObject prefab = Prefab("ConfirmBox");
 		T box = prefab.AddComponent<T>();
@@ -34,9 +30,9 @@ static class TournamentScene {
 		box.acceptLabel = Child<UILabel>(prefab, "Accept");
 		box.accept2Label = Child<UILabel>(prefab, "Accept2");
 		box.titleLabel = Child<UILabel>(prefab, "TitleLabel");
-		box.acceptButton1 = Child(prefab, "Button1");
-		box.acceptButton2 = Child(prefab, "Button2");
-		box.title = Child(prefab, "Title");
+		box.acceptButton1 = Host.Child(prefab, "Button1");
+		box.acceptButton2 = Host.Child(prefab, "Button2");
+		box.title = Host.Child(prefab, "Title");
 		UIConfirmationBoxWithSprite withSprite = box as UIConfirmationBoxWithSprite;
 		if (withSprite != null) {
 			withSprite.armorySprite = Child<UISprite>(prefab, "Armory");
@@ -66,7 +62,7 @@ static class TournamentScene {
 		pause.objectiveLabel = Child<UILabel>(pausePrefab, "Objective");
 		pause.titleLabel = Child<UILabel>(pausePrefab, "Title");
 		pause.objectiveIcon = Child<UISprite>(pausePrefab, "Icon");
-		pause.restartButton = Child(pausePrefab, "Restart");
+		pause.restartButton = Host.Child(pausePrefab, "Restart");
 		Singleton<HUDManager>.Instance.pauseScreenPrefab = pausePrefab;
 
 		TournamentManager tournament = Singleton<TournamentManager>.Instance;
@@ -81,13 +77,13 @@ static class TournamentScene {
 		GameObject completePrefab = Prefab("TournamentComplete");
 		TournamentCompleteDialog complete = completePrefab.AddComponent<TournamentCompleteDialog>();
 		complete.moreLivesDialogBox = livesDialogPrefab;
-		complete.nextRewardObject = Child(completePrefab, "NextReward");
+		complete.nextRewardObject = Host.Child(completePrefab, "NextReward");
 		complete.nextRewardSprite = Child<UISprite>(complete.nextRewardObject, "Sprite");
 		complete.nextRewardCost = Child<UILabel>(complete.nextRewardObject, "Cost");
 		ShowTournamentScore score = Child<ShowTournamentScore>(completePrefab, "Score");
 		score.scoreType = ShowTournamentScore.ScoreType.LastScore;
 		score.tournamentScoreLabel = score.gameObject.AddComponent<UILabel>();
-		score.newRecord = Child(completePrefab, "NewRecord");
+		score.newRecord = Host.Child(completePrefab, "NewRecord");
 		tournament.restartDialogPrefab = completePrefab;
 
 		tournament.gotRewardDialogPrefab = ConfirmBox<UIConfirmationBoxWithSprite>();
@@ -130,10 +126,10 @@ static class TournamentScene {
 		root.AddComponent<UIPanel>();
 		TournamentStartDialog start = root.AddComponent<TournamentStartDialog>();
 		start.moreLivesDialogBox = livesDialogPrefab;
-		start.warningParent = Child(root, "Warning");
+		start.warningParent = Host.Child(root, "Warning");
 		start.warningLabel = Child<UILabel>(start.warningParent, "WarningLabel");
-		start.leaderboardObject = Child(root, "Leaderboard");
-		start.nextRewardObject = Child(root, "NextReward");
+		start.leaderboardObject = Host.Child(root, "Leaderboard");
+		start.nextRewardObject = Host.Child(root, "NextReward");
 		start.nextRewardSprite = Child<UISprite>(start.nextRewardObject, "Sprite");
 		start.nextRewardCost = Child<UILabel>(start.nextRewardObject, "Cost");
 		ShowTournamentLives lives = Child<ShowTournamentLives>(root, "Lives");

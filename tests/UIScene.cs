@@ -14,18 +14,12 @@ static class UIScene {
 		return go;
 	}
 
-	public static GameObject Child(GameObject parent, string name) {
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent.transform;
-		return go;
-	}
-
 	public static T Add<T>(GameObject parent, string name) where T : Component {
-		return Child(parent, name).AddComponent<T>();
+		return Host.Child(parent, name).AddComponent<T>();
 	}
 
 	public static GameObject Button(GameObject parent, string name, UIDialogBox box, int value, UIDialogBoxButton.Action action = UIDialogBoxButton.Action.Accept) {
-		GameObject go = Child(parent, name);
+		GameObject go = Host.Child(parent, name);
 		go.AddComponent<BoxCollider>();
 		UIDialogBoxButton button = go.AddComponent<UIDialogBoxButton>();
 		button.dialogBox = box;
@@ -60,7 +54,7 @@ static class UIScene {
 		box.acceptLabel = Add<UILabel>(box.acceptButton1, "Label");
 		box.acceptButton2 = Button(root, "Accept2", box, 1);
 		box.accept2Label = Add<UILabel>(box.acceptButton2, "Label");
-		box.title = Child(root, "Title");
+		box.title = Host.Child(root, "Title");
 		box.titleLabel = Add<UILabel>(box.title, "Label");
 		return box;
 	}

@@ -18,11 +18,11 @@ public class UnlockTests {
 		GameObject menu = new GameObject("UnlockBox");
 		menu.SetActive(false);
 		UIUnlockGameBox box = menu.AddComponent<UIUnlockGameBox>();
-		box.unlockFullGameObject = StoreScenes.Child(menu, "Offer");
+		box.unlockFullGameObject = Host.Child(menu, "Offer");
 		box.countdownTimerLabel = StoreScenes.Label(box.unlockFullGameObject, "Countdown");
 		box.percentOffLabel = StoreScenes.Label(box.unlockFullGameObject, "PercentOff");
 		box.titleLabel = StoreScenes.Label(box.unlockFullGameObject, "Title");
-		box.specialOfferObjects = new[] { StoreScenes.Child(box.unlockFullGameObject, "Special") };
+		box.specialOfferObjects = new[] { Host.Child(box.unlockFullGameObject, "Special") };
 		menu.SetActive(true);
 		return box;
 	}
@@ -76,7 +76,7 @@ public class UnlockTests {
 		CompleteLastFreeLevel();
 		GameObject menuObj = new GameObject("MainMenu");
 		UIMainMenu menu = menuObj.AddComponent<UIMainMenu>();
-		menu.showWhenLocked = new[] { StoreScenes.Child(menuObj, "UnlockButton") };
+		menu.showWhenLocked = new[] { Host.Child(menuObj, "UnlockButton") };
 		EngineHost.RunFrame();
 		Assert.True(menu.showWhenLocked[0].activeSelf);
 		Singleton<GameUnlockManager>.Instance.SetStartingOfferTime();
@@ -176,7 +176,7 @@ public class UnlockTests {
 		cheatPrefab.AddComponent<UIPanel>();
 		CheatDialog cheatDialog = cheatPrefab.AddComponent<CheatDialog>();
 		cheatDialog.payoutAmount = StoreScenes.Label(cheatPrefab, "Payout");
-		cheatDialog.strikethroughs = new[] { StoreScenes.Child(cheatPrefab, "Strike1"), StoreScenes.Child(cheatPrefab, "Strike2"), StoreScenes.Child(cheatPrefab, "Strike3") };
+		cheatDialog.strikethroughs = new[] { Host.Child(cheatPrefab, "Strike1"), Host.Child(cheatPrefab, "Strike2"), Host.Child(cheatPrefab, "Strike3") };
 		cheat.cheatMenuPrefab = cheatPrefab;
 		EngineHost.RunFrame();
 		Assert.True(releaseReset == null);
