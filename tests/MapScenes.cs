@@ -95,7 +95,7 @@ static class MapScenes {
 
 	/// <summary>The map's prefabs, and the level-start, loading and unlock screens UIManager shows.</summary>
 	public static void MapPrefabs(UIManager ui) {
-		levelButton = Prefab("Level Button", typeof(BoxCollider), typeof(LevelSelectLevelButtonLevel));
+		levelButton = Prefab("Level Button", typeof(BoxCollider), typeof(LevelSelectLevelButtonLevel), typeof(LevelSelectButtonMarker));
 		LevelSelectLevelButtonLevel level = Fill(levelButton.GetComponent<LevelSelectLevelButtonLevel>());
 		level.quests = new[] { Add<UISprite>(levelButton, "Quest1"), Add<UISprite>(levelButton, "Quest2") };
 		level.questOnSpriteName = "questOn";
@@ -123,6 +123,20 @@ static class MapScenes {
 		for (int i = 0; i < start.stars.Length; i++) {
 			start.stars[i] = Fill(Add<UILevelStartSelection>(ui.levelStartPrefab, "Crest" + i));
 			start.stars[i].crestSprite = Add<UISprite>(start.stars[i].gameObject, "Crest");
+		}
+		// Each crest takes the pad's focus, left to right; Jump on it presses Accept.
+		GameObject accept = Host.Child(ui.levelStartPrefab, "Accept", typeof(BoxCollider), typeof(UIDialogBoxButton));
+		accept.GetComponent<UIDialogBoxButton>().dialogBox = start;
+		for (int i = 0; i < start.stars.Length; i++) {
+			LevelSelectFocusOnLevelStart crest = start.stars[i].gameObject.AddComponent<LevelSelectFocusOnLevelStart>();
+			crest.manager = ui.levelStartPrefab.GetComponent<UILevelStartSelectionManager>();
+			crest.selection = start.stars[i];
+			crest.accept = accept;
+			crest.parentDialog = start;
+			if (i > 0) {
+				crest.focusLeft = start.stars[i - 1].GetComponent<Focusable>();
+				crest.focusLeft.focusRight = crest;
+			}
 		}
 		ui.levelLoadingPrefab = Prefab("Level Loading", typeof(UILabel));
 		ui.levelReadyPrefab = Prefab("Level Ready", typeof(UILabel));
@@ -181,6 +195,49 @@ static class MapScenes {
 				type == L.Tournament ? tournamentButton : levelButton;
 		}
 		root.SetActive(true);
+	}
+
+	/// <summary>
+	/// The map as a pad or TV remote drives it: the input, the first three level nodes taking focus
+	/// (a locked one hands it on to the map's menu), and the bridge between the map and that menu.
+	/// </summary>
+	public static void PadMapScene() {
+		LevelSelectScene();
+		new GameObject("Input", typeof(TouchController));
+		LevelSelectManager manager = UnityEngine.Object.FindObjectOfType<LevelSelectManager>();
+		Focusable menu = Add<Focusable>(manager.gameObject, "Map Menu");
+		LevelSelectChangeSelectedLevel bridge = Add<LevelSelectChangeSelectedLevel>(manager.gameObject, "Map Focus");
+		bridge.focusedByDefault = true;
+		bridge.focusDown = menu;
+		bridge.uiFocusTarget = menu;
+		menu.focusUp = bridge;
+		LevelSelectFocusOnUI toMenu = Add<LevelSelectFocusOnUI>(manager.gameObject, "Locked Level Focus");
+		FocusableLevelButton previous = null;
+		for (int i = 1; i <= 3; i++) {
+			FocusableLevelButton node = manager.world.transform.Find("Node" + i).gameObject.AddComponent<FocusableLevelButton>();
+			node.backupUIFocus = toMenu;
+			node.focusLeft = previous;
+			if (previous != null) {
+				previous.focusRight = node;
+			}
+			previous = node;
+		}
+	}
+
+	/// <summary>Pushes a pad axis for two frames, then lets go.</summary>
+	public static void Push(string axis, float value) {
+		Input.SetAxis(axis, value);
+		EngineHost.RunFrames(2);
+		Input.SetAxis(axis, 0f);
+		EngineHost.RunFrames(2);
+	}
+
+	/// <summary>Presses a pad button for a frame, then lets go.</summary>
+	public static void Press(string button) {
+		Input.Set(button, true);
+		EngineHost.RunFrame();
+		Input.Set(button, false);
+		EngineHost.RunFrame();
 	}
 
 	/// <summary>Boots, builds the prefabs and starts the game with the Title and LevelSelect scenes and the given ones.</summary>

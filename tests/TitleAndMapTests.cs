@@ -8,11 +8,18 @@ public class TitleTests {
 	public void TitleSpawnsItsMenuStartsSamplingAndGrantsTheDailyRewardOncePerTerm() {
 		Host.Boot();
 		GameObject menu = MapScenes.Prefab("Main Menu", typeof(UIMainMenu));
+		GameObject logo = MapScenes.Prefab("Logo", typeof(UIPanel)), news = MapScenes.Prefab("News", typeof(UIPanel));
 		Assert.True(MapScenes.StartGame(
-			("Title", () => MapScenes.Scene<MainMenuController>("Main Menu Controller", c => c.mainMenuPrefab = menu))));
+			("Title", () => {
+				MapScenes.Scene<MainMenuController>("Main Menu Controller", c => c.mainMenuPrefab = menu);
+				MapScenes.Scene<LoadUIPrefab>("Logo Loader", l => l.prefab = logo);
+				MapScenes.Scene<UISpawnOnStart>("News Spawner", n => n.uiPrefab = news);
+			})));
 		EngineHost.RunFrames(2);
 		UIManager ui = Singleton<UIManager>.Instance;
 		Assert.NotNull(ui.GetRoot().GetComponentInChildren<UIMainMenu>());
+		Assert.NotNull(ui.GetRoot().transform.Find("Logo(Clone)"));
+		Assert.NotNull(ui.GetRoot().transform.Find("News(Clone)"));
 		Assert.True(Singleton<QualityControlManager>.Instance.IsSampling);
 
 		InventoryManager inventory = Singleton<InventoryManager>.Instance;
@@ -104,10 +111,24 @@ public class LevelStartTests {
 
 	[Fact]
 	public void AnOpenLevelsButtonShowsItsObjectivesAndStartPlaysTheCutsceneThenTheLevelAfterATap() {
-		MapScenes.StartWithMap(Host.NewSaveFolder(), ("TrainingGroundsIntro", MapScenes.CutsceneScene), (First, MapScenes.LevelScene));
+		MapScenes.StartWithMap(Host.NewSaveFolder(), ("LevelSelect", MapScenes.PadMapScene), ("TrainingGroundsIntro", MapScenes.CutsceneScene), (First, MapScenes.LevelScene));
 		MapScenes.GoToMap();
-		MapScenes.Button(First).SendMessage("OnClick");
+		// By pad: the locked second level hands focus on to the map's menu; up returns to the first level, Jump picks it.
+		Transform map = Singleton<LevelSelectManager>.Instance.CurrentWorld.transform;
+		FocusableLevelButton first = map.Find("Node1").GetComponent<FocusableLevelButton>();
+		Focusable menu = GameObject.Find("Map Menu").GetComponent<Focusable>();
+		Assert.True(first.Focused);
+		MapScenes.Push("Horizontal", 1f);
+		Assert.True(menu.Focused);
+		Assert.False(first.Focused || map.Find("Node2").GetComponent<FocusableLevelButton>().Focused);
+		Assert.False(MapScenes.Button(First).selectedObject.activeSelf);
+		MapScenes.Push("Vertical", 1f);
+		Assert.True(first.Focused && !menu.Focused);
+		Assert.True(MapScenes.Button(First).selectedObject.activeSelf);
+		PlatformDevice.IsTV = true;
+		MapScenes.Press("Jump");
 		EngineHost.RunSeconds(1f);
+		PlatformDevice.IsTV = false;
 		LevelSelectScreen screen = Singleton<UIManager>.Instance.GetRoot().GetComponentInChildren<LevelSelectScreen>();
 		Assert.Equal(First, screen.titleText.text);
 		Assert.Equal(new[] { true, true, true, false }, screen.stars.Select(s => s.gameObject.activeSelf));
@@ -115,7 +136,12 @@ public class LevelStartTests {
 		Assert.True(screen.stars[0].selectedIndicator.activeSelf);
 		Assert.Equal(ObjectivesManager.ObjectiveType.CompleteLevel, Singleton<ObjectivesManager>.Instance.SelectedObjective);
 
-		screen.Accept(0);
+		// On a TV the selected crest holds focus; the next one stays locked until the level is beaten, and Jump accepts.
+		LevelSelectFocusOnLevelStart crest = screen.stars[0].GetComponent<LevelSelectFocusOnLevelStart>();
+		Assert.True(crest.Focused);
+		MapScenes.Push("Horizontal", 1f);
+		Assert.True(crest.Focused && !screen.stars[1].GetComponent<Focusable>().Focused);
+		MapScenes.Press("Jump");
 		Assert.True(EngineHost.RunUntil(() => Application.loadedLevelName == "TrainingGroundsIntro", 300));
 		Assert.True(EngineHost.RunUntil(() => Application.loadedLevelName == First, 300));
 		EngineHost.RunSeconds(1f);

@@ -178,8 +178,11 @@ public class UnlockTests {
 		cheatDialog.payoutAmount = StoreScenes.Label(cheatPrefab, "Payout");
 		cheatDialog.strikethroughs = new[] { Host.Child(cheatPrefab, "Strike1"), Host.Child(cheatPrefab, "Strike2"), Host.Child(cheatPrefab, "Strike3") };
 		cheat.cheatMenuPrefab = cheatPrefab;
+		var log = Host.CaptureLog();
+		new GameObject("Debug Armory", typeof(DebugArmory));
 		EngineHost.RunFrame();
 		Assert.True(releaseReset == null);
+		Assert.Contains("Error: Debug armory is deprecated!", log.ToString());
 
 		Debug.isDebugBuild = true;
 		try {
