@@ -9,8 +9,15 @@ public class CameraCheckpointTests {
 	[Fact]
 	public void AfterADeathTheLevelIsBackAsTheCheckpointSavedIt() {
 		GameObject warp = null;
+		Animation flame = null;
 		Assert.True(Load(() => {
 			Trigger("Checkpoint", 6f).AddComponent<LevelCheckpoint>();
+			// Torches whose playing flame is rewound on a restore; the unlit one (no clip) is left alone
+			GameObject torches = Inactive("Torches", Root.transform);
+			torches.AddComponent<ResetAnimationOnCheckpoint>();
+			flame = Inactive("Flame", torches.transform).AddComponent<Animation>();
+			flame.clip = new AnimationClip { name = "flicker", length = 100f };
+			Inactive("Unlit", torches.transform).AddComponent<Animation>();
 			warp = Trigger("Warp", 10f);
 			WarpToDifferentZ w = warp.AddComponent<WarpToDifferentZ>();
 			w.warpToLane = 0;
@@ -25,9 +32,13 @@ public class CameraCheckpointTests {
 		Until(() => Knight.Speed.x == 9f);
 		Assert.False(warp.activeSelf);
 		Until(() => Knight.Style == Style.Death);
+		float flickered = flame["flicker"].time;
 		Until(() => Body.isKinematic && !Singleton<GameProgression>.Instance.LoadInProgress());
 
 		Assert.Equal(1, Builds);
+		// Played on since the start, the flame started over at the restore
+		Assert.True(flickered > 2f);
+		Assert.InRange(flame["flicker"].time, 0f, 1f);
 		// Back where the knight touched the checkpoint (its trigger starts at x = 5.75)
 		float savedX = Player.position.x;
 		Assert.InRange(savedX, 5f, 5.5f);
@@ -45,12 +56,30 @@ public class CameraCheckpointTests {
 
 	[Fact]
 	public void TheCameraFollowsTheKnightAndSwingsToItsOtherSideWhenItTurns() {
-		Assert.True(Load(() => Box("Wall", new Vector3(30.5f, 5f, 0f), new Vector3(1f, 10f, 4f), Constants.Layers.SolidToPlayer, false, null)));
+		FollowTarget backdrop = null, strip = null;
+		Assert.True(Load(() => {
+			Box("Wall", new Vector3(30.5f, 5f, 0f), new Vector3(1f, 10f, 4f), Constants.Layers.SolidToPlayer, false, null);
+			// Scenery that follows the knight: all of it with offsets, and a strip along x only
+			backdrop = Inactive("Backdrop", Root.transform).AddComponent<FollowTarget>();
+			strip = Inactive("Strip", Root.transform).AddComponent<FollowTarget>();
+			strip.transform.position = new Vector3(0f, -3f, 5f);
+			backdrop.m_obj = strip.m_obj = LevelScene.Player;
+			backdrop.m_offset = strip.m_offset = 2f;
+			backdrop.m_yOffset = 1f;
+			backdrop.m_zOffset = 30f;
+			strip.m_followx = true;
+		}));
 		Assert.True(RunUntilRunning());
 		EngineHost.RunSeconds(2f);
 		Assert.Equal(4f, Camera.position.x - Player.position.x, 0);
 		Assert.Equal(3f, Camera.position.y - Player.position.y, 1);
 		Assert.Equal(-12f, Camera.position.z, 3);
+		Assert.Equal(Player.position + new Vector3(2f, 1f, 30f), backdrop.transform.position);
+		Assert.Equal(new Vector3(Player.position.x + 2f, -3f, 5f), strip.transform.position);
+		// The same target again clears it: the strip goes back to where it started and stays
+		strip.SendMessage("SetTarget", LevelScene.Player);
+		EngineHost.RunFrames(3);
+		Assert.Equal(new Vector3(0f, -3f, 5f), strip.transform.position);
 		// Near the wall ahead the camera eases in behind the knight
 		Until(() => Player.position.x > 28f);
 		Assert.InRange(Camera.position.x - Player.position.x, -0.5f, 2f);

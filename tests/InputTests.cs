@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 using static LevelScene;
@@ -108,19 +109,44 @@ public class InputTests {
 
 	[Fact]
 	public void TouchingTheJumpButtonJumpsAndASwipeSlides() {
-		Assert.True(Load(TouchControls));
+		TouchOrbit orbit = null;
+		TouchToggle lever = null;
+		Assert.True(Load(() => {
+			TouchControls();
+			// A view that orbits the knight's start on a game-region drag, 5 out on the ground plane
+			orbit = Inactive("Orbit view", Root.transform).AddComponent<TouchOrbit>();
+			orbit.transform.position = new Vector3(0f, 2f, -5f);
+			orbit.lookAt = Inactive("Orbit centre", Root.transform).transform;
+			orbit.zoomSpeed = 1f;
+			orbit.minRadius = 4f;
+			orbit.maxRadius = 8f;
+			// A lever switching every fan under its target
+			lever = Inactive("Lever", Root.transform).AddComponent<TouchToggle>();
+			lever.target = Inactive("Fans", Root.transform);
+			lever.target.AddComponent<ToggleSpin>().spinners = new Spin[0];
+			Inactive("Fan", lever.target.transform).AddComponent<ToggleSpin>().spinners = new Spin[0];
+		}));
+		Assert.Equal(new Vector3(0f, 2f, 5f), orbit.transform.position);
 		Assert.True(RunUntilRunning());
 		Touch(OnButton);
 		Assert.False(Knight.Grounded);
 		Lift();
 		Assert.False(Keys.GetPressed(InputManager.KeyType.LogicalJump));
 		Assert.True(RunUntilRunning());
+		// The button's touch began on the UI: the orbit did not move
+		Assert.Equal(new Vector3(0f, 2f, 5f), orbit.transform.position);
 
 		Touch(OffButton);
 		Move(OffButton + new Vector3(0f, 100f, 0f));
 		Assert.Equal(Style.Slide, Knight.Style);
 		Lift();
 		Assert.True(Knight.Grounded);
+		// Dragging up pulls the view in, down to its nearest
+		Assert.Equal(new Vector3(0f, 2f, 4f), orbit.transform.position);
+		Assert.Equal(new Vector3(0f, -2f, -4f).normalized, orbit.transform.forward);
+
+		lever.SendMessage("TouchUp");
+		Assert.Equal(2, lever.target.GetComponentsInChildren<ToggleSpin>().Count(fan => fan.on));
 		Assert.Empty(EngineHost.Errors);
 	}
 

@@ -15,7 +15,10 @@ public class MovingPartsTests {
 		Host.Boot();
 		var log = Host.CaptureLog();
 		TransformNode d = Node("D", new Vector3(8, -4, 0));
-		TransformNode c = Node("C", new Vector3(8, 0, 0), new[] { LevelScene.Point("P", new Vector3(6, 2, 0)) });
+		Transform p = LevelScene.Point("P", new Vector3(6, 2, 0));
+		// The way into P is taken at twice the speed
+		p.gameObject.AddComponent<SplineNodeInfo>().m_speedMultiplier = 2f;
+		TransformNode c = Node("C", new Vector3(8, 0, 0), new[] { p });
 		TransformNode b = Node("B", new Vector3(4, 0, 0), null, new[] { c });
 		NodeController walker = LevelScene.Placed<NodeController>("Walker", Vector3.zero, w => {
 			w.m_defaultNode = b;
@@ -27,13 +30,15 @@ public class MovingPartsTests {
 		walker.SelectNode(c);
 		walker.SelectNode(d);
 		walker.SelectNode(c);
-		float highest = 0f;
+		float highest = 0f, start = Time.time;
 		EngineHost.RunUntil(() => {
 			highest = Mathf.Max(highest, walker.transform.position.y);
 			return (walker.transform.position - c.transform.position).magnitude < 0.01f;
 		}, 200);
 		Assert.Equal(c.transform.position, walker.transform.position);
 		Assert.InRange(highest, 1.9f, 2.5f);
+		// The rest of the way to B (0.83 s), then to P (2.83 at 8: 0.35 s) and C (2.83 at 4: 0.71 s)
+		Assert.InRange(Time.time - start, 1.85f, 1.95f);
 		Assert.True(c.Selected);
 		Assert.False(b.Selected);
 

@@ -45,6 +45,9 @@ public class TutorialTests {
 		Assert.False(label.gameObject.activeInHierarchy);
 		Assert.False(Knight.Grounded);
 		Assert.True(Body.velocity.y > 0f);
+		// The wind-up topic has no text of its own: the popup keeps the last one
+		Singleton<HUDManager>.Instance.ShowTutorial(TutorialController.Topic.Windup);
+		Assert.Equal(Localization.Localize("TutorialJump"), label.text);
 		Assert.Empty(EngineHost.Errors);
 	}
 }
