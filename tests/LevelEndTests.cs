@@ -150,7 +150,13 @@ public class LevelEndTests {
 		Assert.True(LevelScene.Load(() => {
 			gear = LevelScene.GearHud();
 			LevelScene.Inventory.lifeTime = 10f;
-			LevelScene.FinishPickup(HitRecord.HitType.WindUpKey, 42);
+			// The key's pickup effect flies to the gear over the gear's wait.
+			UIWindUpEffect flight = LevelScene.Prefab("KeyFlight").AddComponent<UIWindUpEffect>();
+			flight.duration = gear.windUpKeyDelay;
+			flight.emissionDuration = 0.2f;
+			flight.delayAfterTargetReached = 0.5f;
+			flight.emitter = flight.gameObject.AddComponent<ParticleSystem>();
+			LevelScene.FinishPickup(HitRecord.HitType.WindUpKey, 42).deathEffect = flight.gameObject;
 			LevelScene.FinishLine(60);
 		}));
 		LevelScene.ResultsPrefab();
@@ -167,12 +173,17 @@ public class LevelEndTests {
 
 		// The key winds it up: the bar waits for the key's flight, then grows, turning the key back.
 		Assert.True(EngineHost.RunUntil(() => gear.barSprite.color == LevelScene.GearGreen, 60));
+		UIWindUpEffect effect = Object.FindObjectOfType<UIWindUpEffect>();
 		int width = gear.barSprite.width;
 		EngineHost.RunSeconds(0.3f);
 		Assert.Equal(width, gear.barSprite.width);
+		Assert.InRange(effect.transform.position.x, gear.KeyPosition.x + 1f, 41f);
+		Assert.Equal(0f, effect.emitter.emissionRate);
 		Assert.True(EngineHost.RunUntil(() => gear.barSprite.width > width, 30));
+		Assert.Equal(gear.KeyPosition, effect.transform.position);
 		Assert.Equal(-2f, key["KeyTurn"].speed);
 		Assert.True(EngineHost.RunUntil(() => gear.barSprite.width > 180, 60));
+		Assert.True(EngineHost.RunUntil(() => effect == null, 30));
 
 		// At the end the gear stops and the knight's wind no longer moves it.
 		Assert.True(EngineHost.RunUntil(() => !key.isPlaying, 300));

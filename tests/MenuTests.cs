@@ -24,8 +24,16 @@ public class MenuTests {
 		WindowManager windows = Singleton<WindowManager>.Instance;
 		UIDialogBox first = Spawn(UIScene.Dialog<UIDialogBox>("First"));
 		GameObject firstClose = UIScene.Button(first.gameObject, "Close", first, 0, UIDialogBoxButton.Action.Cancel);
+		GameObject pressed = Host.Child(firstClose, "Pressed");
+		firstClose.AddComponent<UIButtonActivateWhenPressed>().target = pressed;
 		windows.ShowDialog(first);
 		EngineHost.RunSeconds(0.5f);
+		// The button's pressed look shows only while it is held.
+		Assert.False(pressed.activeSelf);
+		firstClose.SendMessage("OnPress", true);
+		Assert.True(pressed.activeSelf);
+		firstClose.SendMessage("OnPress", false);
+		Assert.False(pressed.activeSelf);
 		Assert.Equal(112, first.MaxPanelDepth);
 		Assert.Equal(101, Mask());
 		Assert.Equal(Vector3.one, first.transform.localScale);
@@ -141,7 +149,40 @@ public class MenuTests {
 		EngineHost.RunSeconds(0.5f);
 		UIScene.Press("Back");
 		Assert.Equal("https://back.example.com", Application.OpenedURLs.Last());
+
+		// A selector hands focus on to its first shown target; that button's tween runs only while it is focused.
+		FocusableTween options = new GameObject("Options", typeof(BoxCollider)).AddComponent<FocusableTween>();
+		TweenScale grow = options.gameObject.AddComponent<TweenScale>();
+		grow.to = new Vector3(2f, 2f, 2f);
+		grow.enabled = false;
+		options.tween = grow;
+		options.focusLeft = store;
+		options.gameObject.AddComponent<GoToWebLink>().url = "https://options.example.com";
+		FocusSelector selector = new GameObject("Selector").AddComponent<FocusSelector>();
+		selector.potentialFocusTargets = new Focusable[] { Focus("Hidden"), options };
+		selector.potentialFocusTargets[0].gameObject.SetActive(false);
+		store.focusRight = selector;
+		EngineHost.RunSeconds(0.5f);
+		Pad("Horizontal", 1f);
+		Assert.True(options.Focused);
+		Assert.False(store.Focused);
+		EngineHost.RunSeconds(0.5f);
+		Assert.InRange(options.transform.localScale.x, 1.5f, 1.7f);
+		UIScene.Press("Jump");
+		Assert.Equal("https://options.example.com", Application.OpenedURLs.Last());
+		Pad("Horizontal", -1f);
+		Assert.True(store.Focused);
+		Assert.False(options.tween.enabled);
+		Assert.Equal(Vector3.one, options.transform.localScale);
 		Assert.Empty(EngineHost.Errors);
+	}
+
+	/// <summary>Tilts the pad's stick for two frames, then lets it go.</summary>
+	static void Pad(string axis, float value) {
+		Input.SetAxis(axis, value);
+		EngineHost.RunFrames(2);
+		Input.SetAxis(axis, 0f);
+		EngineHost.RunFrames(2);
 	}
 
 	[Fact]
@@ -169,10 +210,10 @@ public class MenuTests {
 		Assert.True(clicks.ProposeClick(b));
 	}
 
-	static GameObject[] Items(ScrollingPanel panel, int count, float spacing) {
+	static GameObject[] Items(ScrollingPanel panel, int count, Vector3 step) {
 		return Enumerable.Range(0, count).Select(i => {
 			GameObject item = Host.Child(panel.gameObject, "Item" + i);
-			item.transform.localPosition = new Vector3(i * spacing, 0, 0);
+			item.transform.localPosition = step * i;
 			item.AddComponent<UISprite>();
 			item.AddComponent<ScrollingPanelContents>().includeAsSelectableChild = true;
 			return item;
@@ -196,7 +237,7 @@ public class MenuTests {
 	public void ScrollingPanelsSnapToTheChildTheArrowOrFocusPicks() {
 		Menu();
 		ScrollingPanel panel = Panel<ScrollingPanel>("Achievements");
-		GameObject[] items = Items(panel, 3, 100f);
+		GameObject[] items = Items(panel, 3, new Vector3(100f, 0f, 0f));
 		GameObject arrowObject = Host.Child(panel.transform.parent.gameObject, "Right");
 		ScrollingPanelArrow arrow = arrowObject.AddComponent<ScrollingPanelArrow>();
 		arrow.scrollingPanel = panel;
@@ -221,11 +262,52 @@ public class MenuTests {
 		Assert.Same(items[2], panel.SelectedChild);
 		Assert.Equal(-200f, panel.ScrollOffset.x, 2);
 
-		// A drag that stops between children snaps back to the nearest.
-		panel.Scroll(70f, 0f);
-		panel.SnapToBounds(true);
+		// A drag on a child that stops between children springs back to the nearest (the UI camera maps one pixel to one unit).
+		Camera ui = new GameObject("UI Camera", typeof(Camera), typeof(GuiCamera)).GetComponent<Camera>();
+		ui.orthographic = true;
+		ui.transform.position = new Vector3(0f, 0f, -10f);
+		EngineHost.RunFrame();
+		UICamera.currentCamera = ui;
+		UICamera.currentTouch = new UICamera.MouseOrTouch { pos = new Vector2(900f, 360f) };
+		UICamera.lastHit = new RaycastHit { point = new Vector3(900f, 360f, 0f) };
+		items[2].SendMessage("OnPress", true);
+		UICamera.currentTouch.pos.x += 70f;
+		items[2].SendMessage("OnDrag", Vector2.zero);
+		Assert.Equal(-130f, panel.ScrollOffset.x, 2);
+		items[2].SendMessage("OnPress", false);
+		EngineHost.RunSeconds(3f);
 		Assert.Same(items[1], panel.SelectedChild);
 		Assert.Equal(-100f, panel.ScrollOffset.x, 2);
+
+		// On the pad, up and down on the achievements list step it a child at a time; on a scroll bar they move the bar.
+		new GameObject("Input").AddComponent<TouchController>();
+		ScrollingPanel list = Panel<ScrollingPanel>("List");
+		list.scrollHorizontal = false;
+		list.scrollVertical = true;
+		list.useSpring = false;
+		GameObject[] rows = Items(list, 3, new Vector3(0f, -100f, 0f));
+		list.transform.parent.gameObject.SetActive(true);
+		FocusableAchievements achievements = new GameObject("Achievements").AddComponent<FocusableAchievements>();
+		achievements.scrollingPanel = list;
+		achievements.scrollAmount = 100f;
+		achievements.focusUp = achievements.focusDown = achievements;
+		achievements.focusedByDefault = true;
+		FocusableScrollBar bar = new GameObject("Bar").AddComponent<FocusableScrollBar>();
+		bar.scrollBar = bar.gameObject.AddComponent<UIScrollBar>();
+		bar.focusUp = bar.focusDown = bar;
+		achievements.focusRight = bar;
+		EngineHost.RunFrames(2);
+		Pad("Vertical", -1f);
+		Assert.Same(rows[1], list.SelectedChild);
+		Assert.Equal(100f, list.ScrollOffset.y, 2);
+		Pad("Vertical", 1f);
+		Assert.Same(rows[0], list.SelectedChild);
+		Pad("Horizontal", 1f);
+		Pad("Vertical", -1f);
+		Pad("Vertical", -1f);
+		Pad("Vertical", 1f);
+		Assert.Equal(0.1f, bar.scrollBar.value, 3);
+		Assert.Empty(EngineHost.Errors);
 
 		// ScrollToTop puts its scroll view back at the top on start, and on each enable only with resetOnEnable.
 		GameObject mail = new GameObject("Mail", typeof(UIPanel), typeof(UIScrollView));
@@ -250,7 +332,7 @@ public class MenuTests {
 		flow.amount = 400f;
 		flow.minimumScaleAmount = 0.5f;
 		flow.tintAtDarkest = Color.black;
-		GameObject[] items = Items(flow, 3, 100f);
+		GameObject[] items = Items(flow, 3, new Vector3(100f, 0f, 0f));
 		flow.transform.parent.gameObject.SetActive(true);
 		EngineHost.RunFrames(2);
 		Assert.Same(items[0], flow.SelectedChild);

@@ -311,6 +311,10 @@ public class PauseSettingsTests {
 		sound.SetActive(true);
 		EngineHost.RunFrame();
 		Assert.True(UIScene.Playing("whoosh"));
+		GameObject back = new GameObject("Back", typeof(BoxCollider));
+		back.AddComponent<PlayUISFX>().type = PlayUISFX.SFXType.cancel;
+		UIScene.Click(back);
+		Assert.True(UIScene.Playing("cancel"));
 
 		Singleton<InventoryManager>.Instance.SetSoundOn(false);
 		Singleton<AudioManager>.Instance.ToggleSound();

@@ -7,6 +7,7 @@ public class TutorialTests {
 	[Fact]
 	public void TheJumpTutorialStopsTimeShowsItsTextAndUnlocksTheJumpOnThePress() {
 		UILabel label = null;
+		GameObject jumpButton = null;
 		Assert.True(Load(() => {
 			GameObject zone = Trigger("JumpTutorial", 10f);
 			zone.AddComponent<CollisionActivator>().sendToTarget = zone;
@@ -22,8 +23,11 @@ public class TutorialTests {
 			label = manager.tutorial.gameObject.AddComponent<UILabel>();
 			manager.tutorial.label = label;
 			StayInactive(manager.tutorial.gameObject);
+			manager.buttons = hud.AddComponent<HUDButtonParams>();
+			jumpButton = manager.buttons.jumpButtonRoot = Inactive("JumpButton", hud.transform);
 		}));
 		Assert.False(Inventory.JumpAllowed);
+		Assert.False(jumpButton.activeSelf);
 		Press("Jump");
 		Assert.True(Knight.Grounded);
 
@@ -34,6 +38,7 @@ public class TutorialTests {
 		// Snapped to x = 12, then slowed to a stop
 		Assert.InRange(Player.transform.position.x, 12f, 13.5f);
 		Assert.True(Inventory.JumpAllowed);
+		Assert.True(jumpButton.activeSelf);
 		Singleton<GameFlowController>.Instance.Pause();
 		Assert.False(Singleton<GameFlowController>.Instance.Paused);
 
