@@ -233,9 +233,9 @@ public class GameProgression : Singleton<GameProgression> {
 	
 	public void GoToNextLevel() {
 		string next = Singleton<MasterOfUnlocking>.Instance.GetNextLevel(currentLevelName);
-		// Falls back to level select when there is no next level, the current one is locked, or
-		// the next level's item requirements are unmet.
-		if (next != null && !Singleton<MasterOfUnlocking>.Instance.GetLocked(currentLevelName)) {
+		// Falls back to level select when there is no next level, the next one is locked, or its
+		// item requirements are unmet.
+		if (next != null && !Singleton<MasterOfUnlocking>.Instance.GetLocked(next)) {
 			string message;
 			if(Singleton<MasterOfUnlocking>.Instance.ItemRequirementsMet(next, out message)) {
 				GoToLevel(next);

@@ -341,9 +341,9 @@ public class MasterOfUnlocking : Singleton<MasterOfUnlocking>
 							hasAllCompleted = false;
 							break;
 						}
-						// Under requiresARank a dependency graded neither Incomplete nor A fails;
+						// Under requiresARank a dependency graded neither Incomplete nor S fails;
 						// an Incomplete grade still has to pass the completion check below.
-						if (rules.ContainsKey(requiresARankKey) && (bool)rules[requiresARankKey] && InventoryManager.Instance.GetLevelGrade(checkLevel) != InventoryManager.LevelGrade.Incomplete && InventoryManager.Instance.GetLevelGrade(checkLevel) != InventoryManager.LevelGrade.A)
+						if (rules.ContainsKey(requiresARankKey) && (bool)rules[requiresARankKey] && InventoryManager.Instance.GetLevelGrade(checkLevel) != InventoryManager.LevelGrade.Incomplete && InventoryManager.Instance.GetLevelGrade(checkLevel) != InventoryManager.LevelGrade.S)
 						{
 							hasAllCompleted = false;
 							break;

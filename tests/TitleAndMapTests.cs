@@ -74,12 +74,13 @@ public class LevelSelectTests {
 	}
 
 	[Fact]
-	public void GatesNeedTheirCrestsKnightmaresAnARankAndConstructionAndLaterWorldsStayShut() {
+	public void GatesNeedTheirCrestsKnightmaresSRanksAndConstructionAndLaterWorldsStayShut() {
 		MapScenes.StartWithMap(Host.NewSaveFolder());
 		InventoryManager inventory = Singleton<InventoryManager>.Instance;
-		foreach (string level in new[] { "Get Yourself Learned Part 1", "Get Yourself Learned Part 2", "EasySpeed" }) {
+		string[] knightmareNeeds = { "Get Yourself Learned Part 1", "Get Yourself Learned Part 2", "EasySpeed" };
+		foreach (string level in knightmareNeeds) {
 			Singleton<GameProgression>.Instance.CompleteLevel(level, new[] { ObjectivesManager.ObjectiveType.CompleteLevel });
-			inventory.SetLevelGrade(level, InventoryManager.LevelGrade.B);
+			inventory.SetLevelGrade(level, InventoryManager.LevelGrade.A);
 		}
 		inventory.SetLevelObjectiveComplete("EasySpeed", ObjectivesManager.ObjectiveType.Coins);
 		MapScenes.GoToMap();
@@ -102,6 +103,13 @@ public class LevelSelectTests {
 		MapScenes.Reenter();
 		Assert.Equal(LevelSelectLevelButton.ButtonState.Open, gate.State);
 		Assert.Equal(LevelSelectLevelButton.ButtonState.Open, State("HeadScratcher"));
+		Assert.Equal(LevelSelectLevelButton.ButtonState.Locked, State("KnightmareTraining"));
+
+		foreach (string level in knightmareNeeds) {
+			inventory.SetLevelGrade(level, InventoryManager.LevelGrade.S);
+		}
+		MapScenes.Reenter();
+		Assert.Equal(LevelSelectLevelButton.ButtonState.Open, State("KnightmareTraining"));
 		Assert.Empty(EngineHost.Errors);
 	}
 }
@@ -371,6 +379,30 @@ public class SceneButtonTests {
 		Assert.Equal("LevelSelect", Application.loadedLevelName);
 		Assert.True(Singleton<LevelSelectManager>.Instance.UIRoot.activeSelf);
 		Assert.Equal(LevelSelectLevelButton.ButtonState.Open, MapScenes.Button(Second).State);
+		Assert.Empty(EngineHost.Errors);
+	}
+
+	[Fact]
+	public void NextAfterTheLastFreeLevelGoesToTheMapWithoutTheFullGame() {
+		System.Action level = () => {
+			MapScenes.LevelScene();
+			MapScenes.Button<GoToNextLevelButton>("Next");
+		};
+		MapScenes.StartWithMap(Host.NewSaveFolder(), ("HeadScratcher", level), ("CloudHopper", level),
+			("Title", () => MapScenes.Button<GoToLevelButton>("Play", b => b.levelName = "HeadScratcher")));
+		GameProgression progression = Singleton<GameProgression>.Instance;
+		// Five crests open HeadScratcher's gate.
+		progression.CompleteLevel(First, new[] { ObjectivesManager.ObjectiveType.CompleteLevel, ObjectivesManager.ObjectiveType.Coins, ObjectivesManager.ObjectiveType.RedCoins });
+		progression.CompleteLevel(Second, new[] { ObjectivesManager.ObjectiveType.CompleteLevel });
+		progression.CompleteLevel("EasySpeed", new[] { ObjectivesManager.ObjectiveType.CompleteLevel });
+		Assert.False(Singleton<MasterOfUnlocking>.Instance.GetLocked("HeadScratcher"));
+		Click("Play");
+		WaitForLevel("HeadScratcher");
+		progression.CompleteCurrentLevel(new[] { ObjectivesManager.ObjectiveType.CompleteLevel });
+		Click("Next");
+		Assert.True(EngineHost.RunUntil(() => progression.GetCurrentLevel() == "LevelSelect" && !progression.LoadInProgress(), 300));
+		Assert.Equal("LevelSelect", Application.loadedLevelName);
+		Assert.True(Singleton<MasterOfUnlocking>.Instance.GetLocked("CloudHopper"));
 		Assert.Empty(EngineHost.Errors);
 	}
 }
