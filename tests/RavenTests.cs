@@ -29,7 +29,7 @@ public class RavenTests : System.IDisposable {
 	[Fact]
 	public void ARavenShowsItsLocalizedSenderColouredTagsAndAvatar() {
 		RavenDatabase ravens = StartDatabase("en");
-		Localization.Load(new TextAsset("RavenNameKing = King Bob\nRavenAddressKing = @kingbob\nRavenNamePrincess = Princess Pea\nRavenTimeStamp = {0}m"));
+		UIScene.Language();
 		GameObject go = new GameObject("Raven");
 		go.SetActive(false);
 		RavenEntry entry = go.AddComponent<RavenEntry>();
@@ -49,10 +49,10 @@ public class RavenTests : System.IDisposable {
 		RavenDatabase.RavenInfo[] first = ravens.GetSequence(0);
 		Assert.Equal(new[] { "King", "Smith" }, first.Select(r => r.author));
 		entry.Setup(first[0], 12);
-		Assert.Equal("King Bob", entry.title.text);
-		Assert.Equal("@kingbob", entry.address.text);
+		Assert.Equal("The King", entry.title.text);
+		Assert.Equal("@king", entry.address.text);
 		Assert.Equal("The training grounds are open. Run, knight, run! [FF7F00]#FirstDay[-]", entry.message.text);
-		Assert.Equal("12m", entry.time.text);
+		Assert.Equal("12 minutes ago", entry.time.text);
 		Assert.Same(kingAvatar, entry.avatarTexture.mainTexture);
 		Assert.False(entry.retweetParent.activeSelf);
 		Assert.False(entry.promotedTweet.activeSelf);
@@ -64,8 +64,8 @@ public class RavenTests : System.IDisposable {
 
 		entry.Setup(ravens.GetSequence(1)[0], 1);
 		Assert.True(entry.retweetParent.activeSelf);
-		Assert.Equal("Princess Pea", entry.title.text);
-		Assert.Equal("King Bob", entry.retweetedBy.text);
+		Assert.Equal("The Princess", entry.title.text);
+		Assert.Equal("The King", entry.retweetedBy.text);
 		Assert.Empty(EngineHost.Errors);
 	}
 
