@@ -1,5 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using JsonFx.Json;
 using UnityEngine;
 using Xunit;
 
@@ -111,5 +114,37 @@ public class ConfigTests {
 		EngineHost.RunFrame();
 		Assert.False(version.NewVersionAvailable);
 		Assert.Empty(EngineHost.Errors);
+	}
+
+	// The titles of the levels played, the armory's item names and descriptions, the mail's fields
+	// and the ravens' senders and retweeters are keys into the language files.
+	[Fact]
+	public void BothLanguageFilesHoldEveryKeyTheDataFilesHandOn() {
+		Host.Boot();
+		List<string> keys = Singleton<MasterOfUnlocking>.Instance.GetAllLevelNames().Where(Singleton<GameProgression>.Instance.IsGameplayLevel).ToList();
+		foreach (string name in Singleton<ItemDatabase>.Instance.GetItemNames()) {
+			ItemDatabase.ItemInfo.AttachInfo attach = Singleton<ItemDatabase>.Instance.Get(name).attachInfo;
+			if (attach != null && attach.attachPoint != ItemDatabase.AttachPoint.None && attach.includeInStore) {
+				keys.AddRange(new[] { name, name + "Description" });
+			}
+		}
+		string mail = Resources.Load<TextAsset>("Data/email").text;
+		foreach (EmailManager.EmailInfo email in new JsonReader(mail).Deserialize<EmailManager.EmailCollection>().emails) {
+			keys.AddRange(new[] { email.from, email.subject, email.body });
+		}
+		foreach (string file in new[] { "Data/ravens", "Data/ravens_ja" }) {
+			string text = Resources.Load<TextAsset>(file).text;
+			foreach (RavenDatabase.RavenInfo raven in new JsonReader(text).Deserialize<Dictionary<string, RavenDatabase.RavenInfo[]>>().Values.SelectMany(r => r)) {
+				keys.AddRange(new[] { "RavenName" + raven.author, "RavenAddress" + raven.author });
+				if (raven.retweetedBy != "") {
+					keys.Add("RavenName" + raven.retweetedBy);
+				}
+			}
+		}
+		Assert.Contains("HeadScratcher", keys);
+		foreach (string language in new[] { "English", "Japanese" }) {
+			Localization.Load(Resources.Load<TextAsset>("Localization/" + language));
+			Assert.All(keys, k => Assert.NotEqual(k, Localization.Localize(k)));
+		}
 	}
 }
