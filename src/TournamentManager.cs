@@ -29,6 +29,7 @@ public class TournamentManager : Singleton<TournamentManager>
     private List<string> tournamentList;
     private bool hasScore = false;
     private int totalScore = 0;
+    private int finishedLevelsScore = 0;
     private string lastRank;
     private int costToContinue = 0;
     private string[] tournamentItems;
@@ -94,10 +95,6 @@ public class TournamentManager : Singleton<TournamentManager>
     public void RestartLevel()
     {
         Time.timeScale = 1;
-        int thisScore = ComputeScore();
-        // The level's total is reduced by the running total here, unlike the plain assignment in
-        // PlayNextLevel and EndTournament.
-        totalScore = thisScore - totalScore;
         // tournamentOn is cleared around ResetLevel and set again after, so level reset code that
         // checks TournamentActive sees no tournament in progress.
         tournamentOn = false;
@@ -225,6 +222,7 @@ public class TournamentManager : Singleton<TournamentManager>
         // level.
         if (index < tournamentList.Count)
         {
+            finishedLevelsScore = totalScore;
             Singleton<GameProgression>.Instance.GoToLevel(tournamentList[index]);
             index++;
         }
@@ -235,13 +233,13 @@ public class TournamentManager : Singleton<TournamentManager>
     }
     
     /// <summary>
-    /// The score is the TrackObjectives total at the moment of the call, so the caller's timing
-    /// decides which level it covers.
+    /// The run's score: the coins of the levels finished in this run, plus the TrackObjectives
+    /// total of the level being played.
     /// </summary>
     private int ComputeScore()
     {
         // Get the current score;
-        int score = Singleton<TrackObjectives>.Instance.Total;
+        int score = finishedLevelsScore + Singleton<TrackObjectives>.Instance.Total;
 
         return score;
     }

@@ -34,7 +34,7 @@ public class ShareTests {
 			EngineHost.RunFrames(3);
 
 			Assert.Equal("Twitter", PlatformSharing.LastNetwork);
-			Assert.Equal("Ranked #2 with 30points!", PlatformSharing.LastMessage);
+			Assert.Equal("Ranked #2 with 150points!", PlatformSharing.LastMessage);
 			Assert.StartsWith(Application.persistentDataPath, PlatformSharing.LastImagePath);
 			Assert.True(File.Exists(PlatformSharing.LastImagePath));
 			Assert.True(hud.activeSelf);

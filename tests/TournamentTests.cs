@@ -18,14 +18,13 @@ public class TournamentTests {
 		TournamentScene.WaitForLoad(Singleton<GameProgression>.Instance.GetCurrentLevel());
 	}
 
-	// Plays the run to its end as each level's LevelEnd does, recording the levels in the order played.
-	static List<string> PlayThrough(int coinsInLastLevel) {
+	// Plays the run to its end as each level's LevelEnd does, collecting coins in every level and
+	// recording the levels in the order played.
+	static List<string> PlayThrough(int coinsPerLevel) {
 		List<string> order = new List<string>();
 		order.Add(Application.loadedLevelName);
 		while (Tournament.TournamentActive) {
-			if (order.Count == TournamentLevels.Length) {
-				TournamentScene.CollectCoins(coinsInLastLevel);
-			}
+			TournamentScene.CollectCoins(coinsPerLevel);
 			Tournament.PlayNextLevel();
 			if (Tournament.TournamentActive) {
 				TournamentScene.WaitForLoad(Singleton<GameProgression>.Instance.GetCurrentLevel());
@@ -69,8 +68,13 @@ public class TournamentTests {
 		TournamentScene.StartGame();
 		TournamentScene.ClickTournamentButton();
 		StartRun();
+		TournamentScene.CollectCoins(100);
+		Tournament.PlayNextLevel();
+		TournamentScene.WaitForLoad(Singleton<GameProgression>.Instance.GetCurrentLevel());
 		string level = Application.loadedLevelName;
 
+		// A continue replays the level: the coins of the attempt are dropped, the first level's kept.
+		TournamentScene.CollectCoins(40);
 		TournamentScene.Die();
 		TournamentContinueDialog offer = TournamentScene.Top<TournamentContinueDialog>();
 		Assert.Equal("1", offer.cost.text);
@@ -98,14 +102,16 @@ public class TournamentTests {
 		TournamentScene.WaitForLoad(level);
 		Assert.Equal(2, Inventory.GetTournamentLives());
 
-		// Third death: refusing ends the tournament.
+		// Third death: refusing ends the tournament, scoring the first level and this attempt.
+		TournamentScene.CollectCoins(30);
 		TournamentScene.Die();
 		offer = TournamentScene.Top<TournamentContinueDialog>();
 		Assert.Equal("3", offer.cost.text);
 		offer.Accept(2);
 		EngineHost.RunFrames(2);
 		Assert.False(Tournament.TournamentActive);
-		Assert.NotNull(TournamentScene.Top<TournamentCompleteDialog>());
+		Assert.Equal("130", TournamentScene.Top<TournamentCompleteDialog>().GetComponentInChildren<ShowTournamentScore>().tournamentScoreLabel.text);
+		Assert.Equal(new List<int> { 130 }, PlatformLeaderboard.GetScores(TournamentManager.GetLeaderboardID()));
 		Assert.Equal(2, Inventory.GetTournamentLives());
 		Assert.Empty(EngineHost.Errors);
 	}
@@ -115,7 +121,7 @@ public class TournamentTests {
 		TournamentScene.StartGame();
 		TournamentScene.ClickTournamentButton();
 		StartRun();
-		PlayThrough(1200);
+		PlayThrough(240);
 
 		Assert.Equal(new List<int> { 1200 }, PlatformLeaderboard.GetScores(TournamentManager.GetLeaderboardID()));
 		Assert.Equal(1200, Inventory.GetTournamentHighScore());
@@ -174,7 +180,7 @@ public class TournamentTests {
 		Assert.Equal("0", TournamentScene.Label("BestScore"));
 
 		StartRun();
-		PlayThrough(1000);
+		PlayThrough(200);
 		TournamentScene.Top<UIConfirmationBoxWithSprite>().Accept(0);
 		EngineHost.RunFrames(2);
 		TournamentScene.Top<TournamentCompleteDialog>().Accept(2);
@@ -261,7 +267,7 @@ public class TournamentTests {
 		TournamentScene.StartGame();
 		TournamentScene.ClickTournamentButton();
 		StartRun();
-		PlayThrough(3000);
+		PlayThrough(600);
 		UIConfirmationBoxWithSprite reward = TournamentScene.Top<UIConfirmationBoxWithSprite>();
 		Assert.Equal("armory_helm_champion", reward.armorySprite.spriteName);
 		reward.Accept(0);
@@ -276,7 +282,7 @@ public class TournamentTests {
 		// Retry from the complete screen: a lower score keeps the best and shows no record.
 		complete.Accept(0);
 		TournamentScene.WaitForLoad(Singleton<GameProgression>.Instance.GetCurrentLevel());
-		PlayThrough(100);
+		PlayThrough(20);
 		ShowTournamentScore score = TournamentScene.Top<TournamentCompleteDialog>().GetComponentInChildren<ShowTournamentScore>();
 		Assert.Equal("100", score.tournamentScoreLabel.text);
 		Assert.False(score.newRecord.activeSelf);
