@@ -6,42 +6,35 @@ public class ShareTests {
 	[Fact]
 	public void SharingARunFormatsTheMessageCapturesTheScreenAndHandsBothOn() {
 		TournamentScene.StartGame();
-		GameObject language = new GameObject("Language");
-		language.SetActive(false);
-		language.AddComponent<LanguageSelector>().en = TournamentScene.Language("ShareTournamentMessageFormat = Ranked #{0} with {1}|points!");
-		language.SetActive(true);
-		try {
-			PlatformLeaderboard.AddOtherPlayer(TournamentManager.GetLeaderboardID(), 5000);
-			TournamentScene.ClickTournamentButton();
-			(Object.FindObjectOfType(typeof(TournamentStartDialog)) as TournamentStartDialog).Accept(0);
+		UIScene.Language();
+		PlatformLeaderboard.AddOtherPlayer(TournamentManager.GetLeaderboardID(), 5000);
+		TournamentScene.ClickTournamentButton();
+		(Object.FindObjectOfType(typeof(TournamentStartDialog)) as TournamentStartDialog).Accept(0);
+		TournamentScene.WaitForLoad(Singleton<GameProgression>.Instance.GetCurrentLevel());
+		while (Singleton<TournamentManager>.Instance.TournamentActive) {
+			TournamentScene.CollectCoins(30);
+			Singleton<TournamentManager>.Instance.PlayNextLevel();
 			TournamentScene.WaitForLoad(Singleton<GameProgression>.Instance.GetCurrentLevel());
-			while (Singleton<TournamentManager>.Instance.TournamentActive) {
-				TournamentScene.CollectCoins(30);
-				Singleton<TournamentManager>.Instance.PlayNextLevel();
-				TournamentScene.WaitForLoad(Singleton<GameProgression>.Instance.GetCurrentLevel());
-			}
-
-			// The complete screen's share button, with the parts hidden for the shot.
-			GameObject hud = new GameObject("ShareHidden");
-			GameObject button = new GameObject("TweetButton");
-			button.AddComponent<BoxCollider>();
-			SocialNetworkScreenshot share = button.AddComponent<SocialNetworkScreenshot>();
-			share.platform = SocialNetworkScreenshot.socialPlatform.Twitter;
-			share.hideForShot = new[] { hud };
-			Singleton<ClickFocusManager>.Instance.ClearClickFocus();
-			button.SendMessage("OnClick");
-			Assert.False(hud.activeSelf);
-			EngineHost.RunFrames(3);
-
-			Assert.Equal("Twitter", PlatformSharing.LastNetwork);
-			Assert.Equal("Ranked #2 with 150points!", PlatformSharing.LastMessage);
-			Assert.StartsWith(Application.persistentDataPath, PlatformSharing.LastImagePath);
-			Assert.True(File.Exists(PlatformSharing.LastImagePath));
-			Assert.True(hud.activeSelf);
-			Assert.Empty(EngineHost.Errors);
-		} finally {
-			Localization.Load(TournamentScene.Language(""));
 		}
+
+		// The complete screen's share button, with the parts hidden for the shot.
+		GameObject hud = new GameObject("ShareHidden");
+		GameObject button = new GameObject("TweetButton");
+		button.AddComponent<BoxCollider>();
+		SocialNetworkScreenshot share = button.AddComponent<SocialNetworkScreenshot>();
+		share.platform = SocialNetworkScreenshot.socialPlatform.Twitter;
+		share.hideForShot = new[] { hud };
+		Singleton<ClickFocusManager>.Instance.ClearClickFocus();
+		button.SendMessage("OnClick");
+		Assert.False(hud.activeSelf);
+		EngineHost.RunFrames(3);
+
+		Assert.Equal("Twitter", PlatformSharing.LastNetwork);
+		Assert.Equal("I ranked #2 in the tournament with 150 coins!", PlatformSharing.LastMessage);
+		Assert.StartsWith(Application.persistentDataPath, PlatformSharing.LastImagePath);
+		Assert.True(File.Exists(PlatformSharing.LastImagePath));
+		Assert.True(hud.activeSelf);
+		Assert.Empty(EngineHost.Errors);
 	}
 
 	static SpriteDefinition Icon(string name, SpriteDefinition.PlayMode mode, int left) {

@@ -179,13 +179,6 @@ static class TournamentScene {
 		return null;
 	}
 
-	/// <summary>A language asset, as the scene's LanguageSelector holds it.</summary>
-	public static TextAsset Language(string text) {
-		TextAsset asset = new TextAsset();
-		typeof(TextAsset).GetProperty("text").SetValue(asset, text);
-		return asset;
-	}
-
 	static void Assert(bool condition) {
 		Xunit.Assert.True(condition);
 	}
