@@ -122,15 +122,15 @@ public class SwipeInput : MonoBehaviour {
     }
 
     /// <summary>
-    /// The Left and Right test vectors are opposite to their names, (1,0) maps to Left, and Up uses
-    /// (0,-1). Each angle is 0 to 180 degrees and the first match wins, so a maximumAngleError of
-    /// 45 or more lets a diagonal land on the earlier direction.
+    /// Touch positions grow rightward and upward, so (-1,0) is Left and (0,1) is Up. Each angle is
+    /// 0 to 180 degrees and the first match wins, so a maximumAngleError of 45 or more lets a
+    /// diagonal land on the earlier direction.
     /// </summary>
     private Direction CalculateDirection(Vector2 motionDelta) {
-        Vector2 testVector = new Vector2(1, 0);
-        Vector2 testVector2 = new Vector2(-1, 0);
-        Vector2 testVector3 = new Vector2(0, -1);
-        Vector2 testVector4 = new Vector2(0, 1);
+        Vector2 testVector = new Vector2(-1, 0);
+        Vector2 testVector2 = new Vector2(1, 0);
+        Vector2 testVector3 = new Vector2(0, 1);
+        Vector2 testVector4 = new Vector2(0, -1);
 
         Direction dir = Direction.Invalid;
         if (Mathf.Abs(Vector2.Angle(testVector, motionDelta)) <= maximumAngleError) {

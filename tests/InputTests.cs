@@ -108,7 +108,7 @@ public class InputTests {
 	}
 
 	[Fact]
-	public void TouchingTheJumpButtonJumpsAndASwipeSlides() {
+	public void TouchingTheJumpButtonJumpsASwipeDownRollsAndASwipeUpShields() {
 		TouchOrbit orbit = null;
 		TouchToggle lever = null;
 		Assert.True(Load(() => {
@@ -136,14 +136,20 @@ public class InputTests {
 		// The button's touch began on the UI: the orbit did not move
 		Assert.Equal(new Vector3(0f, 2f, 5f), orbit.transform.position);
 
+		// A swipe down rolls, a swipe up raises the shield
 		Touch(OffButton);
-		Move(OffButton + new Vector3(0f, 100f, 0f));
+		Move(OffButton - new Vector3(0f, 100f, 0f));
 		Assert.Equal(Style.Slide, Knight.Style);
 		Lift();
 		Assert.True(Knight.Grounded);
-		// Dragging up pulls the view in, down to its nearest
-		Assert.Equal(new Vector3(0f, 2f, 4f), orbit.transform.position);
-		Assert.Equal(new Vector3(0f, -2f, -4f).normalized, orbit.transform.forward);
+		// Dragging down pushes the view out, up to its farthest
+		Assert.Equal(new Vector3(0f, 2f, 8f), orbit.transform.position);
+		Assert.Equal(new Vector3(0f, -2f, -8f).normalized, orbit.transform.forward);
+		Assert.True(RunUntilRunning());
+		Touch(OffButton);
+		Move(OffButton + new Vector3(0f, 100f, 0f));
+		Assert.Equal(KnightMotion.AttackType.ShieldUp, Knight.Attack);
+		Lift();
 
 		lever.SendMessage("TouchUp");
 		Assert.Equal(2, lever.target.GetComponentsInChildren<ToggleSpin>().Count(fan => fan.on));
