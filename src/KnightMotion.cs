@@ -162,6 +162,7 @@ public class KnightMotion : CheckpointBehavior {
 		this.slideCollider.gameObject.SetActive(false);
 
 		this.frozen = false;
+		this.inSmallMode = false;
 
 		this.firstFrame = true;
 	}

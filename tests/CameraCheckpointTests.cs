@@ -26,11 +26,13 @@ public class CameraCheckpointTests {
 			SpeedChangeTrigger fast = Trigger("Faster", 13f).AddComponent<SpeedChangeTrigger>();
 			fast.speedType = SpeedChangeTrigger.SpeedType.Fast;
 			fast.fastSpeed = new Vector3(9f, 0f, 0f);
+			Hazard("Potion", 16f, HitRecord.HitType.Shrink);
 			Hazard("Spikes", 22f, HitRecord.HitType.Default);
 		}));
 		Until(() => Singleton<CheckpointRegistry>.Instance.NumberofCheckpointsActivated == 2);
 		Until(() => Knight.Speed.x == 9f);
 		Assert.False(warp.activeSelf);
+		Until(() => Player.localScale == Vector3.one * 0.5f);
 		Until(() => Knight.Style == Style.Death);
 		float flickered = flame["flicker"].time;
 		Until(() => Body.isKinematic && !Singleton<GameProgression>.Instance.LoadInProgress());
@@ -46,6 +48,9 @@ public class CameraCheckpointTests {
 		Assert.True(warp.activeSelf);
 		EngineHost.RunFrames(10);
 		Assert.Equal(savedX, Player.position.x, 3);
+		// The knight is back at its checkpoint size, and stays there when the potion would wear off
+		EngineHost.RunSeconds(5f);
+		Assert.Equal(Vector3.one, Player.localScale);
 		Tap();
 		Assert.True(RunUntilRunning());
 		Assert.Equal(6f, Body.velocity.x, 3);
