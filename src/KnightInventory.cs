@@ -9,9 +9,16 @@ using UnityEngine;
 /// seconds; ActionSuccessful (or picking up a wind-up key) winds it fully up again, and when it
 /// runs out the knight gets the TimeOver hit. It does not run down while WindDownEnabled is off or
 /// after StopLifeCountdown.
+/// Equipment: the equipped item's object (the itemObjects entry named as the item) is worn under
+/// its attach point's transform; an item taken off is sent Shutdown, then destroyed.
 /// </summary>
 public class KnightInventory : MonoBehaviour {
 	public float lifeTime = 10f;
+	public GameObject[] itemObjects;
+	/// <summary>
+	/// Where each attach point's item is worn, indexed by AttachPoint cast to int.
+	/// </summary>
+	public Transform[] attachPoints;
 
 	private bool jumpAllowed = true;
 	private bool doubleJumpAllowed = true;
@@ -25,6 +32,7 @@ public class KnightInventory : MonoBehaviour {
 	private bool windDownEnabled = true;
 	private bool collectedSecret;
 	private Dictionary<ItemDatabase.AttachPoint, string> equipped = new Dictionary<ItemDatabase.AttachPoint, string>();
+	private Dictionary<ItemDatabase.AttachPoint, GameObject> worn = new Dictionary<ItemDatabase.AttachPoint, GameObject>();
 
 	public bool JumpAllowed {
 		get { return jumpAllowed; }
@@ -168,7 +176,17 @@ public class KnightInventory : MonoBehaviour {
 		if (item == null || item.attachInfo == null || item.attachInfo.attachPoint == ItemDatabase.AttachPoint.None) {
 			return;
 		}
+		TakeOff(item.attachInfo.attachPoint);
 		equipped[item.attachInfo.attachPoint] = itemName;
+		for (int i = 0; itemObjects != null && i < itemObjects.Length; i++) {
+			if (itemObjects[i].name == itemName) {
+				GameObject obj = Instantiate(itemObjects[i]) as GameObject;
+				obj.transform.parent = attachPoints[(int)item.attachInfo.attachPoint];
+				obj.transform.localPosition = Vector3.zero;
+				obj.transform.localRotation = Quaternion.identity;
+				worn[item.attachInfo.attachPoint] = obj;
+			}
+		}
 	}
 
 	/// <summary>
@@ -181,8 +199,21 @@ public class KnightInventory : MonoBehaviour {
 		}
 		string current;
 		if (equipped.TryGetValue(item.attachInfo.attachPoint, out current) && current == itemName) {
-			equipped.Remove(item.attachInfo.attachPoint);
+			TakeOff(item.attachInfo.attachPoint);
 		}
+	}
+
+	/// <summary>
+	/// Sends Shutdown to the object worn on the attach point and removes it.
+	/// </summary>
+	private void TakeOff(ItemDatabase.AttachPoint point) {
+		GameObject obj;
+		if (worn.TryGetValue(point, out obj)) {
+			obj.BroadcastMessage("Shutdown", SendMessageOptions.DontRequireReceiver);
+			Destroy(obj);
+			worn.Remove(point);
+		}
+		equipped.Remove(point);
 	}
 
 	/// <summary>

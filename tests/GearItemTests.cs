@@ -3,18 +3,23 @@ using Xunit;
 
 public class GearItemTests {
 	[Fact]
-	public void GearFreezesEnemiesAheadStopsTheWindDownWhileStrikingAndSlowsTimeUntilShutdown() {
-		GameObject gear = null, enemy = null;
+	public void GearBoughtInTheArmoryIsWornInTheNextLevelActsThereAndShutsDownWhenTakenOff() {
+		GameObject hand = null, enemy = null;
 		Assert.True(LevelScene.Load(() => {
-			gear = LevelScene.Inactive("Gear", LevelScene.Player.transform);
-			ItemFreezeEnemies freeze = gear.AddComponent<ItemFreezeEnemies>();
+			// The knight's hand, and the broadsword's object as its prefab holds it
+			hand = LevelScene.Inactive("Hand", LevelScene.Player.transform);
+			LevelScene.Inventory.attachPoints = new Transform[5];
+			LevelScene.Inventory.attachPoints[(int)ItemDatabase.AttachPoint.Weapon] = hand.transform;
+			GameObject sword = LevelScene.Prefab("weapon_broadsword", typeof(ItemFreezeEnemies), typeof(ItemStopWindDown), typeof(ItemTimeScale));
+			LevelScene.Inventory.itemObjects = new[] { sword };
+			ItemFreezeEnemies freeze = sword.GetComponent<ItemFreezeEnemies>();
 			freeze.distance = 5f;
 			freeze.layer = Constants.Layers.Enemy;
-			freeze.equipFX = LevelScene.Inactive("Frost", gear.transform);
-			ItemStopWindDown hold = gear.AddComponent<ItemStopWindDown>();
+			freeze.equipFX = Host.Child(sword, "Frost");
+			ItemStopWindDown hold = sword.GetComponent<ItemStopWindDown>();
 			hold.requireAttack = true;
 			hold.attack = KnightMotion.AttackType.Sword;
-			gear.AddComponent<ItemTimeScale>().timeScale = 0.5f;
+			sword.GetComponent<ItemTimeScale>().timeScale = 0.5f;
 
 			enemy = LevelScene.Inactive("Goblin", LevelScene.Root.transform);
 			enemy.transform.position = new Vector3(15f, 1.2f, 0f);
@@ -25,9 +30,16 @@ public class GearItemTests {
 			goblin.deactivateComponentsOnDeath = new[] { solid };
 			goblin.frozenRockSpawner = LevelScene.Prefab("Frozen rock", typeof(FrozenEnemyControl));
 			goblin.frozenRockSpawner.GetComponent<FrozenEnemyControl>().triggerDistance = 1.5f;
+		}, beforeLevel: () => {
+			Singleton<InventoryManager>.Instance.AddNotes(400);
+			StoreScenes.Armory a = StoreScenes.OpenArmory();
+			StoreScenes.Click(a.tabs[ItemDatabase.AttachPoint.Weapon]);
+			a.Select("weapon_broadsword");
+			StoreScenes.Click(a.buy);
 		}));
 		LevelScene.FlowObject.tag = "GameFlowController";
 		KnightInventory inventory = LevelScene.Inventory;
+		GameObject gear = hand.GetComponentInChildren<ItemTimeScale>().gameObject;
 		Transform player = LevelScene.Player.transform;
 		EngineHost.RunFrames(2);
 		Assert.Equal(0.5f, Time.timeScale);
@@ -47,10 +59,11 @@ public class GearItemTests {
 		EngineHost.RunSeconds(1f);
 		Assert.True(inventory.WindDownEnabled);
 
-		gear.BroadcastMessage("Shutdown");
+		// Taken off, the gear is told to shut down and is gone
+		inventory.Unequip("weapon_broadsword");
 		EngineHost.RunFrames(2);
 		Assert.Equal(1f, Time.timeScale);
-		Assert.True(gear.transform.Find("Frost").gameObject.activeSelf);
+		Assert.True(gear == null);
 		LevelScene.Press("Attack");
 		EngineHost.RunFrames(5);
 		Assert.Equal(KnightMotion.AttackType.Sword, LevelScene.Knight.Attack);
