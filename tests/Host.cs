@@ -11,7 +11,8 @@ static class Host {
 		return Directory.CreateTempSubdirectory("game-test-").FullName;
 	}
 
-	/// <summary>A fresh launch: no language loaded, and the store and platform services remember nothing.</summary>
+	/// <summary>A fresh launch: no language loaded, and the store and platform services remember nothing
+	/// but the player's sign-in, which stays with the device.</summary>
 	public static string Boot(string saveFolder = null) {
 		saveFolder = saveFolder ?? NewSaveFolder();
 		EngineHost.Boot(saveFolder);

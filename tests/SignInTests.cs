@@ -3,15 +3,14 @@ using Unibill.Impl;
 using Xunit;
 
 public class SignInTests {
-	// The sign-in button and the manager as the title scene holds them, and the confirmation box
-	// prefab the UI spawns; the store and the signed-in state are the device's.
+	// A start on a device whose player signed in on an earlier start, or never did; then the sign-in
+	// button and the manager as the title scene holds them, and the confirmation box prefab the UI spawns.
 	static GooglePlaySignInButton StartScene(BillingPlatform store, bool signedIn) {
-		Host.Boot();
-		Unibiller.BillingPlatform = store;
 		PlatformSignIn.SignOut();
 		if (signedIn) {
-			PlatformSignIn.SignIn(false);
+			PlatformSignIn.SignIn(true);
 		}
+		Assert.True(Host.StartGame(Host.NewSaveFolder(), () => Unibiller.BillingPlatform = store));
 		new GameObject("SignIn").AddComponent<SignInManager>();
 
 		GameObject mask = new GameObject("Mask");
@@ -63,7 +62,7 @@ public class SignInTests {
 	}
 
 	[Fact]
-	public void AcceptingTheDialogSignsInHidesTheButtonAndAssignsTheAlias() {
+	public void AFirstStartShowsTheButtonAndAcceptingItsDialogSignsInHidesItAndAssignsTheAlias() {
 		var log = Host.CaptureLog();
 		GooglePlaySignInButton button = StartScene(BillingPlatform.GooglePlay, false);
 		Assert.True(button.gameObject.activeSelf);
@@ -91,7 +90,7 @@ public class SignInTests {
 
 		// Signed in elsewhere: the button goes at its next check, a second after the last.
 		GooglePlaySignInButton button = StartScene(BillingPlatform.GooglePlay, false);
-		PlatformSignIn.SignIn(false);
+		PlatformSignIn.SignIn(true);
 		EngineHost.RunFrame();
 		Assert.True(button.gameObject.activeSelf);
 		EngineHost.RunSeconds(1f);
@@ -115,7 +114,7 @@ public class SignInTests {
 		new GameObject("SignIn").AddComponent<SignInManager>();
 		BackendInterface backend = Singleton<BackendInterface>.Instance;
 
-		PlatformTools.Instance.SignIn(false);
+		PlatformTools.Instance.SignIn(true);
 		Assert.False(backend.FirstSyncComplete);
 		Assert.Null(backend.GetAlias(BackendInterface.AliasType.GameCircle));
 		EngineHost.RunFrame();

@@ -219,6 +219,8 @@ public class LevelStartTests {
 public class MapPromptTests {
 	[Fact]
 	public void EnteringTheMapShowsOnePromptAtATimeMailThenDailyRewardThenEarnedNotes() {
+		// Signed in on an earlier start: no sign-in prompt before the second level.
+		PlatformSignIn.SignIn(true);
 		MapScenes.StartWithMap(Host.NewSaveFolder());
 		InventoryManager inventory = Singleton<InventoryManager>.Instance;
 		inventory.SpendTournamentLives(5);

@@ -41,8 +41,10 @@ static class TournamentScene {
 		return prefab;
 	}
 
-	/// <summary>The game started and at the title, with the tournament's dialogs in place.</summary>
+	/// <summary>The game started and at the title, with the tournament's dialogs in place; the player
+	/// signed in on an earlier start, so the start's silent sign-in succeeds.</summary>
 	public static void StartGame() {
+		PlatformSignIn.SignIn(true);
 		Assert(Host.StartGame(Host.NewSaveFolder()));
 		WaitForLoad("Title");
 		Singleton<WindowManager>.Instance.uiMaskPrefab = Prefab("Mask");
