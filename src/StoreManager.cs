@@ -74,6 +74,7 @@ public class StoreManager : Singleton<StoreManager>
                 armor.equippedIcon = equippedObj;
                 armor.buyButtonParams = buyButton;
                 armor.costLabel = costLabel;
+                armor.scrollingPanel = scrollingPanel;
                 armor.Item = availableItem;
                 // Two-digit names such as 03 keep children in database order when sorted by name.
                 armObj.name = i.ToString("0#");

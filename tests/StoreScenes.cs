@@ -204,6 +204,8 @@ static class StoreScenes {
 			a.list.applyConstraint = ScrollingPanel.ConstraintType.SnapToChildren;
 			a.list.informChildrenOfSelection = true;
 			a.list.autoArrangeDistanceBetweenChildren = -100f;
+			a.list.useSpring = true;
+			a.list.springAmount = 8f;
 			ArmorySelectionManager selection = listObj.AddComponent<ArmorySelectionManager>();
 			List<ArmoryFilterButton> tabs = new List<ArmoryFilterButton>();
 			foreach (ItemDatabase.AttachPoint point in new[] { ItemDatabase.AttachPoint.Head, ItemDatabase.AttachPoint.Body, ItemDatabase.AttachPoint.Weapon, ItemDatabase.AttachPoint.Shield, ItemDatabase.AttachPoint.Trail }) {

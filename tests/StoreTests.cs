@@ -21,7 +21,13 @@ public class StoreTests {
 
 		StoreScenes.Click(a.tabs[ItemDatabase.AttachPoint.Body]);
 		Assert.All(a.VisibleRows(), name => Assert.StartsWith(name == "default_body" ? "default" : "body", name));
-		a.Select("body_chainmail");
+		// A tap on a row selects it: the list scrolls to it and the details show it.
+		ArmoryObject chainmail = a.list.GetComponentsInChildren<ArmoryObject>().First(r => r.Item.name == "body_chainmail");
+		StoreScenes.Click(chainmail);
+		EngineHost.RunSeconds(2f);
+		Assert.Same(chainmail.gameObject, a.list.SelectedChild);
+		Assert.Equal(-chainmail.transform.localPosition.y, a.list.ScrollOffset.y, 1);
+		Assert.Equal("body_chainmail", a.store.titleLabel.text);
 		Assert.Equal("500", a.store.costLabel.text);
 		Assert.True(a.buy.gameObject.activeSelf);
 
