@@ -153,7 +153,7 @@ public class GearParams : MonoBehaviour
         }
         
         // Animation modifications
-        if(targetWidth > barSprite.width)
+        if((int)Mathf.Min(targetWidth, clampedMaxWidth) > barSprite.width)
         {
             // A negative speed plays the key backwards while the bar is growing.
             keyAnimation[keyAnimation.clip.name].speed = (-1) * windUpAnimationSpeedMultiplier;

@@ -214,4 +214,14 @@ public class LevelEndTests {
 		Assert.Equal(new[] { "first_level" }, PlatformAchievements.Unlocked);
 		Assert.Empty(EngineHost.Errors);
 	}
+
+	[Fact]
+	public void TheKeyTurnsForwardWhileTheFullBarStandsStill() {
+		GearParams gear = null;
+		Assert.True(LevelScene.Load(() => gear = LevelScene.GearHud()));
+		EngineHost.RunFrames(5);
+		Assert.Equal(200, gear.barSprite.width);
+		Assert.Equal(1f, gear.keyAnimation["KeyTurn"].speed);
+		Assert.Empty(EngineHost.Errors);
+	}
 }
