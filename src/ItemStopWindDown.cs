@@ -41,6 +41,8 @@ public class ItemStopWindDown : MonoBehaviour
 	
 	void Shutdown()
 	{
+		if(motion != null)
+			inventory.WindDownEnabled = windInitialValue;
 		motion = null;
 	}
 }

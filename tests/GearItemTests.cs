@@ -70,4 +70,30 @@ public class GearItemTests {
 		Assert.True(inventory.WindDownEnabled);
 		Assert.Empty(EngineHost.Errors);
 	}
+
+	[Fact]
+	public void GearThatHoldsTheWindLetsItRunDownAgainWhenTakenOff() {
+		Assert.True(LevelScene.Load(() => {
+			LevelScene.Inventory.attachPoints = new Transform[5];
+			LevelScene.Inventory.attachPoints[(int)ItemDatabase.AttachPoint.Weapon] = LevelScene.Player.transform;
+			LevelScene.Inventory.itemObjects = new[] { LevelScene.Prefab("weapon_broadsword", typeof(ItemStopWindDown)) };
+		}, beforeLevel: () => {
+			Singleton<InventoryManager>.Instance.AddNotes(400);
+			StoreScenes.Armory a = StoreScenes.OpenArmory();
+			StoreScenes.Click(a.tabs[ItemDatabase.AttachPoint.Weapon]);
+			a.Select("weapon_broadsword");
+			StoreScenes.Click(a.buy);
+		}));
+		KnightInventory inventory = LevelScene.Inventory;
+		EngineHost.RunFrames(2);
+		float left = inventory.LifeLeft;
+		EngineHost.RunSeconds(1f);
+		Assert.Equal(left, inventory.LifeLeft);
+
+		inventory.Unequip("weapon_broadsword");
+		EngineHost.RunSeconds(1f);
+		Assert.True(inventory.WindDownEnabled);
+		Assert.True(inventory.LifeLeft < left);
+		Assert.Empty(EngineHost.Errors);
+	}
 }
