@@ -33,7 +33,7 @@ public class DotShadow : MonoBehaviour {
 		if (Physics.Raycast(caster.position, gravityVector, out hitInfo, maxShadowHeight, castingLayers))
 		{
 			// Accepts only surfaces facing against gravity, such as floors.
-			if (Vector3.Dot(gravityVector,hitInfo.normal) < -.9f)
+			if (Vector3.Dot(gravityVector.normalized,hitInfo.normal) < -.9f)
 			{
 				// Falls from 1 at ground to 0 at full height, e.g. 0.5 above with max 2 gives
 				// 0.75.
@@ -47,6 +47,10 @@ public class DotShadow : MonoBehaviour {
 				transform.localScale = initialScale * hitDelta;
 				shadowRenderer.enabled = true;
 				shadowRenderer.material.SetFloat("_Opacity", hitDelta); 
+			}
+			else
+			{
+				shadowRenderer.enabled = false;
 			}
 		}
 		else
