@@ -173,13 +173,6 @@ public class LevelEnd : MonoBehaviour {
 			}
 
 
-			// Set once, when the total of completed objectives first reaches
-			// NUM_QUESTS_FOR_ALT_EMAIL.
-			if(Singleton<ObjectivesManager>.Instance.ObjectivesComplete >= NUM_QUESTS_FOR_ALT_EMAIL && 
-			   !Singleton<InventoryManager>.Instance.GetEvent(InventoryManager.SpecialEvents.DID_SOME_QUESTS)) {
-				Singleton<InventoryManager>.Instance.SetEvent(InventoryManager.SpecialEvents.DID_SOME_QUESTS, true);
-			}
-
 			Analytics.LogEvent("Levels:Completed:" + levelName);
 			
 			if (completedObjective) {
@@ -196,6 +189,14 @@ public class LevelEnd : MonoBehaviour {
 			Logger.Log("Objective Complete: " + objective + " - " + completedObjective);
 			
 			Singleton<GameProgression>.Instance.CompleteCurrentLevel(completedObjectives.ToArray());
+
+			// Set once, when the total of completed objectives first reaches
+			// NUM_QUESTS_FOR_ALT_EMAIL.
+			if(Singleton<ObjectivesManager>.Instance.ObjectivesComplete >= NUM_QUESTS_FOR_ALT_EMAIL && 
+			   !Singleton<InventoryManager>.Instance.GetEvent(InventoryManager.SpecialEvents.DID_SOME_QUESTS)) {
+				Singleton<InventoryManager>.Instance.SetEvent(InventoryManager.SpecialEvents.DID_SOME_QUESTS, true);
+			}
+
 			Singleton<AchievementUnlocker>.Instance.LevelCompleted(levelName, gotHat, completedObjective, completedExtraObjective, objective);
 			Singleton<AchievementUnlocker>.Instance.CheckLevelDeaths();
 			if(!usedCheckpoint) {
