@@ -48,10 +48,13 @@ public class LightmapTint : MonoBehaviour {
 					coord.x *= diffuse.width;
 					coord.y *= diffuse.height;
 					
-					// Fade in tint over time
-					startTint = currentTint;
-					targetTint = diffuse.GetPixel((int)coord.x, (int)coord.y);
-					fadeTime = 0;
+					// Fade in tint over time; a fade restarts only when the tint under the ray changes
+					Color tint = diffuse.GetPixel((int)coord.x, (int)coord.y);
+					if (tint != targetTint) {
+						startTint = currentTint;
+						targetTint = tint;
+						fadeTime = 0;
+					}
 				}
 			}
 		}
