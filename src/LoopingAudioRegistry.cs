@@ -71,7 +71,8 @@ public class LoopingAudioRegistry : Singleton<LoopingAudioRegistry> {
 	
 	public void ControllerRemoved(AudioClip clip, AudioController controller) {
 		// Clears the slot only if this controller is still the owner.
-		if (IsClosest(clip, controller)) {
+		AudioController owner;
+		if (positionalControllers.TryGetValue(clip, out owner) && owner == controller) {
 			positionalControllers[clip] = null;
 		}
 	}
