@@ -7,8 +7,8 @@ using UnityEngine;
 public class CameraBlockRegion : MonoBehaviour {
     private FollowCameraScript cameraController;
 
-    private enum Side {Left, Top, Right, Bottom};
-    private Side changedSide;
+    private enum Side {Left, Top, Right, Bottom, None};
+    private Side changedSide = Side.None;
 	// Use this for initialization
 	void Start () {
         GameObject cameraTarget = GameObject.FindWithTag("MainCamera");
@@ -87,8 +87,8 @@ public class CameraBlockRegion : MonoBehaviour {
     }
 
     /// <summary>
-    /// Only the side recorded on the last enter is reset. If enter changed nothing, changedSide
-    /// still holds its earlier value (Left by default), so that side is reopened anyway.
+    /// Only the side recorded on enter is reset, and only once; if enter changed nothing, no side
+    /// is reopened.
     /// </summary>
     void OnTriggerExit(Collider hit)
     {
@@ -110,6 +110,7 @@ public class CameraBlockRegion : MonoBehaviour {
                 v.yMax = +10000f;
                 break;
         }
+        changedSide = Side.None;
 
         cameraController.ScrollBounds = v;
     }

@@ -175,4 +175,18 @@ public class CameraCheckpointTests {
 		Assert.Equal(y, Camera.position.y, 2);
 		Assert.Empty(EngineHost.Errors);
 	}
+
+	[Fact]
+	public void ARegionThatBlocksNothingLeavesTheBlockOfTheRegionAroundIt() {
+		Assert.True(Load(() => {
+			Trigger("Block", 25f, 10f).AddComponent<CameraBlockRegion>();
+			// Ahead of where the block holds the camera: entering it changes no limit
+			Trigger("Inner", 25f, 1f).AddComponent<CameraBlockRegion>();
+		}));
+		Until(() => Player.position.x > 21f);
+		float blockedX = Camera.position.x;
+		Until(() => Player.position.x > 28f);
+		Assert.Equal(blockedX, Camera.position.x, 1);
+		Assert.Empty(EngineHost.Errors);
+	}
 }
