@@ -709,6 +709,9 @@ public class KnightMotion : CheckpointBehavior {
 					this.rigidbody.velocity += Vector3.Scale(wallJumpForce, transform.right + transform.up);
 					this.rigidbody.drag = 0;
 					this.currentStyle = MovementStyle.Normal;
+
+					// Set jump state
+					SetState(State.Jump);
 				}else if(!this.doubleJumped && secondJumpDelay){
 					// Attempting double jump
 					Vector3 force = Vector3.Scale(doubleJumpForce, transform.right + transform.up);
@@ -1556,8 +1559,12 @@ public class KnightMotion : CheckpointBehavior {
 			// Raycast from player, bottom and 0.5 down
 			this.workspaceVector = this.worldCollider.transform.position;
 			this.workspaceVector.y -= this.wallMinimumSize/2f;
-			if(Physics.Raycast(this.workspaceVector, direction, out hitSurface, distance, layerMask)){
-				hitBottom = Vector3.Dot(direction, hitSurface.normal) < -0.9f;
+			RaycastHit hitSurfaceBottom;
+			if(Physics.Raycast(this.workspaceVector, direction, out hitSurfaceBottom, distance, layerMask)){
+				hitBottom = Vector3.Dot(direction, hitSurfaceBottom.normal) < -0.9f;
+				if(hitBottom){
+					hitSurface = hitSurfaceBottom;
+				}
 			}
 		}
 

@@ -241,4 +241,26 @@ public class KnightTests {
 		Assert.False(listener.took);
 		Assert.Empty(EngineHost.Errors);
 	}
+
+	[Fact]
+	public void AnOverhangTurnsTheKnightWhereItIsAndAJumpNearAWallJumpsOffIt() {
+		Assert.True(Load(() => {
+			// Low enough to meet the knight's head, clear of its feet
+			Box("Overhang", new Vector3(12.5f, 3.6f, 0f), new Vector3(1f, 4.8f, 4f), Constants.Layers.SolidToPlayer, false, null);
+			Box("Wall", new Vector3(-8.5f, 5f, 0f), new Vector3(1f, 10f, 4f), Constants.Layers.SolidToPlayer, false, null);
+		}));
+		Until(() => Player.transform.right.x < 0f);
+		Assert.InRange(X, 11f, 12f);
+		Assert.True(RunUntilRunning());
+		Until(() => X < -4f);
+		Press("Jump");
+		// Jump again before the wall is reached: the knight turns on it and jumps off
+		Until(() => X < -6.6f);
+		Press("Jump");
+		Assert.True(Player.transform.right.x > 0f);
+		Assert.True(Body.velocity.x > 0f && Body.velocity.y > 0f);
+		Assert.True(RunUntilRunning());
+		Assert.True(Body.velocity.x > 0f);
+		Assert.Empty(EngineHost.Errors);
+	}
 }
