@@ -47,7 +47,7 @@ public class TouchOrbit : MonoBehaviour {
 	private float angle;
 		
 	/// <summary>
-	/// The distance from the ortigin that the camera is
+	/// The distance from the target that the camera is
 	/// </summary>
 	private float radius;
 	
@@ -118,11 +118,9 @@ public class TouchOrbit : MonoBehaviour {
 	private void UpdatePosition () {
 		// Set camera's position
 		var pos = this.transform.position;
-		// The position is written in world coordinates around the origin, not around lookAt, so
-		// the orbit is centred on the target only when the target sits at x = 0, z = 0; y is kept
-		// from the current position.
-		pos.x = Mathf.Sin(angle) * radius;
-		pos.z = Mathf.Cos(angle) * radius;
+		// The position circles lookAt in the XZ-plane; y is kept from the current position.
+		pos.x = lookAt.position.x + Mathf.Sin(angle) * radius;
+		pos.z = lookAt.position.z + Mathf.Cos(angle) * radius;
 		transform.position = pos;
 		
 		// Calculate offset direction (perpendicular to the camera-target ray)

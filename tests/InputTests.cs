@@ -171,4 +171,22 @@ public class InputTests {
 		Lift();
 		Assert.Empty(EngineHost.Errors);
 	}
+
+	[Fact]
+	public void TheOrbitViewCirclesItsTargetWhereverTheTargetStands() {
+		Host.Boot();
+		Transform target = new GameObject("Orbit centre").transform;
+		target.position = new Vector3(10f, 0f, 3f);
+		GameObject view = new GameObject("Orbit view");
+		view.SetActive(false);
+		view.transform.position = new Vector3(10f, 2f, -2f);
+		TouchOrbit orbit = view.AddComponent<TouchOrbit>();
+		orbit.lookAt = target;
+		orbit.initialAngle = Mathf.PI / 2f;
+		view.SetActive(true);
+		Frame();
+		Assert.Equal(new Vector3(15f, 2f, 3f), view.transform.position);
+		Assert.Equal(new Vector3(-5f, -2f, 0f).normalized, view.transform.forward);
+		Assert.Empty(EngineHost.Errors);
+	}
 }
