@@ -57,9 +57,9 @@ public class DummyKnightAnimation : MonoBehaviour {
 	{
 		if (key)
 		{
-			// The accumulated angle is applied on top of the current rotation each frame, so the
-			// key keeps spinning while the speed is non-zero.
-			lastKeyRotation += keyUnwindSpeed * Time.deltaTime;
+			// This frame's angle is applied on top of the current rotation, so the key turns at
+			// keyUnwindSpeed degrees a second and stops when the speed is zero.
+			lastKeyRotation = keyUnwindSpeed * Time.deltaTime;
 			Quaternion rotation = key.localRotation;
 			rotation *= Quaternion.AngleAxis(lastKeyRotation, Vector3.up);
 			key.localRotation = rotation;

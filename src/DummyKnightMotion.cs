@@ -45,6 +45,8 @@ public class DummyKnightMotion : MonoBehaviour {
 			toOther /= 3.0f; toOther += hit.Other.transform.position;
 			
 			if(hit.Type == HitRecord.HitType.ShieldBlockable) {
+				// the hit lands unless the shield is up.
+				otherTookHit = !shieldUpVolume.activeInHierarchy;
 				if(shieldUpVolume.activeInHierarchy) {
 					// we hit something shield-blockable directly; award the shield-up increment.
 					gameObject.SendMessage("ActionSuccessful", toOther, SendMessageOptions.DontRequireReceiver);

@@ -105,4 +105,27 @@ public class PreviewTests {
 		Assert.Equal(new[] { false, false, true }, other.responses);
 		Assert.Empty(EngineHost.Errors);
 	}
+
+	[Fact]
+	public void ThePreviewKeyTurnsSteadilyAndStopsAndABlockableHitLandsWithTheShieldDown() {
+		Host.Boot();
+		GameObject knight = new GameObject("DummyKnight");
+		DummyKnightAnimation dummyAnim = knight.AddComponent<DummyKnightAnimation>();
+		dummyAnim.key = Host.Child(knight, "Key").transform;
+		dummyAnim.keyUnwindSpeed = 90f;
+		DummyKnightMotion motion = knight.AddComponent<DummyKnightMotion>();
+		motion.shieldUpVolume = Host.Child(knight, "Shield");
+		motion.shieldUpVolume.SetActive(false);
+		EngineHost.RunSeconds(1f);
+		Assert.Equal(90f, Quaternion.Angle(Quaternion.identity, dummyAnim.key.localRotation), 0);
+		dummyAnim.keyUnwindSpeed = 0f;
+		Quaternion stopped = dummyAnim.key.localRotation;
+		EngineHost.RunFrames(5);
+		Assert.Equal(stopped, dummyAnim.key.localRotation);
+
+		PreviewHitListener other = new GameObject("Enemy").AddComponent<PreviewHitListener>();
+		knight.SendMessage("Hit", new HitRecord(other.gameObject, HitRecord.HitType.ShieldBlockable));
+		Assert.Equal(new[] { true }, other.responses);
+		Assert.Empty(EngineHost.Errors);
+	}
 }
