@@ -162,6 +162,7 @@ public class FollowCameraScript : CheckpointBehavior
 			currentOffset = followOffset;
 			currentAngle = followAngle;
 			targetAngle = followAngle;
+			lastAngle = followAngle;
 			
 			// Offset with x removed, the pose the camera eases into as a wall gets closer.
 			zeroOffset = followOffset;
