@@ -18,7 +18,7 @@ public class KnightAccelerator : MonoBehaviour
 	
 	private void Update()
 	{
-		if(rate > 0.0f)
+		if(rate > 0.0f && playerMotion)
 		{
 			// Multiplier grows without limit: at rate 0.5 it reaches 2 after two seconds.
 			speed += Time.deltaTime*rate;
