@@ -60,7 +60,7 @@ public class Focusable : MonoBehaviour {
         return;
     }
     
-    void Start() {
+    protected virtual void Start() {
         if (focusedByDefault) {
             Focus(Focusable.Direction.None);
         }

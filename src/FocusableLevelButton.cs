@@ -47,7 +47,8 @@ public class FocusableLevelButton : Focusable {
 		}
 	}
 	
-	void Start() {
+	protected override void Start() {
 		param = GetComponent<LevelSelectParams>();
+		base.Start();
 	}
 }

@@ -5,8 +5,9 @@ public class FocusableStoreTab : Focusable {
     
     private ArmoryFilterButton armoryFilter;
     
-    void Start() {
+    protected override void Start() {
         armoryFilter = GetComponent<ArmoryFilterButton>();
+        base.Start();
     }
     
     public override void Focus( Focusable.Direction fromDirection ) {

@@ -222,6 +222,21 @@ public class LevelStartTests {
 		Assert.Equal("LevelSelect", Singleton<GameProgression>.Instance.GetPreviousLevel());
 		Assert.Empty(EngineHost.Errors);
 	}
+
+	[Fact]
+	public void ALevelButtonFocusedByDefaultTakesFocusAndSelectionWhenTheMapLoads() {
+		MapScenes.StartWithMap(Host.NewSaveFolder(), ("LevelSelect", () => {
+			MapScenes.PadMapScene();
+			GameObject.Find("Node1").GetComponent<FocusableLevelButton>().focusedByDefault = true;
+		}));
+		Singleton<GameProgression>.Instance.CompleteLevel(First, new[] { ObjectivesManager.ObjectiveType.CompleteLevel });
+		MapScenes.GoToMap();
+		Transform map = Singleton<LevelSelectManager>.Instance.CurrentWorld.transform;
+		Assert.True(map.Find("Node1").GetComponent<FocusableLevelButton>().Focused);
+		Assert.False(map.Find("Node2").GetComponent<FocusableLevelButton>().Focused);
+		Assert.True(MapScenes.Button(First).selectedObject.activeSelf);
+		Assert.Empty(EngineHost.Errors);
+	}
 }
 
 public class MapPromptTests {
