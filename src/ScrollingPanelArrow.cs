@@ -85,8 +85,11 @@ public class ScrollingPanelArrow : MonoBehaviour
                 }
             }
 
-            // If no selectable children exist, this indexing fails.
-            scrollingPanel.SelectChild(selectableChildren[selectedIndex],false);
+            // With no selectable children there is nothing to select.
+            if (selectedIndex < selectableChildren.Count)
+            {
+                scrollingPanel.SelectChild(selectableChildren[selectedIndex],false);
+            }
             // The first step waits initialRepeatDelay; every step after that waits repeatDelay.
             if (nextScrollTime == 0)
             {
