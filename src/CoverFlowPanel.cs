@@ -134,7 +134,7 @@ public class CoverFlowPanel : ScrollingPanel {
         float closestChildDistSqr = -1f;
         GameObject closestChild = null;
 
-        Vector3 scrollPos = ScrollOffset + centerOffset;
+        Vector3 scrollPos = ScrollOffset - centerOffset;
         if (!scrollHorizontal)
         {
             scrollPos.x = 0;

@@ -215,7 +215,7 @@ public class ScrollingPanel : MonoBehaviour
 		{
 			// With no child, the current offset is the target, which gives a zero delta and no
 			// movement.
-			Vector3 constrain = child ? FindChildOffset(child) : currentOffset;
+			Vector3 constrain = child ? FindChildOffset(child) + centerOffset : currentOffset;
 			if (informChildrenOfSelection)
 			{
 				// Messages are sent only when the selection changes and only in play mode, because
@@ -239,8 +239,8 @@ public class ScrollingPanel : MonoBehaviour
 			{
 				if (!instant)
 				{
-					// The spring target includes centerOffset, but the instant branch does not.
-					targetScrollPosition = constrain + centerOffset;
+					// Both the spring target and the instant branch include centerOffset.
+					targetScrollPosition = constrain;
 				}
 				else
 				{
@@ -259,7 +259,7 @@ public class ScrollingPanel : MonoBehaviour
 		GameObject closestChild = null;
 		// Offsets have the opposite sign to child positions, so enabled axes are negated to
 		// compare them with localPosition.
-		Vector3 currentCenterOffset = currentOffset + centerOffset;
+		Vector3 currentCenterOffset = currentOffset - centerOffset;
 		if (!scrollHorizontal)
 		{
 			currentCenterOffset.x = 0;

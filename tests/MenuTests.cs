@@ -397,4 +397,40 @@ public class MenuTests {
 			Screen.height = 720;
 		}
 	}
+
+	[Fact]
+	public void AScrollingPanelHoldsItsCentreOffsetAndItsArrowPassesOverAPanelWithNothingToSelect() {
+		Menu();
+		ScrollingPanel panel = Panel<ScrollingPanel>("Offset");
+		panel.centerOffset = new Vector3(-40f, 0f, 0f);
+		GameObject[] items = Items(panel, 3, new Vector3(100f, 0f, 0f));
+		ScrollingPanelArrow arrow = Host.Child(panel.transform.parent.gameObject, "Right").AddComponent<ScrollingPanelArrow>();
+		arrow.scrollingPanel = panel;
+		panel.transform.parent.gameObject.SetActive(true);
+		EngineHost.RunFrames(2);
+		// Selected at once on enable, by the spring after the arrow, or again at once: each child sits at the offset.
+		Assert.Equal(-40f, panel.ScrollOffset.x, 2);
+		arrow.OnPress(true);
+		arrow.OnPress(false);
+		EngineHost.RunSeconds(3f);
+		Assert.Same(items[1], panel.SelectedChild);
+		Assert.Equal(-140f, panel.ScrollOffset.x, 2);
+		panel.ReselectChild();
+		Assert.Equal(-140f, panel.ScrollOffset.x, 2);
+		// Nudged a little, it springs back to the same child.
+		panel.Scroll(10f, 0f);
+		panel.SnapToBounds(false);
+		EngineHost.RunSeconds(3f);
+		Assert.Same(items[1], panel.SelectedChild);
+		Assert.Equal(-140f, panel.ScrollOffset.x, 2);
+
+		foreach (GameObject item in items) {
+			item.SetActive(false);
+		}
+		arrow.OnPress(true);
+		EngineHost.RunFrame();
+		arrow.OnPress(false);
+		Assert.Same(items[1], panel.SelectedChild);
+		Assert.Empty(EngineHost.Errors);
+	}
 }
