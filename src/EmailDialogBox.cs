@@ -26,6 +26,8 @@ public class EmailDialogBox : UIDialogBox {
             fromLabel.text = Localization.Localize(latestEmail.from);
             subjectLabel.text = Localization.Localize(latestEmail.subject);
             bodyLabel.text = Localization.Localize(latestEmail.body);
+            attachmentTexture.mainTexture = latestEmail.attachmentTexture;
+            attachmentGameObject.SetActive(latestEmail.attachmentTexture != null);
             acceptDelegate = acceptCallback;
 
         }

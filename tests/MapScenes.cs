@@ -171,6 +171,7 @@ static class MapScenes {
 		manager.levelSelectUIPrefab = mapUI;
 		manager.emailManager = root.AddComponent<EmailManager>();
 		manager.emailManager.latestEmailDialog = emailDialog;
+		manager.emailManager.attachmentTextures = new[] { new Texture2D(64, 64) { name = "emailAttachmentHat" } };
 		manager.rewardManager = root.AddComponent<RewardManager>();
 		manager.rewardManager.gotRewardDialogPrefab = questRewardDialog;
 		manager.freeOffersManager = root.AddComponent<FreeOffersManager>();

@@ -302,6 +302,25 @@ public class MapPromptTests {
 		Assert.Equal(lives + 5, inventory.GetTournamentLives());
 		Assert.Empty(EngineHost.Errors);
 	}
+
+	[Fact]
+	public void AMailWithAnAttachmentShowsItsPictureAndOneWithoutHidesIt() {
+		PlatformSignIn.SignIn(true);
+		MapScenes.StartWithMap(Host.NewSaveFolder());
+		Singleton<InventoryManager>.Instance.SetEvent(InventoryManager.SpecialEvents.FOUND_A_HAT, true);
+		Singleton<GameProgression>.Instance.CompleteLevel("Get Yourself Learned Part 1", new[] { ObjectivesManager.ObjectiveType.CompleteLevel });
+		MapScenes.GoToMap();
+		EmailDialogBox mail = MapScenes.Top<EmailDialogBox>();
+		Assert.Equal("EmailWelcomeSubject", mail.subjectLabel.text);
+		Assert.False(mail.attachmentGameObject.activeSelf);
+		MapScenes.DismissPrompts();
+		MapScenes.Reenter();
+		mail = MapScenes.Top<EmailDialogBox>();
+		Assert.Equal("EmailHatSubject", mail.subjectLabel.text);
+		Assert.True(mail.attachmentGameObject.activeSelf);
+		Assert.Equal("emailAttachmentHat", mail.attachmentTexture.mainTexture.name);
+		Assert.Empty(EngineHost.Errors);
+	}
 }
 
 public class MapUnlockTests {
