@@ -148,12 +148,11 @@ public class SpriteDefinition
     {
         float settedTime = time;
         int returnFrame = -1;
-        if (time > duration)
+        if (time >= duration)
         {
             if (animation.playMode == PlayMode.Loop)
             {
-                // A zero total duration cannot reach here, because time would have to exceed zero
-                // first.
+                // With a zero total duration the remainder is NaN and no frame is found below.
                 settedTime = time % duration;
             }
             else
