@@ -109,8 +109,8 @@ public class TouchController : MonoBehaviour {
         lastVertAxis = vertAxis;
 
         string[] joysticks = Input.GetJoystickNames();
-        if (joysticks != null && joysticks.Length > 0) {
-            // Any name in the joystick list, even an empty one, turns on controller mode.
+        if (joysticks != null && System.Array.Exists(joysticks, name => !string.IsNullOrEmpty(name))) {
+            // Only a named entry turns on controller mode; an unplugged pad leaves an empty name.
             Singleton<UIManager>.Instance.ControllerMode = true;
         } else {
             Singleton<UIManager>.Instance.ControllerMode = false;
