@@ -222,6 +222,21 @@ public class LevelStartTests {
 		Assert.Equal("LevelSelect", Singleton<GameProgression>.Instance.GetPreviousLevel());
 		Assert.Empty(EngineHost.Errors);
 	}
+
+	[Fact]
+	public void ALevelButtonFocusedByDefaultTakesFocusAndSelectionWhenTheMapLoads() {
+		MapScenes.StartWithMap(Host.NewSaveFolder(), ("LevelSelect", () => {
+			MapScenes.PadMapScene();
+			GameObject.Find("Node1").GetComponent<FocusableLevelButton>().focusedByDefault = true;
+		}));
+		Singleton<GameProgression>.Instance.CompleteLevel(First, new[] { ObjectivesManager.ObjectiveType.CompleteLevel });
+		MapScenes.GoToMap();
+		Transform map = Singleton<LevelSelectManager>.Instance.CurrentWorld.transform;
+		Assert.True(map.Find("Node1").GetComponent<FocusableLevelButton>().Focused);
+		Assert.False(map.Find("Node2").GetComponent<FocusableLevelButton>().Focused);
+		Assert.True(MapScenes.Button(First).selectedObject.activeSelf);
+		Assert.Empty(EngineHost.Errors);
+	}
 }
 
 public class MapPromptTests {
@@ -285,6 +300,25 @@ public class MapPromptTests {
 		MapScenes.Reenter();
 		Assert.False(Singleton<WindowManager>.Instance.AnyDialogShowing());
 		Assert.Equal(lives + 5, inventory.GetTournamentLives());
+		Assert.Empty(EngineHost.Errors);
+	}
+
+	[Fact]
+	public void AMailWithAnAttachmentShowsItsPictureAndOneWithoutHidesIt() {
+		PlatformSignIn.SignIn(true);
+		MapScenes.StartWithMap(Host.NewSaveFolder());
+		Singleton<InventoryManager>.Instance.SetEvent(InventoryManager.SpecialEvents.FOUND_A_HAT, true);
+		Singleton<GameProgression>.Instance.CompleteLevel("Get Yourself Learned Part 1", new[] { ObjectivesManager.ObjectiveType.CompleteLevel });
+		MapScenes.GoToMap();
+		EmailDialogBox mail = MapScenes.Top<EmailDialogBox>();
+		Assert.Equal("EmailWelcomeSubject", mail.subjectLabel.text);
+		Assert.False(mail.attachmentGameObject.activeSelf);
+		MapScenes.DismissPrompts();
+		MapScenes.Reenter();
+		mail = MapScenes.Top<EmailDialogBox>();
+		Assert.Equal("EmailHatSubject", mail.subjectLabel.text);
+		Assert.True(mail.attachmentGameObject.activeSelf);
+		Assert.Equal("emailAttachmentHat", mail.attachmentTexture.mainTexture.name);
 		Assert.Empty(EngineHost.Errors);
 	}
 }
