@@ -143,7 +143,7 @@ public class Enemy : CheckpointBehavior {
                     return;
                 }
             }
-            else if (!sleeping && !shouldBreakSleep) {
+            else if (!sleeping && !shouldBreakSleep && sleepUntilCloseDistance > 0.0f) {
                 //sleep
                 sleeping = true;
                 

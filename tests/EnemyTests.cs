@@ -203,4 +203,14 @@ public class EnemyTests {
 		Assert.True(EngineHost.RunUntil(() => far.transform.position.x < 44.5f, 30));
 		Assert.Empty(EngineHost.Errors);
 	}
+
+	[Fact]
+	public void AnEnemyWithNoSleepDistanceStaysAwakeAndNeverSnoresAtTheKnight() {
+		Assert.True(LevelScene.Load(() => Goblin("Guard", 12f, e => {
+			e.sleepUntilCloseDistance = 0f;
+			e.idleSoundSet = new AudioSet { clips = new[] { new AudioClip { name = "Snore" } } };
+		})));
+		Assert.False(EngineHost.RunUntil(() => LevelScene.PlayingClips().Contains("Snore"), 60));
+		Assert.Empty(EngineHost.Errors);
+	}
 }
