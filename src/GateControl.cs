@@ -151,7 +151,7 @@ public class GateControl : CheckpointBehavior
 				if (playerNearby) {
 					animator.Play(wobbleAnimationName);
 				}
-			} else if (animator.IsPlaying(wobbleAnimationName) && animator[wobbleAnimationName].normalizedTime == 1) {
+			} else if (!animator.IsPlaying(wobbleAnimationName) || animator[wobbleAnimationName].normalizedTime >= 1) {
 				animator.Play(closeAnimationName);
 				// When the wobble finishes, the gate returns to the final closed frame rather than
 				// replaying the close motion.

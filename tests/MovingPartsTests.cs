@@ -206,4 +206,40 @@ public class MovingPartsTests {
 		Assert.True(door.rigidbody.useGravity);
 		Assert.Empty(EngineHost.Errors);
 	}
+
+
+	/// <summary>A closed gate at x whose wobble clip (0.25 s) has the given wrap mode; the close pose is held.</summary>
+	static Animation WobblyGate(float x, WrapMode wobble) {
+		GameObject gate = LevelScene.Inactive("Gate", LevelScene.Root.transform);
+		gate.transform.position = new Vector3(x, 1f, 0f);
+		GateControl gc = gate.AddComponent<GateControl>();
+		Animation anim = gc.animator = gate.AddComponent<Animation>();
+		anim.AddClip(new AnimationClip { name = "open" }, "open");
+		anim.AddClip(new AnimationClip { name = "close", wrapMode = WrapMode.ClampForever }, "close");
+		anim.AddClip(new AnimationClip { name = "wobble", length = 0.25f, wrapMode = wobble }, "wobble");
+		gc.initialState = GateControl.State.Closed;
+		gc.wobbleAnimationName = "wobble";
+		gc.wobbleDistance = 8f;
+		gc.wobbleHeightTolerance = 3f;
+		return anim;
+	}
+
+	[Fact]
+	public void AClosedGateWobblesAgainAndAgainWhileTheKnightIsNearAndRestsClosed() {
+		Animation[] gates = null;
+		Assert.True(LevelScene.Load(() => gates = new[] { WobblyGate(20f, WrapMode.Once), WobblyGate(20f, WrapMode.ClampForever) }));
+		foreach (Animation anim in gates) {
+			for (int wobbles = 0; wobbles < 3; wobbles++) {
+				Assert.True(EngineHost.RunUntil(() => anim.IsPlaying("wobble"), 150));
+				Assert.True(EngineHost.RunUntil(() => !anim.IsPlaying("wobble"), 15));
+			}
+		}
+		Assert.True(EngineHost.RunUntil(() => LevelScene.Player.transform.position.x > 29f, 150));
+		EngineHost.RunSeconds(0.5f);
+		foreach (Animation anim in gates) {
+			Assert.True(anim.IsPlaying("close"));
+			Assert.True(anim["close"].normalizedTime >= 1f);
+		}
+		Assert.Empty(EngineHost.Errors);
+	}
 }
