@@ -14,6 +14,7 @@ public class Magnet : MonoBehaviour {
 	
 	private bool on = true;
 	private bool justChanged;
+	private bool changedBeforeStep;
 	
 	/******************************************************************************
   * Make sure these are in a good initial state
@@ -30,6 +31,14 @@ public class Magnet : MonoBehaviour {
   ******************************************************************************/
 	void Update() {
 		
+	}
+	
+	void FixedUpdate() {
+		// A change already made before the last physics step was sent to every collider staying inside
+		if (changedBeforeStep) {
+			justChanged = false;
+		}
+		changedBeforeStep = justChanged;
 	}
 	
 	/******************************************************************************
@@ -59,7 +68,6 @@ public class Magnet : MonoBehaviour {
 			} else {
 				other.SendMessage ("RemoveAttachmentPoint", magnetPoint, SendMessageOptions.DontRequireReceiver);
 			}
-			justChanged = false;
 		}
 	}
 	

@@ -242,4 +242,27 @@ public class MovingPartsTests {
 		}
 		Assert.Empty(EngineHost.Errors);
 	}
+
+	[Fact]
+	public void AMagnetSwitchedOffLetsGoOfEverythingInsideAndSwitchedOnPullsItAllAgain() {
+		Host.Boot();
+		Magnet magnet = LevelScene.Placed<Magnet>("Magnet", new Vector3(0f, 5f, 0f), m => {
+			LevelScene.BoxOn(m.gameObject, new Vector3(8f, 8f, 1f), true);
+			m.magnetPoint = m.transform;
+			m.magnetParent = m.gameObject;
+		});
+		Rigidbody[] orbs = new[] { -2f, 2f }.Select(x => LevelScene.Placed<MagnetManager>("Orb", new Vector3(x, 5f, 0f), o => {
+			LevelScene.BoxOn(o.gameObject, Vector3.one * 0.5f, true);
+			LevelScene.BodyOn(o.gameObject, false);
+		}).rigidbody).ToArray();
+		EngineHost.RunFrames(3);
+		Assert.All(orbs, o => Assert.False(o.useGravity));
+		magnet.gameObject.BroadcastMessage("SetOnOff", false);
+		EngineHost.RunFrames(3);
+		Assert.All(orbs, o => Assert.True(o.useGravity));
+		magnet.gameObject.BroadcastMessage("ToggleOnOff");
+		EngineHost.RunFrames(3);
+		Assert.All(orbs, o => Assert.False(o.useGravity));
+		Assert.Empty(EngineHost.Errors);
+	}
 }
