@@ -32,6 +32,7 @@ public class TargetSeeker : CheckpointBehavior {
         if (target == null) {
             if (newTarget.targetType == respondToTarget || respondToTarget == TargetType.All) {
                 target = newTarget.target;
+                StopAllCoroutines();
                 StartCoroutine(Seek());
             }
         }
