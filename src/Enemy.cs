@@ -269,12 +269,13 @@ public class Enemy : CheckpointBehavior {
 
 	float checkpointRemainingLifeTime;
 	Shader checkpointShader;
-	bool checkpointFrozen;
+	bool checkpointFrozen, checkpointKinematic;
 	public override void SaveState() {
 		checkpointRemainingLifeTime = remainingLifeTime;
 		
 		checkpointShader = myRenderer.material.shader;
 		checkpointFrozen = frozen;
+		checkpointKinematic = rigidbody.isKinematic;
 	}
 	
 	/// <summary>
@@ -283,6 +284,7 @@ public class Enemy : CheckpointBehavior {
 	/// </summary>
 	public override void RestoreState() {
 		myRenderer.material.shader = checkpointShader;
+		rigidbody.isKinematic = checkpointKinematic;
 		
 		enabled = true;
 		

@@ -213,4 +213,22 @@ public class EnemyTests {
 		Assert.False(EngineHost.RunUntil(() => LevelScene.PlayingClips().Contains("Snore"), 60));
 		Assert.Empty(EngineHost.Errors);
 	}
+
+	[Fact]
+	public void AnEnemyKnockedAwayByItsDeathComesBackInPlaceAtTheCheckpoint() {
+		Enemy enemy = null;
+		Assert.True(LevelScene.Load(() => enemy = Goblin("Goblin", 12f, e => {
+			e.animator = e.gameObject.AddComponent<Animation>();
+			e.deathAnimation = new AnimationClip { name = "death", length = 0.5f };
+			e.deathImpulse = new Vector3(2f, 5f, 0f);
+		})));
+		Singleton<CheckpointRegistry>.Instance.SetCheckpoint();
+		Assert.True(EngineHost.RunUntil(() => enemy.transform.position.x - LevelScene.Player.transform.position.x < 2.5f, 300));
+		LevelScene.Press("Attack");
+		Assert.True(EngineHost.RunUntil(() => !enemy.gameObject.activeSelf, 60));
+		Singleton<CheckpointRegistry>.Instance.RestoreCheckpoint();
+		EngineHost.RunFrames(30);
+		Assert.Equal(new Vector3(12f, LevelScene.GroundTop + 1.2f, 0f), enemy.transform.position);
+		Assert.Empty(EngineHost.Errors);
+	}
 }
