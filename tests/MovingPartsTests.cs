@@ -206,4 +206,63 @@ public class MovingPartsTests {
 		Assert.True(door.rigidbody.useGravity);
 		Assert.Empty(EngineHost.Errors);
 	}
+
+
+	/// <summary>A closed gate at x whose wobble clip (0.25 s) has the given wrap mode; the close pose is held.</summary>
+	static Animation WobblyGate(float x, WrapMode wobble) {
+		GameObject gate = LevelScene.Inactive("Gate", LevelScene.Root.transform);
+		gate.transform.position = new Vector3(x, 1f, 0f);
+		GateControl gc = gate.AddComponent<GateControl>();
+		Animation anim = gc.animator = gate.AddComponent<Animation>();
+		anim.AddClip(new AnimationClip { name = "open" }, "open");
+		anim.AddClip(new AnimationClip { name = "close", wrapMode = WrapMode.ClampForever }, "close");
+		anim.AddClip(new AnimationClip { name = "wobble", length = 0.25f, wrapMode = wobble }, "wobble");
+		gc.initialState = GateControl.State.Closed;
+		gc.wobbleAnimationName = "wobble";
+		gc.wobbleDistance = 8f;
+		gc.wobbleHeightTolerance = 3f;
+		return anim;
+	}
+
+	[Fact]
+	public void AClosedGateWobblesAgainAndAgainWhileTheKnightIsNearAndRestsClosed() {
+		Animation[] gates = null;
+		Assert.True(LevelScene.Load(() => gates = new[] { WobblyGate(20f, WrapMode.Once), WobblyGate(20f, WrapMode.ClampForever) }));
+		foreach (Animation anim in gates) {
+			for (int wobbles = 0; wobbles < 3; wobbles++) {
+				Assert.True(EngineHost.RunUntil(() => anim.IsPlaying("wobble"), 150));
+				Assert.True(EngineHost.RunUntil(() => !anim.IsPlaying("wobble"), 15));
+			}
+		}
+		Assert.True(EngineHost.RunUntil(() => LevelScene.Player.transform.position.x > 29f, 150));
+		EngineHost.RunSeconds(0.5f);
+		foreach (Animation anim in gates) {
+			Assert.True(anim.IsPlaying("close"));
+			Assert.True(anim["close"].normalizedTime >= 1f);
+		}
+		Assert.Empty(EngineHost.Errors);
+	}
+
+	[Fact]
+	public void AMagnetSwitchedOffLetsGoOfEverythingInsideAndSwitchedOnPullsItAllAgain() {
+		Host.Boot();
+		Magnet magnet = LevelScene.Placed<Magnet>("Magnet", new Vector3(0f, 5f, 0f), m => {
+			LevelScene.BoxOn(m.gameObject, new Vector3(8f, 8f, 1f), true);
+			m.magnetPoint = m.transform;
+			m.magnetParent = m.gameObject;
+		});
+		Rigidbody[] orbs = new[] { -2f, 2f }.Select(x => LevelScene.Placed<MagnetManager>("Orb", new Vector3(x, 5f, 0f), o => {
+			LevelScene.BoxOn(o.gameObject, Vector3.one * 0.5f, true);
+			LevelScene.BodyOn(o.gameObject, false);
+		}).rigidbody).ToArray();
+		EngineHost.RunFrames(3);
+		Assert.All(orbs, o => Assert.False(o.useGravity));
+		magnet.gameObject.BroadcastMessage("SetOnOff", false);
+		EngineHost.RunFrames(3);
+		Assert.All(orbs, o => Assert.True(o.useGravity));
+		magnet.gameObject.BroadcastMessage("ToggleOnOff");
+		EngineHost.RunFrames(3);
+		Assert.All(orbs, o => Assert.False(o.useGravity));
+		Assert.Empty(EngineHost.Errors);
+	}
 }
