@@ -2,6 +2,15 @@ using UnityEngine;
 using Xunit;
 
 public class GearItemTests {
+	/// <summary>The player buys the broadsword in the armory, which equips it.</summary>
+	static void BuyTheBroadsword() {
+		Singleton<InventoryManager>.Instance.AddNotes(400);
+		StoreScenes.Armory a = StoreScenes.OpenArmory();
+		StoreScenes.Click(a.tabs[ItemDatabase.AttachPoint.Weapon]);
+		a.Select("weapon_broadsword");
+		StoreScenes.Click(a.buy);
+	}
+
 	[Fact]
 	public void GearBoughtInTheArmoryIsWornInTheNextLevelActsThereAndShutsDownWhenTakenOff() {
 		GameObject hand = null, enemy = null;
@@ -30,13 +39,7 @@ public class GearItemTests {
 			goblin.deactivateComponentsOnDeath = new[] { solid };
 			goblin.frozenRockSpawner = LevelScene.Prefab("Frozen rock", typeof(FrozenEnemyControl));
 			goblin.frozenRockSpawner.GetComponent<FrozenEnemyControl>().triggerDistance = 1.5f;
-		}, beforeLevel: () => {
-			Singleton<InventoryManager>.Instance.AddNotes(400);
-			StoreScenes.Armory a = StoreScenes.OpenArmory();
-			StoreScenes.Click(a.tabs[ItemDatabase.AttachPoint.Weapon]);
-			a.Select("weapon_broadsword");
-			StoreScenes.Click(a.buy);
-		}));
+		}, beforeLevel: BuyTheBroadsword));
 		LevelScene.FlowObject.tag = "GameFlowController";
 		KnightInventory inventory = LevelScene.Inventory;
 		GameObject gear = hand.GetComponentInChildren<ItemTimeScale>().gameObject;
@@ -77,13 +80,7 @@ public class GearItemTests {
 			LevelScene.Inventory.attachPoints = new Transform[5];
 			LevelScene.Inventory.attachPoints[(int)ItemDatabase.AttachPoint.Weapon] = LevelScene.Player.transform;
 			LevelScene.Inventory.itemObjects = new[] { LevelScene.Prefab("weapon_broadsword", typeof(ItemStopWindDown)) };
-		}, beforeLevel: () => {
-			Singleton<InventoryManager>.Instance.AddNotes(400);
-			StoreScenes.Armory a = StoreScenes.OpenArmory();
-			StoreScenes.Click(a.tabs[ItemDatabase.AttachPoint.Weapon]);
-			a.Select("weapon_broadsword");
-			StoreScenes.Click(a.buy);
-		}));
+		}, beforeLevel: BuyTheBroadsword));
 		KnightInventory inventory = LevelScene.Inventory;
 		EngineHost.RunFrames(2);
 		float left = inventory.LifeLeft;
