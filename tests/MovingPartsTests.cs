@@ -207,7 +207,6 @@ public class MovingPartsTests {
 		Assert.Empty(EngineHost.Errors);
 	}
 
-
 	/// <summary>A closed gate at x whose wobble clip (0.25 s) has the given wrap mode; the close pose is held.</summary>
 	static Animation WobblyGate(float x, WrapMode wobble) {
 		GameObject gate = LevelScene.Inactive("Gate", LevelScene.Root.transform);
