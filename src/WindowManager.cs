@@ -21,10 +21,9 @@ public class WindowManager : Singleton<WindowManager>
 		{
 			return;
 		}
-		bool val = IsDialogInStack(dialog);
-		Logger.Assert(!val, "Dialog " + dialog.name + " can't be shown because it's already in the screen stack!");
+		Logger.Assert(!IsDialogInStack(dialog), "Dialog " + dialog.name + " can't be shown because it's already in the screen stack!");
 		UIDialogBox foregroundDialog = GetForegroundDialog();
-		if ((bool)foregroundDialog)
+		if (foregroundDialog)
 		{
 			DisableColliders(foregroundDialog);
 			// A dialog that must be on top is popped and hidden when another opens over it, so it
@@ -44,7 +43,7 @@ public class WindowManager : Singleton<WindowManager>
 		dialog.BringToFront(BASE_DIALOG_DEPTH + dialogStack.Count * 10);
 		EnableColliders(dialog);
 		ShowMask(topDepth + 1);
-		Analytics.LogEvent("Dialog:" + ((Component)dialog).gameObject.name);
+		Analytics.LogEvent("Dialog:" + dialog.gameObject.name);
 	}
 
 	/// <summary>
@@ -72,7 +71,7 @@ public class WindowManager : Singleton<WindowManager>
 		// single dialog left, the mask goes to the base depth of 100.
 		dialogStack.Pop();
 		UIDialogBox foregroundDialog = GetForegroundDialog();
-		if ((bool)foregroundDialog)
+		if (foregroundDialog)
 		{
 			EnableColliders(foregroundDialog);
 		}
@@ -146,7 +145,7 @@ public class WindowManager : Singleton<WindowManager>
 	{
 		int result = BASE_DIALOG_DEPTH;
 		UIDialogBox foregroundDialog = GetForegroundDialog();
-		if ((bool)foregroundDialog)
+		if (foregroundDialog)
 		{
 			result = foregroundDialog.MaxPanelDepth;
 		}
@@ -167,7 +166,7 @@ public class WindowManager : Singleton<WindowManager>
 
 	private void HideMask()
 	{
-		if ((bool)uiMask)
+		if (uiMask)
 		{
 			uiMask.SetActive(false);
 		}
