@@ -111,19 +111,19 @@ public class WindowManager : Singleton<WindowManager>
 
 	private void DisableColliders(UIDialogBox dialog)
 	{
-		Collider[] componentsInChildren = dialog.GetComponentsInChildren<Collider>(includeInactive: true);
-		for (int i = 0; i < componentsInChildren.Length; i++)
+		Collider[] colliders = dialog.GetComponentsInChildren<Collider>(includeInactive: true);
+		for (int i = 0; i < colliders.Length; i++)
 		{
-			componentsInChildren[i].enabled = false;
+			colliders[i].enabled = false;
 		}
 	}
 
 	private void EnableColliders(UIDialogBox dialog)
 	{
-		Collider[] componentsInChildren = dialog.GetComponentsInChildren<Collider>(includeInactive: true);
-		for (int i = 0; i < componentsInChildren.Length; i++)
+		Collider[] colliders = dialog.GetComponentsInChildren<Collider>(includeInactive: true);
+		for (int i = 0; i < colliders.Length; i++)
 		{
-			componentsInChildren[i].enabled = true;
+			colliders[i].enabled = true;
 		}
 	}
 
@@ -157,8 +157,8 @@ public class WindowManager : Singleton<WindowManager>
 		// The mask is created once, on first use, under a root named "Mask", and reused afterward.
 		if (uiMask == null)
 		{
-			GameObject gameObject = Singleton<UIManager>.Instance.CreateNamedRoot("Mask");
-			uiMask = NGUITools.AddChild(gameObject, uiMaskPrefab);
+			GameObject maskRoot = Singleton<UIManager>.Instance.CreateNamedRoot("Mask");
+			uiMask = NGUITools.AddChild(maskRoot, uiMaskPrefab);
 		}
 		uiMask.SetActive(true);
 		uiMask.GetComponent<UIPanel>().depth = depth;
