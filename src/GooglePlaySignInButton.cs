@@ -6,15 +6,15 @@ public class GooglePlaySignInButton : MonoBehaviour
 
     void Awake()
     {
-        // True means show the button: only on GooglePlay, and only when not already signed in.
-        bool signedIn = false;
+        // Show the button only on GooglePlay, and only when not already signed in.
+        bool showButton = false;
 
         if(Unibiller.BillingPlatform == Unibill.Impl.BillingPlatform.GooglePlay)
         {
-            signedIn = !PlatformTools.Instance.GetSignedIn();
+            showButton = !PlatformTools.Instance.GetSignedIn();
         }
 
-        gameObject.SetActive(signedIn);
+        gameObject.SetActive(showButton);
     }
 
     // Update is called once per frame
