@@ -45,11 +45,9 @@ public class SocialNetworkScreenshot : MonoBehaviour {
 
     private string GetPathToFile()
     {
-        string path = FILE_NAME;
         // The capture is started with a bare file name; this assumes the platform writes it under
         // persistentDataPath.
-        path = Application.persistentDataPath + "/" + FILE_NAME;
-        return path;
+        return Application.persistentDataPath + "/" + FILE_NAME;
     }
 
     private bool SaveComplete()
@@ -104,11 +102,11 @@ public class SocialNetworkScreenshot : MonoBehaviour {
     {
 		if(!Singleton<ClickFocusManager>.Instance.ProposeClick(gameObject.collider)) return;
 
-        string message = Localization.Localize("ShareTournamentMessageFormat");
-        string comp = string.Format(message,Singleton<TournamentManager>.Instance.Rank,Singleton<TournamentManager>.Instance.LastScore);
+        string format = Localization.Localize("ShareTournamentMessageFormat");
+        string shareMessage = string.Format(format,Singleton<TournamentManager>.Instance.Rank,Singleton<TournamentManager>.Instance.LastScore);
 
         // Split markers are stripped because the text leaves the game's own label system.
-        comp = Utils.StripSplitMarkers(comp);
-		CaptureScreenshot(comp);
+        shareMessage = Utils.StripSplitMarkers(shareMessage);
+		CaptureScreenshot(shareMessage);
     }
 }
