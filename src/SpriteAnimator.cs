@@ -50,12 +50,12 @@ public class SpriteAnimator : MonoBehaviour {
 		float y = 1f - uvSize.y -(v + rowNumber) * uvSize.y;
 		
 		
-		Vector2 uvMempos = new Vector2(x, y);
+		Vector2 uvOffset = new Vector2(x, y);
 
 		if(myTexture){
 			// Touching renderer.material gives this renderer its own material copy, so each
 			// animator offsets independently.
-			myTexture.renderer.material.SetTextureOffset(textureName, uvMempos);
+			myTexture.renderer.material.SetTextureOffset(textureName, uvOffset);
 			myTexture.renderer.material.SetTextureScale(textureName, uvSize);
 		}
 	}
