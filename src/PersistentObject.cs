@@ -1,9 +1,10 @@
-public class PersistentObject : UnityEngine.MonoBehaviour {
-	public PersistentObject() {}
+using UnityEngine;
+
+public class PersistentObject : MonoBehaviour {
 	/// <summary>
 	/// Keeps this object alive across scene loads.
 	/// </summary>
 	private void Awake() {
-		UnityEngine.Object.DontDestroyOnLoad(gameObject);
+		Object.DontDestroyOnLoad(gameObject);
 	}
 }

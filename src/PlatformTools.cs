@@ -1,3 +1,5 @@
+using UnityEngine;
+
 /// <summary>
 /// Base platform layer with do-nothing defaults; Instance always builds the Android subclass.
 /// </summary>
@@ -10,11 +12,7 @@ public class PlatformTools {
 	public const string TRACKING_ACTION_CHECKIN = "Checkin";
 	public const string TRACKING_CATEGORY_ACHIEVEMENTS = "Achievements";
 	private static volatile PlatformTools _instance;
-	private static object _lock;
-	public PlatformTools() {}
-	static PlatformTools() {
-		_lock = new object();
-	}
+	private static object _lock = new object();
 	public static PlatformTools Instance {
 		get {
 			// Double-checked lock: the field is volatile so a second thread never sees a
@@ -57,7 +55,7 @@ public class PlatformTools {
 	public virtual void ShowAchievements() {}
 	public virtual void OpenExternalAppLink(string app) {}
 	public virtual void OpenURL(string url) {
-		UnityEngine.Application.OpenURL(url);
+		Application.OpenURL(url);
 	}
 	public virtual void GoToAppStore() {}
 	public virtual void TwitterSendTweet(string tweet, string imagePath) {}
@@ -83,44 +81,44 @@ public class PlatformTools {
 	/// Only Normal changes anything, setting every light in the scene to Auto; Simple leaves lights
 	/// as they are.
 	/// </summary>
-	public virtual void SetLightingQuality(PlatformTools.LightingQuality quality) {
-		if (quality == PlatformTools.LightingQuality.Normal) {
-			UnityEngine.Light[] lights = UnityEngine.Object.FindObjectsOfType(typeof(UnityEngine.Light)) as UnityEngine.Light[];
+	public virtual void SetLightingQuality(LightingQuality quality) {
+		if (quality == LightingQuality.Normal) {
+			Light[] lights = Object.FindObjectsOfType(typeof(Light)) as Light[];
 			for (int i = 0; i < lights.Length; i++) {
-				lights[i].renderMode = UnityEngine.LightRenderMode.Auto;
+				lights[i].renderMode = LightRenderMode.Auto;
 			}
 		}
 	}
 	public virtual void PostLoadOptimize() {
 		// Goes through Instance so any override of the subclass is used.
-		Instance.SetLightingQuality(PlatformTools.LightingQuality.Normal);
-		UnityEngine.GameObject[] staticMeshes = GameObjectUtil.CollectStaticMeshes();
+		Instance.SetLightingQuality(LightingQuality.Normal);
+		GameObject[] staticMeshes = GameObjectUtil.CollectStaticMeshes();
 		if (staticMeshes.Length > 0) {
 			// Gathers static meshes under one root so StaticBatchingUtility can batch them
 			// together.
-			UnityEngine.GameObject staticRoot = new UnityEngine.GameObject("staticRoot");
-			UnityEngine.GameObject levelRoot = UnityEngine.GameObject.FindWithTag("LevelRoot");
+			GameObject staticRoot = new GameObject("staticRoot");
+			GameObject levelRoot = GameObject.FindWithTag("LevelRoot");
 			if (levelRoot) {
 				staticRoot.transform.parent = levelRoot.transform;
-				staticRoot.transform.localPosition = UnityEngine.Vector3.zero;
-				staticRoot.transform.localRotation = UnityEngine.Quaternion.identity;
-				staticRoot.transform.localScale = UnityEngine.Vector3.one;
+				staticRoot.transform.localPosition = Vector3.zero;
+				staticRoot.transform.localRotation = Quaternion.identity;
+				staticRoot.transform.localScale = Vector3.one;
 			}
 			// Forced to the world origin even after parenting to the level root.
-			staticRoot.transform.position = UnityEngine.Vector3.zero;
+			staticRoot.transform.position = Vector3.zero;
 			for (int i = 0; i < staticMeshes.Length; i++) {
 				staticMeshes[i].transform.parent = staticRoot.transform;
 			}
-			UnityEngine.StaticBatchingUtility.Combine(staticRoot);
+			StaticBatchingUtility.Combine(staticRoot);
 		}
 	}
 	public virtual bool IsLargeScreen() {
-		float dpi = UnityEngine.Screen.dpi;
+		float dpi = Screen.dpi;
 		bool isLarge = false;
 		// Screen.dpi is 0 when unknown, so such devices count as not large. Example: 1920x1080 at
 		// 320 dpi gives about 6.9 inches, which is large.
 		if (dpi > 0f) {
-			float diagonalPixels = UnityEngine.Mathf.Sqrt(UnityEngine.Screen.width * UnityEngine.Screen.width + UnityEngine.Screen.height * UnityEngine.Screen.height);
+			float diagonalPixels = Mathf.Sqrt(Screen.width * Screen.width + Screen.height * Screen.height);
 			float diagonalInches = diagonalPixels / dpi;
 			isLarge = diagonalInches > 6f;
 		}

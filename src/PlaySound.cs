@@ -1,8 +1,9 @@
-public class PlaySound : UnityEngine.MonoBehaviour {
+using UnityEngine;
+
+public class PlaySound : MonoBehaviour {
 	public AudioSet clipSet;
 	public bool playAs3D;
 	public bool playOnAwake = true;
-	public PlaySound() {}
 	/// <summary>
 	/// Sound plays in Start, not Awake, whatever the flag is named.
 	/// </summary>

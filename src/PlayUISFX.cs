@@ -1,6 +1,7 @@
-public class PlayUISFX : UnityEngine.MonoBehaviour {
-	public PlayUISFX.SFXType type;
-	public PlayUISFX() {}
+using UnityEngine;
+
+public class PlayUISFX : MonoBehaviour {
+	public SFXType type;
 	/// <summary>
 	/// The sound plays only if the click manager accepts this click.
 	/// </summary>
@@ -9,10 +10,10 @@ public class PlayUISFX : UnityEngine.MonoBehaviour {
 			return;
 		}
 		switch (type) {
-		case PlayUISFX.SFXType.cancel:
+		case SFXType.cancel:
 			Singleton<UISoundPlayer>.Instance.PlayCancel();
 			break;
-		case PlayUISFX.SFXType.confirm:
+		case SFXType.confirm:
 			Singleton<UISoundPlayer>.Instance.PlayConfirm();
 			break;
 		}
