@@ -1,5 +1,4 @@
 using UnityEngine;
-using JsonFx.Json;
 
 /// <summary>
 /// Prevent this GameObject from appearing in the scene if the game is at a
