@@ -188,19 +188,19 @@ public class MusicController : Singleton<MusicController>
 
         switch (victoryType)
         {
-            case MusicController.VictoryType.Normal:
+            case VictoryType.Normal:
                 this.victoryMusicSet.Play();
                 break;
-            case MusicController.VictoryType.SRank:
+            case VictoryType.SRank:
                 this.sRankVictorySet.Play();
                 break;
-            case MusicController.VictoryType.Bowling:
+            case VictoryType.Bowling:
                 this.bowlingVictorySet.Play();
                 break;
-			case MusicController.VictoryType.Knightmare:
+			case VictoryType.Knightmare:
 				this.knightmareVictorySet.Play();
 				break;
-			case MusicController.VictoryType.Failure:
+			case VictoryType.Failure:
 				this.failureMusicSet.Play();
 				break;
 				
