@@ -20,7 +20,7 @@ public class CollisionToggle : CheckpointBehavior {
 	public AudioSet soundFX;
 
 	private bool triggerDisabled = false;
-	private bool checkpointEnabled = false;
+	private bool checkpointDisabled = false;
 
 	private void OnTriggerEnter(Collider hit) {
 		if(activateWhen == CollisionType.enter) {
@@ -86,11 +86,11 @@ public class CollisionToggle : CheckpointBehavior {
 	/// checkpoint.
 	/// </summary>
 	public override void SaveState() {
-		checkpointEnabled = triggerDisabled;
+		checkpointDisabled = triggerDisabled;
 	}
 
 	public override void RestoreState() {
-		triggerDisabled = checkpointEnabled;
+		triggerDisabled = checkpointDisabled;
 	}
 
 }
