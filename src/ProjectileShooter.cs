@@ -8,7 +8,7 @@ public class ProjectileShooter : CheckpointBehavior {
 	public float timeBeforeHidingTarget;
 	public AudioSet launchSFX;
 	private bool triggered;
-	private bool checkpointEnabled;
+	private bool checkpointTriggered;
 	private float timer;
 	private float targetHideTimer;
 	public ProjectileShooter() {}
@@ -52,14 +52,14 @@ public class ProjectileShooter : CheckpointBehavior {
 	/// The checkpoint stores only whether the shooter has fired.
 	/// </summary>
 	public override void SaveState() {
-		checkpointEnabled = triggered;
+		checkpointTriggered = triggered;
 	}
 	/// <summary>
 	/// If the shooter had not fired at the checkpoint, the hidden objects and the animation are
 	/// brought back.
 	/// </summary>
 	public override void RestoreState() {
-		triggered = checkpointEnabled;
+		triggered = checkpointTriggered;
 		if (objectToHide && !triggered) {
 			objectToHide.SetActive(true);
 		}
