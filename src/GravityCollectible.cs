@@ -20,8 +20,8 @@ public class GravityCollectible : HitObject
  
     public void OnTriggerEnter(Collider hit)
     {
-        // Only layers 10, 17 and 18 collect; other contacts are ignored.
-        if (hit.gameObject.layer == 10 || hit.gameObject.layer == 17 || hit.gameObject.layer == 18)
+        // Only the Player, Weapon and Shield layers collect; other contacts are ignored.
+        if (hit.gameObject.layer == (int)Constants.Layers.Player || hit.gameObject.layer == (int)Constants.Layers.Weapon || hit.gameObject.layer == (int)Constants.Layers.Shield)
         {
             base.OnTriggerEnter(hit);
 			collectionSFX.Play();
@@ -46,7 +46,7 @@ public class GravityCollectible : HitObject
 	public void OnCollisionEnter(Collision hit)
     {
         // Same handling as the trigger path, for solid collisions.
-        if (hit.gameObject.layer == 10 || hit.gameObject.layer == 17 || hit.gameObject.layer == 18)
+        if (hit.gameObject.layer == (int)Constants.Layers.Player || hit.gameObject.layer == (int)Constants.Layers.Weapon || hit.gameObject.layer == (int)Constants.Layers.Shield)
         {
             base.OnCollisionEnter(hit);
 			collectionSFX.Play();

@@ -7,8 +7,8 @@ public class MovingBarrelTrigger : MonoBehaviour {
 	
 	void OnTriggerEnter(Collider obj)
 	{
-		// Only colliders on layer 10 start the barrels.
-		if(obj.gameObject.layer == 10)
+		// Only colliders on the Player layer start the barrels.
+		if(obj.gameObject.layer == (int)Constants.Layers.Player)
 		{
 			for(int i=0;i<barrel.Length;i++)
 			{

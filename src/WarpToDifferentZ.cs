@@ -22,8 +22,8 @@ public class WarpToDifferentZ : MonoBehaviour
 
 	private void OnTriggerEnter(Collider other)
 	{
-		// Only colliders on layer 10 set it off.
-		if (other.gameObject.layer != 10)
+		// Only colliders on the Player layer set it off.
+		if (other.gameObject.layer != (int)Constants.Layers.Player)
 		{
 			return;
 		}
