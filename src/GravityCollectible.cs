@@ -29,7 +29,7 @@ public class GravityCollectible : HitObject
             // No effect spawns unless both a prefab and an FX pool are set.
             if (deathEffect != null && fxPool != null)
             {
-                GameObject obj = fxPool.PoolInstantiate(deathEffect, transform.position, Quaternion.identity);
+                fxPool.PoolInstantiate(deathEffect, transform.position, Quaternion.identity);
 
             }
 
@@ -53,7 +53,7 @@ public class GravityCollectible : HitObject
 			
             if (deathEffect != null && fxPool != null)
             {
-                GameObject obj = fxPool.PoolInstantiate(deathEffect, transform.position, Quaternion.identity);
+                fxPool.PoolInstantiate(deathEffect, transform.position, Quaternion.identity);
 
             }
 
