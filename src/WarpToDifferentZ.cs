@@ -46,11 +46,11 @@ public class WarpToDifferentZ : MonoBehaviour
 		}
 		if (flipDirection)
 		{
-			Quaternion identity = Quaternion.identity;
+			Quaternion rotation = Quaternion.identity;
 			// Yaw within 1° of 0° (either side of 360°) becomes 180°, and any other yaw becomes 0°.
 			float y = ((Mathf.Repeat(player.transform.rotation.eulerAngles.y + 1f, 360f) > 2f) ? 0f : 180f);
-			identity.eulerAngles = new Vector3(player.transform.rotation.eulerAngles.x, y, player.transform.rotation.eulerAngles.z);
-			player.transform.rotation = identity;
+			rotation.eulerAngles = new Vector3(player.transform.rotation.eulerAngles.x, y, player.transform.rotation.eulerAngles.z);
+			player.transform.rotation = rotation;
 			// Negating x velocity keeps the player moving along the new facing.
 			player.rigidbody.velocity = new Vector3(0f - player.rigidbody.velocity.x, player.rigidbody.velocity.y, player.rigidbody.velocity.z);
 		}
