@@ -85,7 +85,7 @@ public class Enemy : CheckpointBehavior {
             float horizontalDistance = transform.position.x - player.transform.position.x;
             // The enemy wakes only when horizontally within sleepUntilCloseDistance and vertically
             // within verticalAlignmentTolerance.
-            bool shouldBreakSleep = Mathf.Abs(horizontalDistance) < sleepUntilCloseDistance, shouldPlayIdle = Mathf.Abs(player.transform.position.y - transform.position.y) < verticalAlignmentTolerance;
+            bool shouldBreakSleep = Mathf.Abs(horizontalDistance) < sleepUntilCloseDistance, verticallyAligned = Mathf.Abs(player.transform.position.y - transform.position.y) < verticalAlignmentTolerance;
             // Turning is allowed within three times the wake distance, e.g. a distance of 4 allows
             // turning within 12.
             bool shouldAllowRotate = Mathf.Abs(horizontalDistance) < (sleepUntilCloseDistance * 3f);
@@ -97,7 +97,7 @@ public class Enemy : CheckpointBehavior {
                 {
                     // Turning only happens while off screen, so the player never sees the enemy
                     // flip.
-                    if (!onScreen && shouldAllowRotate && shouldPlayIdle)
+                    if (!onScreen && shouldAllowRotate && verticallyAligned)
                     {
                         if (Mathf.Sign(horizontalDistance) != Mathf.Sign(this.transform.right.x))
                         {
@@ -106,7 +106,7 @@ public class Enemy : CheckpointBehavior {
                     }
                 }
                 
-                if (shouldBreakSleep && shouldPlayIdle) {
+                if (shouldBreakSleep && verticallyAligned) {
                     // wake
                     sleeping = false;
 									
@@ -132,7 +132,7 @@ public class Enemy : CheckpointBehavior {
                         attackTrailEffect.renderer.enabled = true;
                     }
                 }
-                else if(shouldPlayIdle && onScreen && !playedIdleSound) {
+                else if(verticallyAligned && onScreen && !playedIdleSound) {
                     playedIdleSound = true;
                     
                     idleSoundSet.Play(transform);
