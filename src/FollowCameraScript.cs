@@ -234,13 +234,13 @@ public class FollowCameraScript : CheckpointBehavior
 		if(FindWall(followTarget.position, followTarget.right, out hitSurface))
 		{
 			float distanceThisFrame = Mathf.Abs(hitSurface.point.x - followTarget.position.x);
-			float distance = 0; //0 to 1
+			float blend = 0; //0 to 1
 
 			if(foundWallDistance > 0)
 			{
 				// Blend amount from 0 at the first hit to 1 at the wall; with a first distance of
 				// 8 and 2 now, it is 1 - 2/8 = 0.75.
-				distance = 1 - (distanceThisFrame/foundWallDistance);
+				blend = 1 - (distanceThisFrame/foundWallDistance);
 			}
 			else
 			{
@@ -249,8 +249,8 @@ public class FollowCameraScript : CheckpointBehavior
 				foundWallAngle = currentAngle;
 			}
 
-			currentOffset = Vector3.Slerp(foundWallOffset, zeroOffset, distance);
-			currentAngle = Quaternion.Slerp(foundWallAngle, zeroAngle, distance);
+			currentOffset = Vector3.Slerp(foundWallOffset, zeroOffset, blend);
+			currentAngle = Quaternion.Slerp(foundWallAngle, zeroAngle, blend);
 			
 			// Restarts the turn-around clock from the wall pose so leaving the wall eases back
 			// rather than snapping.
