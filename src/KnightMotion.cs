@@ -327,9 +327,9 @@ public class KnightMotion : CheckpointBehavior {
 					hit.Type == HitRecord.HitType.Enemy){
 			// Generic hit ////////////////////////////////////////////////////////////////////////////////////////////
 			// Point a third of the way from the other object towards the player
-			Vector3 direction = this.transform.position - hit.Other.transform.position;
-			direction /= 3;
-			direction += hit.Other.transform.position;
+			Vector3 hitPoint = this.transform.position - hit.Other.transform.position;
+			hitPoint /= 3;
+			hitPoint += hit.Other.transform.position;
 
 			// Generic hit ////////////////////////////////////////////////////////////////////////////////////////////
 			bool blocked = false;
@@ -404,7 +404,7 @@ public class KnightMotion : CheckpointBehavior {
 
 			// Determine how to respond
 			if(success){
-				gameObject.SendMessage("ActionSuccessful", direction, SendMessageOptions.DontRequireReceiver);
+				gameObject.SendMessage("ActionSuccessful", hitPoint, SendMessageOptions.DontRequireReceiver);
 			}else if(!blocked){
 				TakeHit(hit.Type);
 			}
@@ -732,10 +732,10 @@ public class KnightMotion : CheckpointBehavior {
 
 		// The slide is locked out while airborne for bouncyPadSlideDelay seconds after a bouncy
 		// pad.
-		bool bbLand = !this.touchingGround && Time.time - this.lastBouncyPadTime < this.bouncyPadSlideDelay;
+		bool bouncyPadSlideLock = !this.touchingGround && Time.time - this.lastBouncyPadTime < this.bouncyPadSlideDelay;
 		// Ignore slide button for wall slide, disallow attacks with slide
 		bool attackWindow = this.currentStyle != MovementStyle.WallSlide && this.inventory.AttackAllowed;
-		bool slideWindow = !bbLand;
+		bool slideWindow = !bouncyPadSlideLock;
 		
 		// A slide pressed within jumpToSlideActivationDelay of the last ground contact is ignored,
 		// so a jump followed by a quick slide press does not cancel the jump.
