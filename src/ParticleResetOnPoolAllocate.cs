@@ -1,6 +1,7 @@
-public class ParticleResetOnPoolAllocate : UnityEngine.MonoBehaviour {
-	public UnityEngine.ParticleSystem particleSys;
-	public ParticleResetOnPoolAllocate() {}
+using UnityEngine;
+
+public class ParticleResetOnPoolAllocate : MonoBehaviour {
+	public ParticleSystem particleSys;
 	/// <summary>
 	/// Restarts the particle system each time the object is handed out again.
 	/// </summary>

@@ -1,6 +1,7 @@
-public class ParticleToggle : UnityEngine.MonoBehaviour {
-	public UnityEngine.ParticleEmitter[] emitters;
-	public ParticleToggle() {}
+using UnityEngine;
+
+public class ParticleToggle : MonoBehaviour {
+	public ParticleEmitter[] emitters;
 	/// <summary>
 	/// Flips every emitter on its own, so emitters that start out of step stay out of step.
 	/// </summary>

@@ -1,15 +1,16 @@
+using UnityEngine;
+
 /// <summary>
 /// Runs effects only while the camera is within activationRadius, measured in the XY plane.
 /// </summary>
-public class ParticleVisibilityManager : UnityEngine.MonoBehaviour {
-	public UnityEngine.ParticleEmitter emitter;
-	public UnityEngine.ParticleSystem system;
-	private UnityEngine.GameObject gameCamera;
+public class ParticleVisibilityManager : MonoBehaviour {
+	public ParticleEmitter emitter;
+	public ParticleSystem system;
+	private GameObject gameCamera;
 	private bool playing;
 	public float activationRadius = 15f;
 	public FallingRockControl fallingRockControl;
 	public bool debugLogs;
-	public ParticleVisibilityManager() {}
 	private void Start() {
 		if (emitter != null) {
 			emitter.emit = false;
@@ -17,12 +18,12 @@ public class ParticleVisibilityManager : UnityEngine.MonoBehaviour {
 		if (system != null) {
 			system.Stop();
 		}
-		gameCamera = UnityEngine.GameObject.FindWithTag("MainCamera");
+		gameCamera = GameObject.FindWithTag("MainCamera");
 		playing = false;
 	}
 	private void Update() {
 		if (emitter != null || system != null) {
-			UnityEngine.Vector3 offset = gameCamera.transform.position - transform.position;
+			Vector3 offset = gameCamera.transform.position - transform.position;
 			// Depth is dropped so that a camera set back on Z still counts as near.
 			offset.z = 0f;
 			// Compares squared lengths to avoid a square root; the default radius of 15 gives 225.

@@ -1,9 +1,11 @@
+using UnityEngine;
+
 public class ProjectileShooter : CheckpointBehavior {
-	public UnityEngine.GameObject projectile;
-	public UnityEngine.Transform spawnPoint;
-	public UnityEngine.Animation animation;
-	public UnityEngine.GameObject objectToHide;
-	public UnityEngine.GameObject target;
+	public GameObject projectile;
+	public Transform spawnPoint;
+	public Animation animation;
+	public GameObject objectToHide;
+	public GameObject target;
 	public float timeBeforeHidingObject;
 	public float timeBeforeHidingTarget;
 	public AudioSet launchSFX;
@@ -11,16 +13,15 @@ public class ProjectileShooter : CheckpointBehavior {
 	private bool checkpointTriggered;
 	private float timer;
 	private float targetHideTimer;
-	public ProjectileShooter() {}
 	/// <summary>
 	/// Hides each object once its own delay after firing has passed; each is checked separately.
 	/// </summary>
 	private void Update() {
 		if (triggered) {
-			if (timer < UnityEngine.Time.time && objectToHide) {
+			if (timer < Time.time && objectToHide) {
 				objectToHide.SetActive(false);
 			}
-			if (targetHideTimer < UnityEngine.Time.time && target) {
+			if (targetHideTimer < Time.time && target) {
 				target.SetActive(false);
 			}
 		}
@@ -29,7 +30,7 @@ public class ProjectileShooter : CheckpointBehavior {
 	/// Each call fires another projectile and resets both hide timers.
 	/// </summary>
 	public void ToggleOnOff() {
-		UnityEngine.Transform origin;
+		Transform origin;
 		if (spawnPoint == null) {
 			origin = transform;
 		} else {
@@ -38,13 +39,13 @@ public class ProjectileShooter : CheckpointBehavior {
 		if (animation) {
 			animation.Play();
 		}
-		UnityEngine.Object.Instantiate(projectile, origin.position, UnityEngine.Quaternion.identity);
+		Object.Instantiate(projectile, origin.position, Quaternion.identity);
 		triggered = true;
 		if (objectToHide) {
-			timer = UnityEngine.Time.time + timeBeforeHidingObject;
+			timer = Time.time + timeBeforeHidingObject;
 		}
 		if (target) {
-			targetHideTimer = UnityEngine.Time.time + timeBeforeHidingTarget;
+			targetHideTimer = Time.time + timeBeforeHidingTarget;
 		}
 		launchSFX.Play();
 	}
