@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngineInternal;
 
 /// <summary>
 /// Data-only component holding a target duration and a movement style for other code to read.

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngineInternal;
 
 public class SpeedChangeTrigger : MonoBehaviour
 {
