@@ -29,20 +29,20 @@ public class WarpToDifferentZ : MonoBehaviour
 		}
 		if (effect != null)
 		{
-			UnityEngine.Object.Instantiate(effect, base.transform.position, base.transform.rotation);
+			UnityEngine.Object.Instantiate(effect, transform.position, transform.rotation);
 		}
 		// The "away" effect and sound play when the trigger sits in lane 0's band (z −1..1), or in
 		// lane 1's band (z 11..13) when warping to lane 2. All other cases get the "towards"
 		// effect.
-		if (base.transform.position.z >= -1f && base.transform.position.z <= 1f || (base.transform.position.z >= 11f && base.transform.position.z <= 13f && warpToLane == 2))
+		if (transform.position.z >= -1f && transform.position.z <= 1f || (transform.position.z >= 11f && transform.position.z <= 13f && warpToLane == 2))
 		{
 			warpingSFX.Play();
-			UnityEngine.Object.Instantiate(playerEffectAway, other.transform.position, base.transform.rotation);
+			UnityEngine.Object.Instantiate(playerEffectAway, other.transform.position, transform.rotation);
 		}
 		else
 		{
 			warpForwardSFX.Play();
-			UnityEngine.Object.Instantiate(playerEffectTowards, other.transform.position, base.transform.rotation);
+			UnityEngine.Object.Instantiate(playerEffectTowards, other.transform.position, transform.rotation);
 		}
 		if (flipDirection)
 		{
@@ -67,6 +67,6 @@ public class WarpToDifferentZ : MonoBehaviour
 			break;
 		}
 		// Removing the object through CheckpointRegistry makes each trigger single-use.
-		Singleton<CheckpointRegistry>.Instance.DestroyObject(base.gameObject);
+		Singleton<CheckpointRegistry>.Instance.DestroyObject(gameObject);
 	}
 }
