@@ -154,7 +154,7 @@ public class LevelEnd : MonoBehaviour {
 				}
 			} else {
 				award += Constants.AWARD_BEAT_LEVEL;
-				resultsStuff.payouts[ResultsInfo.PayoutType.BeatLevel] = Constants.AWARD_BEAT_LEVEL;;
+				resultsStuff.payouts[ResultsInfo.PayoutType.BeatLevel] = Constants.AWARD_BEAT_LEVEL;
 			
 				if(Singleton<TrackObjectives>.Instance.CalculateResults()) {
 					completedObjectives.Add (objective);
