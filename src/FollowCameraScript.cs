@@ -457,24 +457,24 @@ public class FollowCameraScript : CheckpointBehavior
 			transform.rotation = currentAngle;
 
 			//Camera tracking
-			Vector3 nextCameraPositon = KeepInWindow();
+			Vector3 nextCameraPosition = KeepInWindow();
 			
 			//Magnetizing is more natural if the operators do nothing else to the camera at the same time
 			//For example, if we magnetize in the above step, the camera will appear shaky		
-			nextCameraPositon = SeekToMagnet(nextCameraPositon);
+			nextCameraPosition = SeekToMagnet(nextCameraPosition);
 			
 			//Keep the camera in a given range horizontally and vertically
-			nextCameraPositon.x = Mathf.Clamp(nextCameraPositon.x, scrollBounds.xMin, scrollBounds.xMax);
-			nextCameraPositon.y = Mathf.Clamp(nextCameraPositon.y, scrollBounds.yMin, scrollBounds.yMax);
+			nextCameraPosition.x = Mathf.Clamp(nextCameraPosition.x, scrollBounds.xMin, scrollBounds.xMax);
+			nextCameraPosition.y = Mathf.Clamp(nextCameraPosition.y, scrollBounds.yMin, scrollBounds.yMax);
 			
 			// Smoothly interpolate the camera position to avoid jumpiness
 			Vector3 newPosition;
 			
 			// Smooths each axis with its own time, so horizontal and vertical lag can be tuned
 			// apart.
-			newPosition.x = Mathf.SmoothDamp(currentPosition.x, nextCameraPositon.x, ref equalizationVelocity.x, equalizationTime.x);
-			newPosition.y = Mathf.SmoothDamp(currentPosition.y, nextCameraPositon.y, ref equalizationVelocity.y, equalizationTime.y);
-			newPosition.z = Mathf.SmoothDamp(currentPosition.z, nextCameraPositon.z, ref equalizationVelocity.z, equalizationTime.z);
+			newPosition.x = Mathf.SmoothDamp(currentPosition.x, nextCameraPosition.x, ref equalizationVelocity.x, equalizationTime.x);
+			newPosition.y = Mathf.SmoothDamp(currentPosition.y, nextCameraPosition.y, ref equalizationVelocity.y, equalizationTime.y);
+			newPosition.z = Mathf.SmoothDamp(currentPosition.z, nextCameraPosition.z, ref equalizationVelocity.z, equalizationTime.z);
 
 			// Stored before the shake is added so the shake never feeds back into tracking.
 			currentPosition = newPosition;

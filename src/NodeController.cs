@@ -145,11 +145,11 @@ public class NodeController : SelriRixBehavior
 		// nodes must not be null here, unlike in SetupSpline.
 		for(int i = 0; i < nodes.Length; ++ i)
 		{
-			float speedMultipler = 1.0f;
+			float speedMultiplier = 1.0f;
 			Spline.NodeOptions options = Spline.NodeOptions.None;
-			ApplyOptins(nodes[i], out speedMultipler, out options);
+			ApplyOptions(nodes[i], out speedMultiplier, out options);
 			
-			float splineSeg = DurationFromDistance(lastPosition, nodes[i].position, movementSpeed*speedMultipler);
+			float splineSeg = DurationFromDistance(lastPosition, nodes[i].position, movementSpeed*speedMultiplier);
 			spline.AddPoint(nodes[i].position, nodes[i].localRotation, durationSoFar+splineSeg, tangents, options);
 			durationSoFar += splineSeg;
 			lastPosition = nodes[i].position;
@@ -158,7 +158,7 @@ public class NodeController : SelriRixBehavior
 		// End node
 		Spline.NodeOptions lastOpts = Spline.NodeOptions.None;
 		float lastSpeed = 1.0f;
-		ApplyOptins(dest, out lastSpeed, out lastOpts);
+		ApplyOptions(dest, out lastSpeed, out lastOpts);
 		
 		float totalTime = durationSoFar + DurationFromDistance(lastPosition, dest.position, movementSpeed*lastSpeed);
 		
@@ -167,7 +167,7 @@ public class NodeController : SelriRixBehavior
 		return totalTime;
 	}
 	
-	private void ApplyOptins(Transform node, out float speedMultiplier, out Spline.NodeOptions options)
+	private void ApplyOptions(Transform node, out float speedMultiplier, out Spline.NodeOptions options)
 	{
 		SplineNodeInfo info = node.gameObject.GetComponent<SplineNodeInfo>();
 		speedMultiplier = 1.0f;
