@@ -14,19 +14,19 @@ public class DiveBomber : CheckpointBehavior
     public float attackDistance = 0.0f;
     public Vector3 diveSpeed;
 
-    private DiveBomber.State state = DiveBomber.State.Idle;
-    private DiveBomber.State checkpointState;
+    private State state = State.Idle;
+    private State checkpointState;
     private Vector3 checkpointVelocity;
 
 	void Start () 
     {
-        state = DiveBomber.State.Idle;
+        state = State.Idle;
         target = GameObject.FindWithTag("Player");
 	}
 
 	void Update () 
     {
-        if (state == DiveBomber.State.Idle)
+        if (state == State.Idle)
         {
             float xDistance = Mathf.Abs(target.transform.position.x - transform.position.x);
             float yDistance = transform.position.y - target.transform.position.y;
@@ -40,7 +40,7 @@ public class DiveBomber : CheckpointBehavior
                     rigidbody.isKinematic = false;
                     // Scaling by up keeps only diveSpeed.y, so the dive is purely vertical.
                     rigidbody.velocity = Vector3.Scale(Vector3.up, diveSpeed);
-                    state = DiveBomber.State.Attack;
+                    state = State.Attack;
                 }
             }
         }
@@ -50,7 +50,7 @@ public class DiveBomber : CheckpointBehavior
     {
         checkpointState = state;
 
-        if (state == DiveBomber.State.Attack)
+        if (state == State.Attack)
         {
             // Velocity is saved only while attacking, since Idle restores don't use it.
             checkpointVelocity = rigidbody.velocity;
@@ -61,7 +61,7 @@ public class DiveBomber : CheckpointBehavior
     {
         state = checkpointState;
 
-        if (state == DiveBomber.State.Idle)
+        if (state == State.Idle)
         {
             // Going back to Idle makes the body kinematic again, undoing the dive's switch.
             rigidbody.isKinematic = true;

@@ -9,7 +9,7 @@ public class SpeedChangeTrigger : MonoBehaviour
 		Slow
 	}
 
-	public SpeedChangeTrigger.SpeedType speedType;
+	public SpeedType speedType;
 
 	public Vector3 fastSpeed;
 
@@ -51,20 +51,20 @@ public class SpeedChangeTrigger : MonoBehaviour
 	{
 		switch (speedType)
 		{
-		case SpeedChangeTrigger.SpeedType.Normal:
+		case SpeedType.Normal:
 			player.Speed = normalSpeed;
 			player.CurrentSpeedType = KnightMotion.SpeedType.Normal;
 			// Only the wall-jump X is swapped; Y and Z keep the player's current values.
 			player.WallJumpForce = new Vector3(normalSpeedWallJumpX, player.wallJumpForce.y, player.wallJumpForce.z);
 			followCamera.EqualizationTime = normalCameraEqualizationTime;
 			break;
-		case SpeedChangeTrigger.SpeedType.Fast:
+		case SpeedType.Fast:
 			player.Speed = fastSpeed;
 			player.CurrentSpeedType = KnightMotion.SpeedType.SpeedUp;
 			player.WallJumpForce = new Vector3(fastSpeedWallJumpX, player.wallJumpForce.y, player.wallJumpForce.z);
 			followCamera.EqualizationTime = fastCameraEqualizationTime;
 			break;
-		case SpeedChangeTrigger.SpeedType.Slow:
+		case SpeedType.Slow:
 			player.Speed = slowSpeed;
 			player.CurrentSpeedType = KnightMotion.SpeedType.SpeedDown;
 			player.WallJumpForce = new Vector3(slowSpeedWallJumpX, player.wallJumpForce.y, player.wallJumpForce.z);
