@@ -22,35 +22,35 @@ public class WarpToDifferentZ : MonoBehaviour
 
 	private void OnTriggerEnter(Collider other)
 	{
-		// Only colliders on layer 10 set it off.
-		if (other.gameObject.layer != 10)
+		// Only colliders on the Player layer set it off.
+		if (other.gameObject.layer != (int)Constants.Layers.Player)
 		{
 			return;
 		}
 		if (effect != null)
 		{
-			UnityEngine.Object.Instantiate(effect, base.transform.position, base.transform.rotation);
+			UnityEngine.Object.Instantiate(effect, transform.position, transform.rotation);
 		}
 		// The "away" effect and sound play when the trigger sits in lane 0's band (z −1..1), or in
 		// lane 1's band (z 11..13) when warping to lane 2. All other cases get the "towards"
 		// effect.
-		if (base.transform.position.z >= -1f && base.transform.position.z <= 1f || (base.transform.position.z >= 11f && base.transform.position.z <= 13f && warpToLane == 2))
+		if (transform.position.z >= -1f && transform.position.z <= 1f || (transform.position.z >= 11f && transform.position.z <= 13f && warpToLane == 2))
 		{
 			warpingSFX.Play();
-			UnityEngine.Object.Instantiate(playerEffectAway, other.transform.position, base.transform.rotation);
+			UnityEngine.Object.Instantiate(playerEffectAway, other.transform.position, transform.rotation);
 		}
 		else
 		{
 			warpForwardSFX.Play();
-			UnityEngine.Object.Instantiate(playerEffectTowards, other.transform.position, base.transform.rotation);
+			UnityEngine.Object.Instantiate(playerEffectTowards, other.transform.position, transform.rotation);
 		}
 		if (flipDirection)
 		{
-			Quaternion identity = Quaternion.identity;
+			Quaternion rotation = Quaternion.identity;
 			// Yaw within 1° of 0° (either side of 360°) becomes 180°, and any other yaw becomes 0°.
 			float y = ((Mathf.Repeat(player.transform.rotation.eulerAngles.y + 1f, 360f) > 2f) ? 0f : 180f);
-			identity.eulerAngles = new Vector3(player.transform.rotation.eulerAngles.x, y, player.transform.rotation.eulerAngles.z);
-			player.transform.rotation = identity;
+			rotation.eulerAngles = new Vector3(player.transform.rotation.eulerAngles.x, y, player.transform.rotation.eulerAngles.z);
+			player.transform.rotation = rotation;
 			// Negating x velocity keeps the player moving along the new facing.
 			player.rigidbody.velocity = new Vector3(0f - player.rigidbody.velocity.x, player.rigidbody.velocity.y, player.rigidbody.velocity.z);
 		}
@@ -67,6 +67,6 @@ public class WarpToDifferentZ : MonoBehaviour
 			break;
 		}
 		// Removing the object through CheckpointRegistry makes each trigger single-use.
-		Singleton<CheckpointRegistry>.Instance.DestroyObject(base.gameObject);
+		Singleton<CheckpointRegistry>.Instance.DestroyObject(gameObject);
 	}
 }
