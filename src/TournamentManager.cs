@@ -118,9 +118,9 @@ public class TournamentManager : Singleton<TournamentManager>
         Singleton<WindowManager>.Instance.ShowDialog(restartGo.GetComponent<UIDialogBox>());
         tournamentOn = false;               // turn things off so retry works
 
-        Analytics.LogEventWithValue("Tournament:Continues", (float)numberContinues);
-        Analytics.LogEventWithValue("Tournament:NumberOfLevelsCompleted", (float)(index + 1));
-        Analytics.LogEventWithValue("Tournament:Score", (float)totalScore);
+        Analytics.LogEventWithValue("Tournament:Continues", numberContinues);
+        Analytics.LogEventWithValue("Tournament:NumberOfLevelsCompleted", index + 1);
+        Analytics.LogEventWithValue("Tournament:Score", totalScore);
 
         Logger.Log("Tournament ended on level " + index + ", with " + numberContinues + " continues");
         index = 0;
@@ -337,7 +337,7 @@ public class TournamentManager : Singleton<TournamentManager>
         // the best tournament score reaches that threshold.
         if (Singleton<InventoryManager>.Instance.GetTournamentHighScore() >= cost)
         {
-            Singleton<InventoryManager>.Instance.BuyItem(itemToWin, (int)0);
+            Singleton<InventoryManager>.Instance.BuyItem(itemToWin, 0);
             gotNewAward = true;
         }
         return gotNewAward;
