@@ -272,14 +272,14 @@ public class TournamentManager : Singleton<TournamentManager>
             while (levels.Count > 0)
             {
                 float r = Random.Range(0, totalGravity);
-                float gF = 0;
+                float runningGravity = 0;
                 for (int i = 0; i < levels.Count; i++)
                 {
-                    gF += gravity[levels[i]];
+                    runningGravity += gravity[levels[i]];
                     // Weighted draw without replacement: the running sum passes r inside the
                     // chosen level's share, and the draw range shrinks by that share after
                     // removal.
-                    if (gF > r)
+                    if (runningGravity > r)
                     {
                         string level = levels[i];
                         totalGravity -= gravity[levels[i]];
@@ -360,15 +360,15 @@ public class TournamentManager : Singleton<TournamentManager>
         }
         tournamentItems = new string[itemCount];
         // precache all items that aren't default ones
-        int index = 0;
+        int itemIndex = 0;
         for (int i = 0; i < itemNames.Length; i++)
         {
             ItemDatabase.ItemInfo item = Singleton<ItemDatabase>.Instance.Get(itemNames[i]);
             if (item.attachInfo != null && item.attachInfo.attachPoint != ItemDatabase.AttachPoint.None && item.attachInfo.tournamentExclusive)
             {
-                tournamentItems[index] = itemNames[i];                
-                Logger.Log(tournamentItems[index] + " added");
-                index++;
+                tournamentItems[itemIndex] = itemNames[i];                
+                Logger.Log(tournamentItems[itemIndex] + " added");
+                itemIndex++;
             }
         }
 
