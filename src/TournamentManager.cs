@@ -239,9 +239,7 @@ public class TournamentManager : Singleton<TournamentManager>
     private int ComputeScore()
     {
         // Get the current score;
-        int score = finishedLevelsScore + Singleton<TrackObjectives>.Instance.Total;
-
-        return score;
+        return finishedLevelsScore + Singleton<TrackObjectives>.Instance.Total;
     }
 
     private void BiasedSort(List<string> levels, float easyBias)
@@ -345,8 +343,7 @@ public class TournamentManager : Singleton<TournamentManager>
 
     void Start()
     {
-        string[] itemNames = null;
-        itemNames = Singleton<ItemDatabase>.Instance.GetItemNames();
+        string[] itemNames = Singleton<ItemDatabase>.Instance.GetItemNames();
         int itemCount = 0;
         // Two passes over the items: the first counts the matches to size the array exactly, and
         // the second fills it with the same test.
