@@ -13,8 +13,7 @@ public class ShowNumberPurchaseableItems : MonoBehaviour
         notificationIcon.SetActive(false);
         int wallet = Singleton<InventoryManager>.Instance.GetWallet();
         int count = 0;
-        string[] itemNames = null;
-        itemNames = Singleton<ItemDatabase>.Instance.GetItemNames();
+        string[] itemNames = Singleton<ItemDatabase>.Instance.GetItemNames();
         for( int i = 0; i < itemNames.Length; ++i)
         {
             ItemDatabase.ItemInfo item = Singleton<ItemDatabase>.Instance.Get( itemNames[i] );

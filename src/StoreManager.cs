@@ -52,8 +52,7 @@ public class StoreManager : Singleton<StoreManager>
 	private void SpawnButtons()
 	{
 
-        string[] names = null;
-        names = ItemDatabase.Instance.GetItemNames();
+        string[] names = ItemDatabase.Instance.GetItemNames();
         for (int i = 0; i < names.Length; ++i)
         {
             ItemDatabase.ItemInfo availableItem = ItemDatabase.Instance.Get(names[i]);
