@@ -104,9 +104,7 @@ public class MasterOfUnlocking : Singleton<MasterOfUnlocking>
 
 	public string[] GetAllLevelNames()
 	{
-		string[] levels = null;
-		levels = progressionRules.Keys.ToArray();
-		return levels;
+		return progressionRules.Keys.ToArray();
 	}
 
 	public string[] GetObjectives( string levelName )
