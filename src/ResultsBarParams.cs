@@ -47,8 +47,7 @@ public class ResultsBarParams : MonoBehaviour
 		// Count the payout up on the label
 		for(int x = 0; x <= payout; x += increment)
 		{
-			int tempAmount = x;
-			priceLabel.text = "+ " + Utils.FormatNumber(tempAmount);
+			priceLabel.text = "+ " + Utils.FormatNumber(x);
 
 			yield return StartCoroutine(Utils.WaitForSecondsRealTime(delayBetweenCoins));
 		}
