@@ -39,8 +39,7 @@ public class SetupSelectItem : MonoBehaviour
             // A locked item that does not ignore the lock shows empty description text.
             if (!unlocked && !ignoreLockFlag)
             {
-                string lockedText = string.Empty;
-                descriptionLabel.text = lockedText;
+                descriptionLabel.text = string.Empty;
             }
             else
             {
