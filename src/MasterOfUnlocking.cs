@@ -199,7 +199,7 @@ public class MasterOfUnlocking : Singleton<MasterOfUnlocking>
 			if (rules.ContainsKey(requiresItemKey))
 			{
 				string requiredItem = (string)rules[requiresItemKey];
-				met = (bool)InventoryManager.Instance.GetEquipped(requiredItem);
+				met = InventoryManager.Instance.GetEquipped(requiredItem);
 				requiredItemIdentifier = requiredItem;
 			}
 			else if (rules.ContainsKey(requiresSettingKey))
@@ -209,7 +209,7 @@ public class MasterOfUnlocking : Singleton<MasterOfUnlocking>
 				{
 					// Only rateMePlease changes the result; specialOffer and any other setting
 					// name leave met as true.
-					met = (bool)InventoryManager.Instance.GetEvent(InventoryManager.SpecialEvents.RATE_ME_KEY);
+					met = InventoryManager.Instance.GetEvent(InventoryManager.SpecialEvents.RATE_ME_KEY);
 				}
 				else if (requiredItem.CompareTo(specialOfferValue) == 0)
 				{
