@@ -482,11 +482,11 @@ public class MasterOfUnlocking : Singleton<MasterOfUnlocking>
 		foreach (var level in levels)
 		{
 			var crestsRequired = GetNeedsCrests(level);
-			var overRide = ConfigManager.Instance.GetValue("progression." + level + ".requiredCrests", crestsRequired);
-			if(overRide != crestsRequired)
+			var configuredCrests = ConfigManager.Instance.GetValue("progression." + level + ".requiredCrests", crestsRequired);
+			if(configuredCrests != crestsRequired)
 			{
 				Dictionary<string, object> rules = (Dictionary<string, object>)progressionRules[level];
-				rules[requiresCrestsKey] = overRide;
+				rules[requiresCrestsKey] = configuredCrests;
 			}
 		}
 	}
