@@ -70,9 +70,9 @@ public class RavenDatabase : Singleton<RavenDatabase>
 		ravenDatabase = null;
 
 		// Convert to lookup table
-		foreach(AvatarLookup kvp in avatarTextures)
+		foreach(AvatarLookup avatar in avatarTextures)
 		{
-			avatarLookup[kvp.author] = kvp;
+			avatarLookup[avatar.author] = avatar;
 		}
 	}
 
@@ -150,10 +150,10 @@ public class RavenDatabase : Singleton<RavenDatabase>
 
 			// Taking the head of the order and removing it consumes one entry per call from the
 			// stored list.
-			int index2 = order[0];
+			int entryIndex = order[0];
 			order.RemoveAt(0);
 
-			result = set[index2];
+			result = set[entryIndex];
 		}
 		else
 		{
