@@ -188,10 +188,10 @@ public class ResultsScreen : UIDialogBox
 			{
 				// The effect is created under the UI root and then moved under the grade icon's
 				// parent at its origin.
-				GameObject spawnedCoinFX = NGUITools.AddChild(Singleton<UIManager>.Instance.GetRoot(), gradeFX);
+				GameObject spawnedGradeFX = NGUITools.AddChild(Singleton<UIManager>.Instance.GetRoot(), gradeFX);
 				
-				spawnedCoinFX.transform.parent = levelGradeIcon.transform.parent;
-				spawnedCoinFX.transform.localPosition = Vector3.zero;
+				spawnedGradeFX.transform.parent = levelGradeIcon.transform.parent;
+				spawnedGradeFX.transform.localPosition = Vector3.zero;
 				
 			}
 			
