@@ -121,11 +121,11 @@ public class StoreManager : Singleton<StoreManager>
 		var inventory = InventoryManager.Instance;
 
 		var inventoryItems = inventory.GetOwnedItems();
-		var items = ItemDatabase.Instance;
-        foreach (var i in inventoryItems) {
-            if (i.Value) {
+		var database = ItemDatabase.Instance;
+        foreach (var entry in inventoryItems) {
+            if (entry.Value) {
                 // if it's an owned item
-                var item = items.Get(i.Key);
+                var item = database.Get(entry.Key);
                 if (item != null && item.attachInfo != null) {
                     // and is attachable
                     var currItem = activeAttachments[(int)item.attachInfo.attachPoint];
@@ -140,11 +140,11 @@ public class StoreManager : Singleton<StoreManager>
 
     // called when inventory items are equipped for any reason
     public void AttachItem(string item) {
-        var items = ItemDatabase.Instance;
-        var itm = items.Get(item);
-        if (itm != null && itm.attachInfo != null) {
+        var database = ItemDatabase.Instance;
+        var itemInfo = database.Get(item);
+        if (itemInfo != null && itemInfo.attachInfo != null) {
             // and is attachable
-            activeAttachments[(int)itm.attachInfo.attachPoint] = itm;
+            activeAttachments[(int)itemInfo.attachInfo.attachPoint] = itemInfo;
         }
     }
 
@@ -157,12 +157,12 @@ public class StoreManager : Singleton<StoreManager>
 
 	void PlayEquipSound(string item)
 	{
-        var items = ItemDatabase.Instance;
-        var itm = items.Get(item);
-        if (itm != null && itm.attachInfo != null) {
+        var database = ItemDatabase.Instance;
+        var itemInfo = database.Get(item);
+        if (itemInfo != null && itemInfo.attachInfo != null) {
             // and is attachable
-			if (itm.attachInfo.attachPoint == ItemDatabase.AttachPoint.Shield ||
-				itm.attachInfo.attachPoint == ItemDatabase.AttachPoint.Weapon)
+			if (itemInfo.attachInfo.attachPoint == ItemDatabase.AttachPoint.Shield ||
+				itemInfo.attachInfo.attachPoint == ItemDatabase.AttachPoint.Weapon)
 			{
 				equipWeaponSFX.Play();
 			}
