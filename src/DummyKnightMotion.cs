@@ -39,17 +39,17 @@ public class DummyKnightMotion : MonoBehaviour {
 		}
 		else if(hit.Type == HitRecord.HitType.Default || hit.Type == HitRecord.HitType.ShieldBlockable || hit.Type == HitRecord.HitType.Enemy) {
 			// normal collision; time to defer to the inventory.
-			Vector3 toOther = transform.position - hit.Other.transform.position;
+			Vector3 actionPosition = transform.position - hit.Other.transform.position;
 			// Point one third of the way from the other object toward this one, e.g. other at x=0
 			// and knight at x=3 gives x=1; it is passed as the action position.
-			toOther /= 3.0f; toOther += hit.Other.transform.position;
+			actionPosition /= 3.0f; actionPosition += hit.Other.transform.position;
 			
 			if(hit.Type == HitRecord.HitType.ShieldBlockable) {
 				// the hit lands unless the shield is up.
 				otherTookHit = !shieldUpVolume.activeInHierarchy;
 				if(shieldUpVolume.activeInHierarchy) {
 					// we hit something shield-blockable directly; award the shield-up increment.
-					gameObject.SendMessage("ActionSuccessful", toOther, SendMessageOptions.DontRequireReceiver);
+					gameObject.SendMessage("ActionSuccessful", actionPosition, SendMessageOptions.DontRequireReceiver);
 				}
 			}
 			else {
@@ -101,7 +101,7 @@ public class DummyKnightMotion : MonoBehaviour {
 				
 				if(notifyAction) {
 					// notify the inventory of a completed action, awarding manual charge.
-					gameObject.SendMessage("ActionSuccessful", toOther, SendMessageOptions.DontRequireReceiver);
+					gameObject.SendMessage("ActionSuccessful", actionPosition, SendMessageOptions.DontRequireReceiver);
 				}
 				
 				// A tracked guard or sword hit means the other object did not land its hit;
