@@ -69,13 +69,13 @@ public class RavenEntry : SelriRixBehavior
 	{
 		// First, we fill in hashtags
 		string hashtagRegex = @"#([^) ]+)";
-		Regex rgx = new Regex(hashtagRegex);
-		string result = rgx.Replace(text, hashtagColorString+"$0[-]");
+		Regex hashtagMatcher = new Regex(hashtagRegex);
+		string result = hashtagMatcher.Replace(text, hashtagColorString+"$0[-]");
 
 		// Next, we fill in @mentions
 		string mentionRegex = @"([•※][a-zA-Z0-9]+)";
-		Regex rgx2 = new Regex(mentionRegex);
-		result = rgx2.Replace(result, nameColorString+"$0[-]");
+		Regex mentionMatcher = new Regex(mentionRegex);
+		result = mentionMatcher.Replace(result, nameColorString+"$0[-]");
 
 		return result;
 	}
