@@ -26,8 +26,7 @@ public class MasterOfUnlocking : Singleton<MasterOfUnlocking>
 	static readonly string musicKey = "music";
 	static readonly string lastFreeLevelKey = "lastFreeLevel";
 	static readonly string requiresCrestsKey = "requiresCrests";
-	static readonly string cutsceneKey = "cutscene"
-	;
+	static readonly string cutsceneKey = "cutscene";
 	static readonly string underConstruction = "underConstruction";
 	static readonly string rateMeValue = "rateMePlease";
 	static readonly string specialOfferValue = "specialOffer";

@@ -5,9 +5,8 @@
 public class ObjectivesManager : Singleton<ObjectivesManager> {
 	private int totalNumberCompleted;
 	private int totalNumber;
-	private ObjectivesManager.ObjectiveType selectedObjective = ObjectivesManager.ObjectiveType.CompleteLevel;
-	public ObjectivesManager() {}
-	public ObjectivesManager.ObjectiveType SelectedObjective {
+	private ObjectiveType selectedObjective = ObjectiveType.CompleteLevel;
+	public ObjectiveType SelectedObjective {
 		get {
 			return selectedObjective;
 		}
@@ -38,7 +37,7 @@ public class ObjectivesManager : Singleton<ObjectivesManager> {
 		totalNumber = 0;
 		string[] levelNames = Singleton<MasterOfUnlocking>.Instance.GetAllLevelNames();
 		for (int i = 0; i < levelNames.Length; i++) {
-			ObjectivesManager.ObjectiveType[] objectives = GetObjectivesForLevel(levelNames[i]);
+			ObjectiveType[] objectives = GetObjectivesForLevel(levelNames[i]);
 			if (objectives != null) {
 				for (int j = 0; j < objectives.Length; j++) {
 					// Goes through the singleton instance rather than this object, so a second
@@ -55,37 +54,37 @@ public class ObjectivesManager : Singleton<ObjectivesManager> {
 	/// Only types with states get an "_on"/"_off" suffix, picked by unlocked; completed is never
 	/// read. Example: Rain, unlocked gives "crest_umbrella_on".
 	/// </summary>
-	public string ObjectiveSpriteName(ObjectivesManager.ObjectiveType objective, bool unlocked, bool completed) {
+	public string ObjectiveSpriteName(ObjectiveType objective, bool unlocked, bool completed) {
 		string baseName = "crestGrade";
 		bool hasStates = false;
 		switch (objective) {
-		case ObjectivesManager.ObjectiveType.Coins:
-		case ObjectivesManager.ObjectiveType.CompleteLevel:
-		case ObjectivesManager.ObjectiveType.Tournament:
+		case ObjectiveType.Coins:
+		case ObjectiveType.CompleteLevel:
+		case ObjectiveType.Tournament:
 			baseName = "crestGrade";
 			hasStates = false;
 			break;
-		case ObjectivesManager.ObjectiveType.RedCoins:
+		case ObjectiveType.RedCoins:
 			baseName = "crest_diamond";
 			hasStates = true;
 			break;
-		case ObjectivesManager.ObjectiveType.Bowling:
+		case ObjectiveType.Bowling:
 			baseName = "crest_bowling";
 			hasStates = true;
 			break;
-		case ObjectivesManager.ObjectiveType.DeathCoins:
+		case ObjectiveType.DeathCoins:
 			baseName = "crest_deathCoin";
 			hasStates = true;
 			break;
-		case ObjectivesManager.ObjectiveType.Fairy:
+		case ObjectiveType.Fairy:
 			baseName = "crest_net";
 			hasStates = true;
 			break;
-		case ObjectivesManager.ObjectiveType.Rain:
+		case ObjectiveType.Rain:
 			baseName = "crest_umbrella";
 			hasStates = true;
 			break;
-		case ObjectivesManager.ObjectiveType.Pacifist:
+		case ObjectiveType.Pacifist:
 			baseName = "crest_peace";
 			hasStates = true;
 			break;
@@ -105,12 +104,12 @@ public class ObjectivesManager : Singleton<ObjectivesManager> {
 		}
 		return spriteName;
 	}
-	public bool IsObjectiveCompleted(string levelName, ObjectivesManager.ObjectiveType objective) {
+	public bool IsObjectiveCompleted(string levelName, ObjectiveType objective) {
 		return Singleton<InventoryManager>.Instance.GetLevelObjectiveComplete(levelName, objective);
 	}
 	public int GetNumberObjectivesCompleteForLevel(string levelName) {
 		int count = 0;
-		ObjectivesManager.ObjectiveType[] objectives = GetObjectivesForLevel(levelName);
+		ObjectiveType[] objectives = GetObjectivesForLevel(levelName);
 		if (objectives == null) {
 			return count;
 		}
@@ -123,7 +122,7 @@ public class ObjectivesManager : Singleton<ObjectivesManager> {
 	}
 	public int GetNumberObjectivesForLevel(string levelName) {
 		int count = 0;
-		ObjectivesManager.ObjectiveType[] objectives = GetObjectivesForLevel(levelName);
+		ObjectiveType[] objectives = GetObjectivesForLevel(levelName);
 		if (objectives != null) {
 			count = objectives.Length;
 		}
@@ -133,14 +132,14 @@ public class ObjectivesManager : Singleton<ObjectivesManager> {
 	/// Returns null, not an empty array, when the level lists no objectives; callers must check for
 	/// null.
 	/// </summary>
-	public ObjectivesManager.ObjectiveType[] GetObjectivesForLevel(string levelName) {
+	public ObjectiveType[] GetObjectivesForLevel(string levelName) {
 		string[] objectiveNames = Singleton<MasterOfUnlocking>.Instance.GetObjectives(levelName);
-		ObjectivesManager.ObjectiveType[] objectives = null;
+		ObjectiveType[] objectives = null;
 		if (objectiveNames != null && objectiveNames.Length > 0) {
-			objectives = new ObjectivesManager.ObjectiveType[objectiveNames.Length];
+			objectives = new ObjectiveType[objectiveNames.Length];
 			for (int i = 0; i < objectiveNames.Length; i++) {
 				// Parsing ignores case, and an unknown name throws instead of being skipped.
-				objectives[i] = (ObjectivesManager.ObjectiveType)System.Enum.Parse(typeof(ObjectivesManager.ObjectiveType), objectiveNames[i], true);
+				objectives[i] = (ObjectiveType)System.Enum.Parse(typeof(ObjectiveType), objectiveNames[i], true);
 			}
 		}
 		return objectives;
@@ -148,40 +147,40 @@ public class ObjectivesManager : Singleton<ObjectivesManager> {
 	/// <summary>
 	/// Types without a case, such as GotSecret, give an empty string.
 	/// </summary>
-	public string GetObjectiveText(ObjectivesManager.ObjectiveType type) {
+	public string GetObjectiveText(ObjectiveType type) {
 		string text = string.Empty;
 		switch (type) {
-		case ObjectivesManager.ObjectiveType.CompleteLevel:
+		case ObjectiveType.CompleteLevel:
 			text = Localization.Localize("ObjectiveCompleteLevel");
 			break;
-		case ObjectivesManager.ObjectiveType.Bowling:
+		case ObjectiveType.Bowling:
 			text = Localization.Localize("ObjectiveBowling");
 			break;
-		case ObjectivesManager.ObjectiveType.Coins:
+		case ObjectiveType.Coins:
 			text = Localization.Localize("ObjectiveCoins");
 			break;
-		case ObjectivesManager.ObjectiveType.DeathCoins:
+		case ObjectiveType.DeathCoins:
 			text = Localization.Localize("ObjectiveDeathCoins");
 			break;
-		case ObjectivesManager.ObjectiveType.Fairy:
+		case ObjectiveType.Fairy:
 			text = Localization.Localize("ObjectiveFairy");
 			break;
-		case ObjectivesManager.ObjectiveType.Pacifist:
+		case ObjectiveType.Pacifist:
 			text = Localization.Localize("ObjectivePacifist");
 			break;
-		case ObjectivesManager.ObjectiveType.Rain:
+		case ObjectiveType.Rain:
 			text = Localization.Localize("ObjectiveRain");
 			break;
-		case ObjectivesManager.ObjectiveType.RedCoins:
+		case ObjectiveType.RedCoins:
 			text = Localization.Localize("ObjectiveRedCoins");
 			break;
-		case ObjectivesManager.ObjectiveType.Roll:
+		case ObjectiveType.Roll:
 			text = Localization.Localize("ObjectiveRoll");
 			break;
-		case ObjectivesManager.ObjectiveType.Boss:
+		case ObjectiveType.Boss:
 			text = Localization.Localize("ObjectiveBoss");
 			break;
-		case ObjectivesManager.ObjectiveType.Tournament:
+		case ObjectiveType.Tournament:
 			text = Localization.Localize("ObjectiveTournament");
 			break;
 		default:
@@ -193,7 +192,7 @@ public class ObjectivesManager : Singleton<ObjectivesManager> {
 	/// Counts levels, not objectives: each level adds at most one, whether or not it lists that
 	/// type.
 	/// </summary>
-	public int CountTotalCompletedObjectivesByType(ObjectivesManager.ObjectiveType type) {
+	public int CountTotalCompletedObjectivesByType(ObjectiveType type) {
 		string[] levelNames = Singleton<MasterOfUnlocking>.Instance.GetAllLevelNames();
 		int count = 0;
 		for (int i = 0; i < levelNames.Length; i++) {
