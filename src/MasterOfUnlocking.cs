@@ -26,8 +26,7 @@ public class MasterOfUnlocking : Singleton<MasterOfUnlocking>
 	static readonly string musicKey = "music";
 	static readonly string lastFreeLevelKey = "lastFreeLevel";
 	static readonly string requiresCrestsKey = "requiresCrests";
-	static readonly string cutsceneKey = "cutscene"
-	;
+	static readonly string cutsceneKey = "cutscene";
 	static readonly string underConstruction = "underConstruction";
 	static readonly string rateMeValue = "rateMePlease";
 	static readonly string specialOfferValue = "specialOffer";
@@ -104,9 +103,7 @@ public class MasterOfUnlocking : Singleton<MasterOfUnlocking>
 
 	public string[] GetAllLevelNames()
 	{
-		string[] levels = null;
-		levels = progressionRules.Keys.ToArray();
-		return levels;
+		return progressionRules.Keys.ToArray();
 	}
 
 	public string[] GetObjectives( string levelName )
@@ -201,7 +198,7 @@ public class MasterOfUnlocking : Singleton<MasterOfUnlocking>
 			if (rules.ContainsKey(requiresItemKey))
 			{
 				string requiredItem = (string)rules[requiresItemKey];
-				met = (bool)InventoryManager.Instance.GetEquipped(requiredItem);
+				met = InventoryManager.Instance.GetEquipped(requiredItem);
 				requiredItemIdentifier = requiredItem;
 			}
 			else if (rules.ContainsKey(requiresSettingKey))
@@ -211,7 +208,7 @@ public class MasterOfUnlocking : Singleton<MasterOfUnlocking>
 				{
 					// Only rateMePlease changes the result; specialOffer and any other setting
 					// name leave met as true.
-					met = (bool)InventoryManager.Instance.GetEvent(InventoryManager.SpecialEvents.RATE_ME_KEY);
+					met = InventoryManager.Instance.GetEvent(InventoryManager.SpecialEvents.RATE_ME_KEY);
 				}
 				else if (requiredItem.CompareTo(specialOfferValue) == 0)
 				{
@@ -484,11 +481,11 @@ public class MasterOfUnlocking : Singleton<MasterOfUnlocking>
 		foreach (var level in levels)
 		{
 			var crestsRequired = GetNeedsCrests(level);
-			var overRide = ConfigManager.Instance.GetValue("progression." + level + ".requiredCrests", crestsRequired);
-			if(overRide != crestsRequired)
+			var configuredCrests = ConfigManager.Instance.GetValue("progression." + level + ".requiredCrests", crestsRequired);
+			if(configuredCrests != crestsRequired)
 			{
 				Dictionary<string, object> rules = (Dictionary<string, object>)progressionRules[level];
-				rules[requiresCrestsKey] = overRide;
+				rules[requiresCrestsKey] = configuredCrests;
 			}
 		}
 	}

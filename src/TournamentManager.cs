@@ -118,9 +118,9 @@ public class TournamentManager : Singleton<TournamentManager>
         Singleton<WindowManager>.Instance.ShowDialog(restartGo.GetComponent<UIDialogBox>());
         tournamentOn = false;               // turn things off so retry works
 
-        Analytics.LogEventWithValue("Tournament:Continues", (float)numberContinues);
-        Analytics.LogEventWithValue("Tournament:NumberOfLevelsCompleted", (float)(index + 1));
-        Analytics.LogEventWithValue("Tournament:Score", (float)totalScore);
+        Analytics.LogEventWithValue("Tournament:Continues", numberContinues);
+        Analytics.LogEventWithValue("Tournament:NumberOfLevelsCompleted", index + 1);
+        Analytics.LogEventWithValue("Tournament:Score", totalScore);
 
         Logger.Log("Tournament ended on level " + index + ", with " + numberContinues + " continues");
         index = 0;
@@ -239,9 +239,7 @@ public class TournamentManager : Singleton<TournamentManager>
     private int ComputeScore()
     {
         // Get the current score;
-        int score = finishedLevelsScore + Singleton<TrackObjectives>.Instance.Total;
-
-        return score;
+        return finishedLevelsScore + Singleton<TrackObjectives>.Instance.Total;
     }
 
     private void BiasedSort(List<string> levels, float easyBias)
@@ -272,14 +270,14 @@ public class TournamentManager : Singleton<TournamentManager>
             while (levels.Count > 0)
             {
                 float r = Random.Range(0, totalGravity);
-                float gF = 0;
+                float runningGravity = 0;
                 for (int i = 0; i < levels.Count; i++)
                 {
-                    gF += gravity[levels[i]];
+                    runningGravity += gravity[levels[i]];
                     // Weighted draw without replacement: the running sum passes r inside the
                     // chosen level's share, and the draw range shrinks by that share after
                     // removal.
-                    if (gF > r)
+                    if (runningGravity > r)
                     {
                         string level = levels[i];
                         totalGravity -= gravity[levels[i]];
@@ -337,7 +335,7 @@ public class TournamentManager : Singleton<TournamentManager>
         // the best tournament score reaches that threshold.
         if (Singleton<InventoryManager>.Instance.GetTournamentHighScore() >= cost)
         {
-            Singleton<InventoryManager>.Instance.BuyItem(itemToWin, (int)0);
+            Singleton<InventoryManager>.Instance.BuyItem(itemToWin, 0);
             gotNewAward = true;
         }
         return gotNewAward;
@@ -345,8 +343,7 @@ public class TournamentManager : Singleton<TournamentManager>
 
     void Start()
     {
-        string[] itemNames = null;
-        itemNames = Singleton<ItemDatabase>.Instance.GetItemNames();
+        string[] itemNames = Singleton<ItemDatabase>.Instance.GetItemNames();
         int itemCount = 0;
         // Two passes over the items: the first counts the matches to size the array exactly, and
         // the second fills it with the same test.
@@ -360,15 +357,15 @@ public class TournamentManager : Singleton<TournamentManager>
         }
         tournamentItems = new string[itemCount];
         // precache all items that aren't default ones
-        int index = 0;
+        int itemIndex = 0;
         for (int i = 0; i < itemNames.Length; i++)
         {
             ItemDatabase.ItemInfo item = Singleton<ItemDatabase>.Instance.Get(itemNames[i]);
             if (item.attachInfo != null && item.attachInfo.attachPoint != ItemDatabase.AttachPoint.None && item.attachInfo.tournamentExclusive)
             {
-                tournamentItems[index] = itemNames[i];                
-                Logger.Log(tournamentItems[index] + " added");
-                index++;
+                tournamentItems[itemIndex] = itemNames[i];                
+                Logger.Log(tournamentItems[itemIndex] + " added");
+                itemIndex++;
             }
         }
 
