@@ -17,13 +17,13 @@ public class LevelSelectFocusOnLevelStart : Focusable {
 	/// </summary>
 	public override bool CanAcceptFocus()
 	{
-		bool accept = false;
+		bool canAccept = false;
 		
 		if(selection.Unlocked) {
-			accept = true;
+			canAccept = true;
 		}
 		
-		return accept;
+		return canAccept;
 	}
 	
 	/// <summary>
