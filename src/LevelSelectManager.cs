@@ -309,13 +309,13 @@ public class LevelSelectManager : Singleton<LevelSelectManager> {
 	/// Returns all objects with tag LevelRoot
 	/// </summary>
 	private GameObject[] FindRootTransforms() {
-		GameObject[] set1 = GameObject.FindGameObjectsWithTag("LevelRoot");
+		GameObject[] roots = GameObject.FindGameObjectsWithTag("LevelRoot");
 
 		// More than one root only triggers an assert in debug builds; every root is still
 		// returned.
-		if(set1.Length > 1 && Debug.isDebugBuild) {
+		if(roots.Length > 1 && Debug.isDebugBuild) {
 			System.Text.StringBuilder sb = new System.Text.StringBuilder();
-			foreach(GameObject o in set1)
+			foreach(GameObject o in roots)
 			{
 				sb.Append('"');
 				sb.Append(o.name);
@@ -325,7 +325,7 @@ public class LevelSelectManager : Singleton<LevelSelectManager> {
 			Logger.Assert(false, "Level has more than one LevelRoot object!  Names: " + sb.ToString());
 		}
 
-		return set1;
+		return roots;
 	}
 	
 	private void ConfigChanged() {
