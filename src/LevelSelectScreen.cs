@@ -50,12 +50,11 @@ public class LevelSelectScreen : UIDialogBox
 	/// </summary>
 	public void Setup(string levelName, bool forceSelection, ObjectivesManager.ObjectiveType selection)
 	{
-		string displayName = levelName;
 		bool firstFound = false;
 		
-		this.titleText.text = Localization.Localize(displayName);
+		this.titleText.text = Localization.Localize(levelName);
 		
-		ObjectivesManager.ObjectiveType[] objectives = Singleton<ObjectivesManager>.Instance.GetObjectivesForLevel(displayName);
+		ObjectivesManager.ObjectiveType[] objectives = Singleton<ObjectivesManager>.Instance.GetObjectivesForLevel(levelName);
 		
 		for( int i = 0; i < stars.Length; i++ )
 		{
@@ -64,7 +63,7 @@ public class LevelSelectScreen : UIDialogBox
 				stars[i].gameObject.SetActive(true);
 
 				ObjectivesManager.ObjectiveType objective = objectives[i];
-				bool completed =  Singleton<ObjectivesManager>.Instance.IsObjectiveCompleted(displayName, objectives[i]);
+				bool completed =  Singleton<ObjectivesManager>.Instance.IsObjectiveCompleted(levelName, objectives[i]);
 				bool selected = false;
 				
 				if( forceSelection )
@@ -106,14 +105,14 @@ public class LevelSelectScreen : UIDialogBox
 
 				// Every crest shows its unlocked look once the level is beaten, and the
 				// CompleteLevel crest always does.
-				if (Singleton<ObjectivesManager>.Instance.IsObjectiveCompleted(displayName, ObjectivesManager.ObjectiveType.CompleteLevel) ||
+				if (Singleton<ObjectivesManager>.Instance.IsObjectiveCompleted(levelName, ObjectivesManager.ObjectiveType.CompleteLevel) ||
 				    objective == ObjectivesManager.ObjectiveType.CompleteLevel)
 				{
 					allCompleted = true;
 				}
 
                 // The CompleteLevel crest counts as done only with an S grade.
-                if (objective == ObjectivesManager.ObjectiveType.CompleteLevel && Singleton<InventoryManager>.Instance.GetLevelGrade(displayName) != InventoryManager.LevelGrade.S)
+                if (objective == ObjectivesManager.ObjectiveType.CompleteLevel && Singleton<InventoryManager>.Instance.GetLevelGrade(levelName) != InventoryManager.LevelGrade.S)
                 {
                     completed = false;
                 }
@@ -121,15 +120,15 @@ public class LevelSelectScreen : UIDialogBox
 				// Right after the first clear, with at most one objective done and no FX shown
 				// yet, crests animate in staggered by delayBetweenShowingUnlockFX; the level is
 				// marked shown once the last crest is queued.
-				if (i != 0 && Singleton<ObjectivesManager>.Instance.IsObjectiveCompleted(displayName, ObjectivesManager.ObjectiveType.CompleteLevel) &&
-                    !Singleton<LevelSelectManager>.Instance.GetHasShownLevelFX(displayName) &&
-                    Singleton<ObjectivesManager>.Instance.GetNumberObjectivesCompleteForLevel(displayName) <= 1)
+				if (i != 0 && Singleton<ObjectivesManager>.Instance.IsObjectiveCompleted(levelName, ObjectivesManager.ObjectiveType.CompleteLevel) &&
+                    !Singleton<LevelSelectManager>.Instance.GetHasShownLevelFX(levelName) &&
+                    Singleton<ObjectivesManager>.Instance.GetNumberObjectivesCompleteForLevel(levelName) <= 1)
                 {
                     stars[i].StartCrestChange(objective, selected, (delayBetweenShowingUnlockFX * i));
 
                     if (i == (objectives.Length - 1))
                     {
-                        Singleton<LevelSelectManager>.Instance.AddLevelAsShown(displayName);
+                        Singleton<LevelSelectManager>.Instance.AddLevelAsShown(levelName);
                     }
                 }
                 else
@@ -148,7 +147,7 @@ public class LevelSelectScreen : UIDialogBox
 		{
 			bool unlocked = true;
 
-            if (Singleton<InventoryManager>.Instance.GetLevelGrade(displayName) != InventoryManager.LevelGrade.S)
+            if (Singleton<InventoryManager>.Instance.GetLevelGrade(levelName) != InventoryManager.LevelGrade.S)
             {
 				unlocked = false;
 			}
@@ -167,9 +166,9 @@ public class LevelSelectScreen : UIDialogBox
 
         levelGradeIcon.gameObject.SetActive(false);
 
-        if (Singleton<ObjectivesManager>.Instance.IsObjectiveCompleted(displayName, ObjectivesManager.ObjectiveType.CompleteLevel))
+        if (Singleton<ObjectivesManager>.Instance.IsObjectiveCompleted(levelName, ObjectivesManager.ObjectiveType.CompleteLevel))
         {
-            InventoryManager.LevelGrade currentGrade = Singleton<InventoryManager>.Instance.GetLevelGrade(displayName);
+            InventoryManager.LevelGrade currentGrade = Singleton<InventoryManager>.Instance.GetLevelGrade(levelName);
             // Grade U gets no icon.
             if (currentGrade != InventoryManager.LevelGrade.U)
             {
@@ -179,7 +178,7 @@ public class LevelSelectScreen : UIDialogBox
 
         }
 
-        if (Singleton<ObjectivesManager>.Instance.IsObjectiveCompleted(displayName, ObjectivesManager.ObjectiveType.GotSecret))
+        if (Singleton<ObjectivesManager>.Instance.IsObjectiveCompleted(levelName, ObjectivesManager.ObjectiveType.GotSecret))
         {
             foundHat.SetActive(true);
         }
@@ -188,6 +187,6 @@ public class LevelSelectScreen : UIDialogBox
             foundHat.SetActive(false);
         }
 
-        this.currentLevelFileName = displayName;
+        this.currentLevelFileName = levelName;
     }
 }
