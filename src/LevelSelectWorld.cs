@@ -37,7 +37,7 @@ public class LevelSelectWorld : MonoBehaviour
     private Spline trailSpline;
 
     private string lastUnlockedLevel;
-    private float unlockAnimationElapsed;
+    private float unlockAnimationTimeLeft;
 
     private bool hasTransitionController;
 
@@ -181,7 +181,7 @@ public class LevelSelectWorld : MonoBehaviour
         }
         else
         {
-            unlockAnimationElapsed = animateLineTime;
+            unlockAnimationTimeLeft = animateLineTime;
             playSound = true;
         }
 
@@ -503,11 +503,11 @@ public class LevelSelectWorld : MonoBehaviour
         bool animating = hasTransitionController ? Singleton<CameraTransitionController>.Instance.Animating : false;
         // The trail grows only while no camera transition or dialog is running, so the player sees
         // it.
-        if (!animating && unlockAnimationElapsed > 0 && !Singleton<WindowManager>.Instance.AnyDialogShowing())
+        if (!animating && unlockAnimationTimeLeft > 0 && !Singleton<WindowManager>.Instance.AnyDialogShowing())
         {
-            unlockAnimationElapsed -= Time.deltaTime;
+            unlockAnimationTimeLeft -= Time.deltaTime;
 
-            if (unlockAnimationElapsed < 0f)
+            if (unlockAnimationTimeLeft < 0f)
             {
                 BuildTrail(this.trailOverlay, levelTrailNodeMap[lastUnlockedLevel], levelTrailNodeMap[lastUnlockedLevel], 0f);
 
@@ -521,7 +521,7 @@ public class LevelSelectWorld : MonoBehaviour
             {
                 // Grows from the previous normal level toward the newly unlocked one; the first
                 // level has no previous one, so it grows from itself.
-                BuildTrail(this.trailOverlay, levelTrailNodeMap[GetPreviousLevel(lastUnlockedLevel) ?? lastUnlockedLevel], levelTrailNodeMap[lastUnlockedLevel], 1f - (unlockAnimationElapsed / animateLineTime));
+                BuildTrail(this.trailOverlay, levelTrailNodeMap[GetPreviousLevel(lastUnlockedLevel) ?? lastUnlockedLevel], levelTrailNodeMap[lastUnlockedLevel], 1f - (unlockAnimationTimeLeft / animateLineTime));
             }
         }
     }
