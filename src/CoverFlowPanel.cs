@@ -175,13 +175,13 @@ public class CoverFlowPanel : ScrollingPanel {
                 }
 
                 float distSqr = (childPos - scrollPos).sqrMagnitude;
-                float closestSqrDistance = selectionZoneSize * selectionZoneSize;
+                float selectionZoneSizeSquared = selectionZoneSize * selectionZoneSize;
                 // The first selectable child becomes the candidate and nearer ones replace it. A
                 // nonzero selectionZoneSize admits only children within that radius, and null is
                 // returned if none qualify.
                 if (distSqr < closestChildDistSqr || closestChildDistSqr < 0)
                 {
-                    if (selectionZoneSize == 0 || distSqr < closestSqrDistance)
+                    if (selectionZoneSize == 0 || distSqr < selectionZoneSizeSquared)
                     {
                         closestChild = childTransform.gameObject;
                         closestChildDistSqr = distSqr;
