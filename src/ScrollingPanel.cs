@@ -73,10 +73,10 @@ public class ScrollingPanel : MonoBehaviour
 			// Moving the transform and shifting the clip offset the opposite way keeps the clip
 			// window fixed on screen while the contents move under it.
 			transform.localPosition += new Vector3(scrollX, scrollY, 0);
-            Vector2 clipOffset2 = panel.clipOffset;
-            clipOffset2.x -= scrollX;
-            clipOffset2.y -= scrollY;
-            panel.clipOffset = clipOffset2;
+            Vector2 clipOffset = panel.clipOffset;
+            clipOffset.x -= scrollX;
+            clipOffset.y -= scrollY;
+            panel.clipOffset = clipOffset;
 			// Only the enabled axes are added here, so currentOffset stays zero on an axis that
 			// cannot scroll.
 			currentOffset.x += scrollX;
@@ -500,8 +500,7 @@ public class ScrollingPanel : MonoBehaviour
 		// Subtracting the transformed origin leaves only rotation and scale, so the offset is
 		// converted as a direction and not as a point.
 		Vector3 o = transform.InverseTransformPoint(Vector3.zero);
-		Vector3 ret = v - o;
-		return ret;
+		return v - o;
 	}
 	
 	// Calculate the min and max children relative to the geometry orientation.
