@@ -64,14 +64,14 @@ public class SwipeInput : MonoBehaviour {
             }
         } else {
             float duration = Time.realtimeSinceStartup - currentTouch.startTime;
-            bool timiedIn = duration < maximumDuration;
+            bool timedIn = duration < maximumDuration;
             // Once a repeat has fired, the time limit becomes a minimum gap since the last repeat,
             // so a held swipe can fire again after repeatKeyDelay however long the touch lasts.
             if (repeatKey && lastRepeatTime > 0) {
                 float repeatDuration = Time.realtimeSinceStartup - lastRepeatTime;
-                timiedIn = repeatDuration > repeatKeyDelay;
+                timedIn = repeatDuration > repeatKeyDelay;
             }
-            if (TouchInput.TouchPressed(currentTouch) && timiedIn) {
+            if (TouchInput.TouchPressed(currentTouch) && timedIn) {
                 Vector2 motionDelta = currentTouch.position - currentTouch.startPosition;
                 // Direction is judged only after the finger travels a tenth of the minimum length,
                 // so small jitter near the start point neither fires a key nor cancels the swipe.
