@@ -127,19 +127,19 @@ public class SwipeInput : MonoBehaviour {
     /// diagonal land on the earlier direction.
     /// </summary>
     private Direction CalculateDirection(Vector2 motionDelta) {
-        Vector2 testVector = new Vector2(-1, 0);
-        Vector2 testVector2 = new Vector2(1, 0);
-        Vector2 testVector3 = new Vector2(0, 1);
-        Vector2 testVector4 = new Vector2(0, -1);
+        Vector2 leftVector = new Vector2(-1, 0);
+        Vector2 rightVector = new Vector2(1, 0);
+        Vector2 upVector = new Vector2(0, 1);
+        Vector2 downVector = new Vector2(0, -1);
 
         Direction dir = Direction.Invalid;
-        if (Mathf.Abs(Vector2.Angle(testVector, motionDelta)) <= maximumAngleError) {
+        if (Mathf.Abs(Vector2.Angle(leftVector, motionDelta)) <= maximumAngleError) {
             dir = Direction.Left;
-        } else if (Mathf.Abs(Vector2.Angle(testVector2, motionDelta)) <= maximumAngleError) {
+        } else if (Mathf.Abs(Vector2.Angle(rightVector, motionDelta)) <= maximumAngleError) {
             dir = Direction.Right;
-        } else if (Mathf.Abs(Vector2.Angle(testVector3, motionDelta)) <= maximumAngleError) {
+        } else if (Mathf.Abs(Vector2.Angle(upVector, motionDelta)) <= maximumAngleError) {
             dir = Direction.Up;
-        } else if (Mathf.Abs(Vector2.Angle(testVector4, motionDelta)) <= maximumAngleError) {
+        } else if (Mathf.Abs(Vector2.Angle(downVector, motionDelta)) <= maximumAngleError) {
             dir = Direction.Down;
         }
         return dir;
