@@ -11,7 +11,7 @@ public class ToggleSpin : CheckpointBehavior {
     private bool checkpointOn;
 
     public float toggleBackAfterSeconds = 0;
-    private float timer;
+    private float toggleBackTime;
     private bool toggled = false;
 
     void Start() {
@@ -21,7 +21,7 @@ public class ToggleSpin : CheckpointBehavior {
     void Update() {
        // The revert happens once per toggle, since toggled is cleared here and SetSpinning does
        // not set a new timer when toggled is false.
-       if(toggled && timer < Time.time &&
+       if(toggled && toggleBackTime < Time.time &&
            toggleBackAfterSeconds > 0) {
             toggled = false;
             on = !on;
@@ -48,7 +48,7 @@ public class ToggleSpin : CheckpointBehavior {
         // Each manual toggle resets the timer, so toggling again within the delay pushes the
         // revert later.
         if(toggled && toggleBackAfterSeconds > 0) {
-            timer = Time.time + toggleBackAfterSeconds;
+            toggleBackTime = Time.time + toggleBackAfterSeconds;
         }
     }
 
