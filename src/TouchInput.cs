@@ -312,8 +312,8 @@ public class TouchInput : Singleton<TouchInput> {
             // check what the top-most hit is against the background selection layer.
             if (specificCollider == null &&
                 result.collider &&
-                result.collider.gameObject.layer != 9) {
-                // A hit on any layer other than 9 is treated as a miss.
+                result.collider.gameObject.layer != (int)Constants.Layers.TriggerTouch) {
+                // A hit on any layer other than TriggerTouch is treated as a miss.
                 if (result.collider) {
                     Logger.Log("Hit background: " + result.collider.gameObject.name);
                 }
