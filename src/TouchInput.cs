@@ -108,12 +108,12 @@ public class TouchInput : Singleton<TouchInput> {
     }
 
     public bool TouchingObject(TouchRecord touch, Collider obj) {
-        bool yes = false;
+        bool touching = false;
         RaycastHit hit = CastRay(touch, obj);
         if (hit.collider == obj) {
-            yes = true;
+            touching = true;
         }
-        return yes;
+        return touching;
     }
 
     // accessors
