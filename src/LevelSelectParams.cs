@@ -43,7 +43,7 @@ public class LevelSelectParams : MonoBehaviour
     }
 
 	// our vector3 2d position we last aligned to
-	private Vector3 lastPosition3D;
+	private Vector3 lastScreenPosition;
 
 	// the camera we draw to
 	private Camera uiCamera;
@@ -382,9 +382,9 @@ public class LevelSelectParams : MonoBehaviour
 		newPos.z = 0f;
 		
 		//the position has changed, move the thing
-		if (!Mathfx.Approx(lastPosition3D, newPos, 0.001f))
+		if (!Mathfx.Approx(lastScreenPosition, newPos, 0.001f))
 		{
-			lastPosition3D = newPos;
+			lastScreenPosition = newPos;
 			
 			if (uiCamera)
 			{
