@@ -1,5 +1,6 @@
-public class PauseButton : UnityEngine.MonoBehaviour {
-	public PauseButton() {}
+using UnityEngine;
+
+public class PauseButton : MonoBehaviour {
 	/// <summary>
 	/// Does nothing unless the click manager accepts the click for this collider.
 	/// </summary>

@@ -1,10 +1,11 @@
+using UnityEngine;
+
 public class PauseScreen : UIDialogBox {
 	public UILabel objectiveLabel;
 	public UILabel titleLabel;
 	public UISprite objectiveIcon;
-	public UnityEngine.GameObject restartButton;
+	public GameObject restartButton;
 	private bool tournamentActive;
-	public PauseScreen() {}
 	/// <summary>
 	/// Tournament mode hides restart; the icon always uses the unlocked sprite. foundHat is never
 	/// read.
