@@ -100,7 +100,7 @@ public class LevelSelectManager : Singleton<LevelSelectManager> {
 			allLevels[i].SetActive(false);
 		}
 		
-		base.gameObject.SetActive(true);
+		gameObject.SetActive(true);
 		levelSelectUIRoot.SetActive(true);
 		
 		// Lock states must be current before prompts read the pending level or completed
@@ -127,7 +127,7 @@ public class LevelSelectManager : Singleton<LevelSelectManager> {
 	}
 	
 	public void HideLevelSelect() {
-		base.gameObject.SetActive(false);
+		gameObject.SetActive(false);
 		levelSelectUIRoot.SetActive(false);
 	}
 	

@@ -276,7 +276,7 @@ public class ScrollingPanel : MonoBehaviour
 		{
 			currentCenterOffset.y = -currentCenterOffset.y;
 		}
-        foreach (ScrollingPanelContents contents in base.gameObject.GetComponentsInChildren<ScrollingPanelContents>())
+        foreach (ScrollingPanelContents contents in gameObject.GetComponentsInChildren<ScrollingPanelContents>())
 		{
 			if (contents.IsSelectable)
 			{
@@ -508,7 +508,7 @@ public class ScrollingPanel : MonoBehaviour
 	{
 		GameObject newMin = null;
 		GameObject newMax = null;
-        foreach (ScrollingPanelContents contents in base.gameObject.GetComponentsInChildren<ScrollingPanelContents>())
+        foreach (ScrollingPanelContents contents in gameObject.GetComponentsInChildren<ScrollingPanelContents>())
 		{
 			if (contents.IsSelectable)
 			{
