@@ -44,14 +44,14 @@ public class Focusable : MonoBehaviour {
         return true;
     }
     
-    public virtual void Focus( Focusable.Direction fromDirection ) {
+    public virtual void Focus( Direction fromDirection ) {
         focused = true;
         // justFocused stops the same key press that moved focus here from being handled again this
         // frame.
         justFocused = true;
     }
     
-    public virtual void Defocus( Focusable.Direction toDirection ) {
+    public virtual void Defocus( Direction toDirection ) {
         //for animations and such
         focused = false;
     }
@@ -62,7 +62,7 @@ public class Focusable : MonoBehaviour {
     
     protected virtual void Start() {
         if (focusedByDefault) {
-            Focus(Focusable.Direction.None);
+            Focus(Direction.None);
         }
     }
     
@@ -70,9 +70,9 @@ public class Focusable : MonoBehaviour {
         // A disabled control releases focus only if asked to or if it has a fallback to hand focus
         // to.
         if (focused && (defocusOnDisable || fallbackOnDisable != null)) {
-            Defocus(Focusable.Direction.None);
+            Defocus(Direction.None);
             if (fallbackOnDisable != null) {
-                fallbackOnDisable.Focus(Focusable.Direction.None);
+                fallbackOnDisable.Focus(Direction.None);
             }
         }
     }
@@ -80,28 +80,28 @@ public class Focusable : MonoBehaviour {
     protected virtual void Update() {
         if (focused && !justFocused && InForeground) {
             Focusable target = null;
-            Focusable.Direction targetsFocusDirection = Focusable.Direction.None;
-            Focusable.Direction theirFocusDirection = Focusable.Direction.None;
+            Direction targetsFocusDirection = Direction.None;
+            Direction theirFocusDirection = Direction.None;
             // Only one direction is handled per frame, in the order left, right, up, down;
             // inactive neighbours are skipped.
             if (focusLeft && focusLeft.gameObject.activeInHierarchy && Singleton<InputManager>.Instance.GetTriggered(InputManager.KeyType.Left)) {
                 target = focusLeft;
                 // The target is told the side focus came from, which is the opposite of the key
                 // pressed.
-                targetsFocusDirection = Focusable.Direction.Right;
-                theirFocusDirection = Focusable.Direction.Left;
+                targetsFocusDirection = Direction.Right;
+                theirFocusDirection = Direction.Left;
             } else if (focusRight && focusRight.gameObject.activeInHierarchy && Singleton<InputManager>.Instance.GetTriggered(InputManager.KeyType.Right)) {
                 target = focusRight;
-                targetsFocusDirection = Focusable.Direction.Left;
-                theirFocusDirection = Focusable.Direction.Right;
+                targetsFocusDirection = Direction.Left;
+                theirFocusDirection = Direction.Right;
             } else if (focusUp && focusUp.gameObject.activeInHierarchy && Singleton<InputManager>.Instance.GetTriggered(InputManager.KeyType.Up)) {
                 target = focusUp;
-                targetsFocusDirection = Focusable.Direction.Down;
-                theirFocusDirection = Focusable.Direction.Up;
+                targetsFocusDirection = Direction.Down;
+                theirFocusDirection = Direction.Up;
             } else if (focusDown && focusDown.gameObject.activeInHierarchy && Singleton<InputManager>.Instance.GetTriggered(InputManager.KeyType.Down)) {
                 target = focusDown;
-                targetsFocusDirection = Focusable.Direction.Up;
-                theirFocusDirection = Focusable.Direction.Down;
+                targetsFocusDirection = Direction.Up;
+                theirFocusDirection = Direction.Down;
             }
             
             if (target != null && target.CanAcceptFocus()) {

@@ -65,7 +65,7 @@ public class InputManager : Singleton<InputManager>
 	public void EatTriggered(KeyType action)
 	{
 		if(GetTriggered(action)) {
-			KeyEvent(action, InputManager.KeyEventType.Pressed); 	// change key status
+			KeyEvent(action, KeyEventType.Pressed); 	// change key status
 		}
 	}
 	

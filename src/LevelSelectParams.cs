@@ -134,7 +134,7 @@ public class LevelSelectParams : MonoBehaviour
 
 					// Always true inside the gate branch, so the title is always the crest ratio
 					// here.
-					if (levelType == LevelSelectParams.LevelType.Gate)
+					if (levelType == LevelType.Gate)
                     {
 						title = Singleton<ObjectivesManager>.Instance.ObjectivesComplete.ToString() + "/" + Singleton<MasterOfUnlocking>.Instance.GetNeedsCrests(levelName).ToString();
                     }
@@ -174,7 +174,7 @@ public class LevelSelectParams : MonoBehaviour
 					button.State = LevelSelectLevelButton.ButtonState.Locked;
 				}
 			}
-			else if (this.levelType == LevelSelectParams.LevelType.Tournament)
+			else if (this.levelType == LevelType.Tournament)
 			{
 				button.State = LevelSelectLevelButton.ButtonState.Open;
 			}
@@ -357,7 +357,7 @@ public class LevelSelectParams : MonoBehaviour
 		{
 			string title = uiTitleText;
 			
-			if (levelType == LevelSelectParams.LevelType.Gate)
+			if (levelType == LevelType.Gate)
 			{
 				title = Singleton<ObjectivesManager>.Instance.ObjectivesComplete.ToString() + "/" + Singleton<MasterOfUnlocking>.Instance.GetNeedsCrests(levelName).ToString();
 			}

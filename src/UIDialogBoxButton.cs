@@ -13,7 +13,7 @@ public class UIDialogBoxButton : MonoBehaviour
 	}
 	
 	public UIDialogBox dialogBox = null;
-	public UIDialogBoxButton.Action	action = UIDialogBoxButton.Action.Accept;
+	public Action	action = Action.Accept;
 	public int						acceptValue = 0;
 
 	/// <summary>
@@ -29,11 +29,11 @@ public class UIDialogBoxButton : MonoBehaviour
 
 		if (dialogBox != null)
 		{
-			if (action == UIDialogBoxButton.Action.Cancel)
+			if (action == Action.Cancel)
 			{
 				dialogBox.Cancel();
 			}
-			else if (action == UIDialogBoxButton.Action.Accept)
+			else if (action == Action.Accept)
 			{
 				dialogBox.Accept(acceptValue);
 			}			
