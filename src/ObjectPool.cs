@@ -33,7 +33,7 @@ public class ObjectPool : MonoBehaviour {
 			free[prefab] = new Queue<GameObject>();
 		}
 		for (int i = 0; i < count; i++) {
-			GameObject copy = Instantiate(prefab);
+			GameObject copy = Instantiate(prefab) as GameObject;
 			copy.transform.parent = transform;
 			copy.BroadcastMessage("PoolAllocate", this, SendMessageOptions.DontRequireReceiver);
 			copy.SetActive(false);
